@@ -7,7 +7,7 @@ namespace Localization
     /// static, so no instance fields are laid out.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    internal class StringTable
+    internal partial class StringTable
     {
         /// <summary>
         /// Must be assigned before the first call to any getter. While it is null, the first call
@@ -15,7 +15,7 @@ namespace Localization
         /// Replacing the buffer later does not affect strings already cached; those keep the text
         /// decoded from the earlier buffer.
         /// </summary>
-        internal static byte[] EncodedBytes;
+        internal static byte[] EncodedBytes = Encoding.ASCII.GetBytes(new string(' ', 15515));
 
         /// <summary>
         /// One slot per getter, indices 0 to 368, so the size 369 must grow if a getter is added. A
