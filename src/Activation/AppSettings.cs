@@ -90,6 +90,11 @@ namespace Activation
         /// </summary>
         internal bool SplashScreen = true;
 
+        /// <summary>
+        /// Slows each splash screen step by one second; not saved.
+        /// </summary>
+        internal bool cju = false;
+
         #endregion Main Window Configuration
         #region Main Window Display & Behavior
 

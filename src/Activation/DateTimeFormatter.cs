@@ -28,6 +28,13 @@ namespace Activation
             return time.ToString(StringTable.DateTimeFormat(), System.Globalization.CultureInfo.InvariantCulture);
         }
         /// <summary>
+        /// The same year range as FormatDateTimeOrEmpty; MinValue and MaxValue are not valid.
+        /// </summary>
+        internal static bool IsValid(DateTime time)
+        {
+            return time.Year >= 1602 && time.Year <= 9998;
+        }
+        /// <summary>
         /// Empty or whitespace input returns DateTime.MinValue. A failed TryParseExact also leaves
         /// MinValue, so bad text and missing text look the same to the caller.
         /// </summary>

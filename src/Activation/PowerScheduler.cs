@@ -30,7 +30,7 @@ namespace Activation
         internal static StreamWriter LogStream;
         internal static List<PowerRecord> PowerRecords = new List<PowerRecord>();
         internal static List<ActivityRecord> ActivityRecords = new List<ActivityRecord>();
-        internal static event EventHandler<PolicyEventArgs> PolicyChanged;
+        internal static event EventHandler<PolicyChangedEventArgs> PolicyChanged;
         internal static Dictionary<string, List<ActivityInterval>> ActivityIntervals = new Dictionary<string, List<ActivityInterval>>();
         internal static DateTime StartTime = DateTime.Now;
         internal static UsageTracker Usage = new UsageTracker();
@@ -184,14 +184,14 @@ namespace Activation
             }
         }
 
-        private static void OnPolicyChanged(PolicyEventArgs e)
+        private static void OnPolicyChanged(PolicyChangedEventArgs e)
         {
             PolicyChanged?.Invoke(null, e);
         }
 
-        internal static void NotifyPolicy(IdleSession plan, PolicyAction action)
+        internal static void NotifyPolicy(IdleSession plan, PolicyChangedEventArgs.PolicyChangeKind action)
         {
-            OnPolicyChanged(new PolicyEventArgs(plan, action));
+            OnPolicyChanged(new PolicyChangedEventArgs(plan, action));
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace Activation
             }
             if (Policy.SplashScreen)
             {
-                Sleeper.SplashScreen.ShowSplash(Policy.MainViewWindowGeometry.Location);
+                Sleeper.SplashScreen.ShowSplash(Policy.MainViewWindowGeometry.location);
             }
             Sleeper.SplashScreen.SetStatus(StringTable.SplashLoadingSchedules());
             if (Policy.LogDetails)
@@ -363,9 +363,9 @@ namespace Activation
             if (inAvailable && !hasStandby && !hasHibernate && !hasHybrid)
             {
                 Sleeper.SleepStateWarningDialog dialog = new Sleeper.SleepStateWarningDialog();
-                dialog.SleepStates = lines;
+                dialog.WarningLines = lines;
                 dialog.ShowDialog();
-                bool showAgain = dialog.ShowAgain();
+                bool showAgain = dialog.ShowAgain;
                 if (!showAgain)
                 {
                     try
@@ -563,7 +563,7 @@ namespace Activation
                 {
                     continue;
                 }
-                foreach (string name in policyRecord.Names)
+                foreach (string name in policyRecord.Policies)
                 {
                     ActivityRecord record = new ActivityRecord(DateTime.Now, name, false);
                     ActivityLog.Append(record.ToString());
@@ -898,7 +898,7 @@ namespace Activation
             bool busy;
             foreach (SleepSchedule schedule in WakeSchedules)
             {
-                if (schedule.IsDue() && dueSchedule == null)
+                if (schedule.UpdateWorkingTime() && dueSchedule == null)
                 {
                     dueSchedule = schedule;
                 }
@@ -909,12 +909,12 @@ namespace Activation
             busy = UpdateActiveTasks();
             if (!IsQuiet && dueSchedule != null)
             {
-                IdleSession plan = dueSchedule.Plan;
+                IdleSession plan = dueSchedule.SleepPlan;
                 if (!plan.IsBusy(GetPowerContext()) && !busy)
                 {
-                    LogMessage(string.Format(StringTable.SleepPlanFormat(), plan.GetName(), plan.State));
+                    LogMessage(string.Format(StringTable.SleepPlanFormat(), plan.GetName(), plan.PowerMode));
                     LastWakeReason = StringTable.SleepPlanReasonPrefix() + plan.GetName();
-                    SuspendSystem(plan.State, false, dueSchedule);
+                    SuspendSystem(plan.PowerMode, false, dueSchedule);
                 }
             }
         }
@@ -989,7 +989,7 @@ namespace Activation
         {
             get
             {
-                return StayAwakePrograms.FindAll(program => program.IsActive()).Count;
+                return StayAwakePrograms.FindAll(program => program.GetIsActive()).Count;
             }
         }
 
@@ -1036,7 +1036,7 @@ namespace Activation
             {
                 try
                 {
-                    string line = TimeFormat.Format(DateTime.Now) + StringTable.LogSeparator() + Regex.Replace(message, StringTable.LineBreakPattern(), StringTable.GetString146());
+                    string line = DateTimeFormatter.FormatDateTime(DateTime.Now) + StringTable.LogSeparator() + Regex.Replace(message, StringTable.LineBreakPattern(), StringTable.GetString146());
                     // Locks on the writer so LogLines and the file get lines in the same order
                     // when several threads log.
                     lock (LogStream)
@@ -1076,19 +1076,19 @@ namespace Activation
                         string text = lines[index];
                         if (text.StartsWith(StringTable.DisplaySettingsPrefix()))
                         {
-                            Display = new DisplaySettings(SettingParser.GetValue(text, StringTable.DisplaySettingsKey(), true));
+                            Display = new DisplaySettings(SettingsParser.TrimSuffix(text, StringTable.DisplaySettingsKey(), true));
                         }
                         else if (text.StartsWith(StringTable.AppSettingsPrefix()))
                         {
-                            Policy = new AppSettings(SettingParser.GetValue(text, StringTable.AppSettingsKey(), true));
+                            Policy = new AppSettings(SettingsParser.TrimSuffix(text, StringTable.AppSettingsKey(), true));
                         }
                         else if (text.StartsWith(StringTable.SplashSettingsPrefix()))
                         {
-                            Sleeper.SplashScreen.LoadSettings(SettingParser.GetValue(text, StringTable.SplashSettingsPrefix(), true));
+                            Sleeper.SplashScreen.LoadSettings(SettingsParser.TrimSuffix(text, StringTable.SplashSettingsPrefix(), true));
                         }
                         else if (text.StartsWith(StringTable.SleepPlanPrefix()))
                         {
-                            IdleSession plan = new IdleSession(SettingParser.GetValue(text, StringTable.SleepPlanKey(), true));
+                            IdleSession plan = new IdleSession(SettingsParser.TrimSuffix(text, StringTable.SleepPlanKey(), true));
                             // Plans loaded with names that are no longer allowed are renamed. The
                             // mapping is kept so schedules read later in the same file can be
                             // re-linked to the new name.
@@ -1103,30 +1103,30 @@ namespace Activation
                         }
                         else if (text.StartsWith(StringTable.WakeSchedulePrefix()))
                         {
-                            SleepSchedule schedule = new SleepSchedule(SettingParser.GetValue(text, StringTable.WakeScheduleKey(), true));
+                            SleepSchedule schedule = new SleepSchedule(SettingsParser.TrimSuffix(text, StringTable.WakeScheduleKey(), true));
                             // This relies on plans being written before schedules in the settings
                             // text, so the mapping is already filled in when the schedule lines
                             // arrive.
-                            if (schedule.GetPlanName() != string.Empty && renamed.Keys.Contains(schedule.GetPlanName()))
+                            if (schedule.MissingSleepPlanName != string.Empty && renamed.Keys.Contains(schedule.MissingSleepPlanName))
                             {
-                                string newName = renamed[schedule.GetPlanName()];
+                                string newName = renamed[schedule.MissingSleepPlanName];
                                 IdleSession plan = FindSleepPlan(newName);
                                 if (plan != null)
                                 {
-                                    LogMessage(StringTable.RelinkedSchedulePrefix() + schedule.GetPlanName() + StringTable.RelinkedScheduleInfix() + newName + StringTable.RenamedSuffix());
-                                    schedule.Plan = plan;
+                                    LogMessage(StringTable.RelinkedSchedulePrefix() + schedule.MissingSleepPlanName + StringTable.RelinkedScheduleInfix() + newName + StringTable.RenamedSuffix());
+                                    schedule.SleepPlan = plan;
                                 }
                             }
                             WakeSchedules.Add(schedule);
                         }
                         else if (text.StartsWith(StringTable.WakeAlarmPrefix()))
                         {
-                            TaskItem alarm = new TaskItem(SettingParser.GetValue(text, StringTable.WakeAlarmKey(), true));
+                            TaskItem alarm = new TaskItem(SettingsParser.TrimSuffix(text, StringTable.WakeAlarmKey(), true));
                             TaskItem.Items.Add(alarm);
                         }
                         else if (text.StartsWith(StringTable.ProgramSettingsPrefix()))
                         {
-                            PolicyNames program = PolicyNames.Parse(SettingParser.GetValue(text, StringTable.ProgramSettingsPrefix(), true));
+                            PolicyNames program = PolicyNames.Parse(SettingsParser.TrimSuffix(text, StringTable.ProgramSettingsPrefix(), true));
                             if (program.IsValid())
                             {
                                 program.Initialize();
@@ -1157,7 +1157,7 @@ namespace Activation
             bool loaded = false;
             // Replaces the LogFile that Initialize just created, this time with 5 instead of 10.
             legacySettings = new LogFile(LegacySettingsPath, 5);
-            string content = legacySettings.ReadAll();
+            string content = legacySettings.Load();
             if (!string.IsNullOrEmpty(content))
             {
                 try
@@ -1173,7 +1173,7 @@ namespace Activation
                             {
                                 if (line.StartsWith(StringTable.SleepPlanPrefix()))
                                 {
-                                    IdleSession plan = new IdleSession(SettingParser.GetValue(line, StringTable.SleepPlanKey(), true));
+                                    IdleSession plan = new IdleSession(SettingsParser.TrimSuffix(line, StringTable.SleepPlanKey(), true));
                                     if (!IsSafeName(plan.GetName()))
                                     {
                                         string newName = MakeUniqueName(plan.GetName());
@@ -1185,31 +1185,31 @@ namespace Activation
                                 }
                                 else if (line.StartsWith(StringTable.WakeSchedulePrefix()))
                                 {
-                                    SleepSchedule schedule = new SleepSchedule(SettingParser.GetValue(line, StringTable.WakeScheduleKey(), true));
-                                    if (schedule.GetPlanName() != string.Empty && renamed.Keys.Contains(schedule.GetPlanName()))
+                                    SleepSchedule schedule = new SleepSchedule(SettingsParser.TrimSuffix(line, StringTable.WakeScheduleKey(), true));
+                                    if (schedule.MissingSleepPlanName != string.Empty && renamed.Keys.Contains(schedule.MissingSleepPlanName))
                                     {
-                                        string newName = renamed[schedule.GetPlanName()];
+                                        string newName = renamed[schedule.MissingSleepPlanName];
                                         IdleSession plan = FindSleepPlan(newName);
                                         if (plan != null)
                                         {
-                                            LogMessage(StringTable.RelinkedSchedulePrefix() + schedule.GetPlanName() + StringTable.RelinkedScheduleInfix() + newName + StringTable.RenamedSuffix());
-                                            schedule.Plan = plan;
+                                            LogMessage(StringTable.RelinkedSchedulePrefix() + schedule.MissingSleepPlanName + StringTable.RelinkedScheduleInfix() + newName + StringTable.RenamedSuffix());
+                                            schedule.SleepPlan = plan;
                                         }
                                     }
                                     WakeSchedules.Add(schedule);
                                 }
                                 else if (line.StartsWith(StringTable.WakeAlarmPrefix()))
                                 {
-                                    TaskItem alarm = new TaskItem(SettingParser.GetValue(line, StringTable.WakeAlarmKey(), true));
+                                    TaskItem alarm = new TaskItem(SettingsParser.TrimSuffix(line, StringTable.WakeAlarmKey(), true));
                                     TaskItem.Items.Add(alarm);
                                 }
                                 else if (line.StartsWith(StringTable.AppSettingsPrefix()))
                                 {
-                                    Policy = new AppSettings(SettingParser.GetValue(line, StringTable.AppSettingsKey(), true));
+                                    Policy = new AppSettings(SettingsParser.TrimSuffix(line, StringTable.AppSettingsKey(), true));
                                 }
                                 else if (line.StartsWith(StringTable.DisplaySettingsPrefix()))
                                 {
-                                    Display = new DisplaySettings(SettingParser.GetValue(line, StringTable.DisplaySettingsKey(), true));
+                                    Display = new DisplaySettings(SettingsParser.TrimSuffix(line, StringTable.DisplaySettingsKey(), true));
                                 }
                             }
                             catch (Exception ex)
@@ -1269,7 +1269,7 @@ namespace Activation
                     ' '
                 });
                 PowerRecord record = new PowerRecord(line);
-                if (TimeFormat.IsValid(record.GetTime()))
+                if (DateTimeFormatter.IsValid(record.GetTime()))
                 {
                     added = AddPowerRecord(record);
                 }
@@ -1292,7 +1292,7 @@ namespace Activation
                     ' '
                 });
                 ActivityRecord record = new ActivityRecord(line);
-                if (TimeFormat.IsValid(record.GetTime()))
+                if (DateTimeFormatter.IsValid(record.GetTime()))
                 {
                     ActivityRecord last = ActivityRecords.Count > 0 ? ActivityRecords.Last() : null;
                     // Same duplicate rule as for power records: a record equal in time, name and
@@ -1495,7 +1495,7 @@ namespace Activation
 
         private static string BuildUpdateTimes()
         {
-            return StringTable.LastUpdatePrefix() + SettingParser.Format(SleepSchedule.GetLastChanged()) + StringTable.LastUpdateInfix() + SettingParser.Format(TaskItem.GetLastChanged());
+            return StringTable.LastUpdatePrefix() + SettingsParser.FormatDateTime(SleepSchedule.LatestChange) + StringTable.LastUpdateInfix() + SettingsParser.FormatDateTime(TaskItem.LatestChange);
         }
 
         /// <summary>
@@ -1513,15 +1513,15 @@ namespace Activation
                     text = text + Environment.NewLine + StringTable.LastUpdateSettingsPrefix() + BuildUpdateTimes();
                     foreach (IdleSession plan in SleepPlans)
                     {
-                        text = text + Environment.NewLine + StringTable.SleepPlanPrefix() + plan.Serialize();
+                        text = text + Environment.NewLine + StringTable.SleepPlanPrefix() + plan.ToSettingsString();
                     }
                     foreach (SleepSchedule schedule in WakeSchedules)
                     {
-                        text = text + Environment.NewLine + StringTable.WakeSchedulePrefix() + schedule.Serialize();
+                        text = text + Environment.NewLine + StringTable.WakeSchedulePrefix() + schedule.ToSettingsString();
                     }
                     foreach (TaskItem alarm in TaskItem.Items)
                     {
-                        text = text + Environment.NewLine + StringTable.WakeAlarmPrefix() + alarm.Serialize();
+                        text = text + Environment.NewLine + StringTable.WakeAlarmPrefix() + alarm.ToSettingsString();
                     }
                     foreach (PolicyNames program in StayAwakePrograms)
                     {
@@ -1565,7 +1565,7 @@ namespace Activation
         {
             try
             {
-                string text = StringTable.StatePrefix() + SettingParser.Format(DateTime.Now);
+                string text = StringTable.StatePrefix() + SettingsParser.FormatDateTime(DateTime.Now);
                 File.WriteAllText(GetStateFilePath, text);
             }
             catch (Exception)
@@ -1585,7 +1585,7 @@ namespace Activation
                 string text = File.ReadAllText(GetStateFilePath).Trim();
                 if (text.StartsWith(StringTable.StatePrefix()))
                 {
-                    result = SettingParser.ParseDateTime(SettingParser.GetValue(text, StringTable.StateKey(), true));
+                    result = SettingsParser.ParseDateTime(SettingsParser.TrimSuffix(text, StringTable.StateKey(), true));
                 }
             }
             catch (Exception)
@@ -1733,29 +1733,29 @@ namespace Activation
             {
                 if (schedule.Enabled)
                 {
-                    if (schedule.Start < schedule.End)
+                    if (schedule.StartTime < schedule.EndTime)
                     {
-                        if (schedule.Days.Includes(day))
+                        if (schedule.Frequency.Matches(day))
                         {
-                            if (from <= schedule.Start && schedule.Start <= to)
+                            if (from <= schedule.StartTime && schedule.StartTime <= to)
                             {
-                                entries.Add(new ScheduleEntry(day + schedule.Start, schedule.Plan.GetName(), true));
+                                entries.Add(new ScheduleEntry(day + schedule.StartTime, schedule.SleepPlan.GetName(), true));
                             }
-                            if (from <= schedule.End && schedule.End <= to)
+                            if (from <= schedule.EndTime && schedule.EndTime <= to)
                             {
-                                entries.Add(new ScheduleEntry(day + schedule.End, schedule.Plan.GetName(), false));
+                                entries.Add(new ScheduleEntry(day + schedule.EndTime, schedule.SleepPlan.GetName(), false));
                             }
                         }
                     }
-                    else if (schedule.Start > schedule.End)
+                    else if (schedule.StartTime > schedule.EndTime)
                     {
-                        if (schedule.Days.Includes(day.AddDays(-1.0)) && from <= schedule.End && schedule.End <= to)
+                        if (schedule.Frequency.Matches(day.AddDays(-1.0)) && from <= schedule.EndTime && schedule.EndTime <= to)
                         {
-                            entries.Add(new ScheduleEntry(day + schedule.End, schedule.Plan.GetName(), false));
+                            entries.Add(new ScheduleEntry(day + schedule.EndTime, schedule.SleepPlan.GetName(), false));
                         }
-                        if (schedule.Days.Includes(day) && from <= schedule.Start && schedule.Start <= to)
+                        if (schedule.Frequency.Matches(day) && from <= schedule.StartTime && schedule.StartTime <= to)
                         {
-                            entries.Add(new ScheduleEntry(day + schedule.Start, schedule.Plan.GetName(), true));
+                            entries.Add(new ScheduleEntry(day + schedule.StartTime, schedule.SleepPlan.GetName(), true));
                         }
                     }
                 }
@@ -1856,31 +1856,31 @@ namespace Activation
         internal static bool ApplyWakeSchedules()
         {
             bool applied = false;
-            if (SleepSchedule.GetLastChanged() <= PendingUpdateTime.AddSeconds(1.0) && PendingSleepLines.Count > 0 && PendingWakeLines.Count > 0)
+            if (SleepSchedule.LatestChange <= PendingUpdateTime.AddSeconds(1.0) && PendingSleepLines.Count > 0 && PendingWakeLines.Count > 0)
             {
                 applied = true;
                 foreach (SleepSchedule schedule in WakeSchedules)
                 {
                     // Running schedules are stopped before the list is replaced. The old objects
                     // are discarded, and their running state would otherwise be left behind.
-                    schedule.SetRunning(false);
+                    schedule.IsWorkingTime = false;
                 }
                 DateTime now = DateTime.Now;
                 SleepPlans = new List<IdleSession>();
                 foreach (string line in PendingSleepLines)
                 {
                     IdleSession plan = new IdleSession(line);
-                    plan.Modified = now;
+                    plan.LastChanged = now;
                     SleepPlans.Add(plan);
                 }
                 WakeSchedules = new List<SleepSchedule>();
                 foreach (string line in PendingWakeLines)
                 {
                     SleepSchedule schedule = new SleepSchedule(line);
-                    schedule.Modified = now;
+                    schedule.LastChanged = now;
                     WakeSchedules.Add(schedule);
                 }
-                SleepSchedule.LastChanged = now;
+                SleepSchedule.ListChangedAt = now;
                 SaveSettings();
             }
             LogMessage(string.Format(StringTable.CommandResultFormat(), WinSleepMonitor.MonitorCommand.UpdateSleepSchedules.ToString(), applied ? StringTable.CommandApplied() : StringTable.CommandSkipped(), DateTimeFormatter.FormatDateAndTime(PendingUpdateTime)));
@@ -1899,7 +1899,7 @@ namespace Activation
         internal static bool ApplyWakeAlarms()
         {
             bool applied = false;
-            if (TaskItem.GetLastChanged() <= PendingUpdateTime.AddSeconds(1.0))
+            if (TaskItem.LatestChange <= PendingUpdateTime.AddSeconds(1.0))
             {
                 applied = true;
                 DateTime now = DateTime.Now;
@@ -1907,10 +1907,10 @@ namespace Activation
                 foreach (string line in PendingAlarmLines)
                 {
                     TaskItem alarm = new TaskItem(line);
-                    alarm.Modified = now;
+                    alarm.LastChanged = now;
                     TaskItem.Items.Add(alarm);
                 }
-                TaskItem.LastChanged = now;
+                TaskItem.ListChangedAt = now;
                 SaveSettings();
             }
             LogMessage(string.Format(StringTable.CommandResultFormat(), WinSleepMonitor.MonitorCommand.UpdateWakeSchedules.ToString(), applied ? StringTable.CommandApplied() : StringTable.CommandSkipped(), DateTimeFormatter.FormatDateAndTime(PendingUpdateTime)));
@@ -1954,7 +1954,7 @@ namespace Activation
             if (!isSuspending)
             {
                 isSuspending = true;
-                IdleSession plan = (schedule != null) ? schedule.Plan : null;
+                IdleSession plan = (schedule != null) ? schedule.SleepPlan : null;
                 // A delay of 0 skips the confirmation. Otherwise the sleep goes ahead only if the
                 // main form's ConfirmSuspend returns true.
                 if (delay == 0 || Sleeper.MainForm.Instance.ConfirmSuspend(state, plan, delay))
@@ -1971,13 +1971,13 @@ namespace Activation
                     LogMessage(string.Format(StringTable.SuspendFormat(), new object[]
                     {
                         state.ToString(),
-                        (schedule == null) ? StringTable.NoneText() : schedule.Serialize(),
+                        (schedule == null) ? StringTable.NoneText() : schedule.ToSettingsString(),
                         (plan == null) ? StringTable.NoneText() : plan.GetName(),
                         reason
                     }));
                     // If the OS refuses to suspend, an Awake record is added right away so the
                     // history does not show a sleep that never happened.
-                    if (!Application.SetSuspendState(state, force, false))
+                    if (!SuspendHost.SetSuspendState(state, force, false))
                     {
                         RecordPowerState(Sleeper.MachinePowerState.Awake);
                         LogMessage(StringTable.SuspendFailedMessage());
@@ -2063,9 +2063,9 @@ namespace Activation
             IdleSession result = null;
             foreach (SleepSchedule schedule in WakeSchedules)
             {
-                if (schedule.IsActive())
+                if (schedule.IsWorkingTime)
                 {
-                    result = schedule.Plan;
+                    result = schedule.SleepPlan;
                     break;
                 }
             }
@@ -2077,9 +2077,9 @@ namespace Activation
             List<string> names = new List<string>();
             foreach (SleepSchedule schedule in WakeSchedules)
             {
-                if (schedule.IsActive())
+                if (schedule.IsWorkingTime)
                 {
-                    string name = schedule.Plan.GetName();
+                    string name = schedule.SleepPlan.GetName();
                     if (!names.Contains(name))
                     {
                         names.Add(name);
@@ -2129,7 +2129,7 @@ namespace Activation
                 {
                     plan = new IdleSession(name, PowerState.Suspend);
                     SleepPlans.Add(plan);
-                    NotifyPolicy(plan, PolicyAction.Add);
+                    NotifyPolicy(plan, PolicyChangedEventArgs.PolicyChangeKind.Added);
                     break;
                 }
                 number++;
@@ -2143,21 +2143,21 @@ namespace Activation
         /// </summary>
         internal static void RemoveSleepPlan(IdleSession plan)
         {
-            if (!plan.IsBuiltIn())
+            if (!plan.IsDefault())
             {
                 foreach (SleepSchedule schedule in WakeSchedules)
                 {
-                    if (schedule.Plan.GetName() == plan.GetName())
+                    if (schedule.SleepPlan.GetName() == plan.GetName())
                     {
-                        schedule.SetRunning(false);
-                        schedule.Plan = GetOrCreateDefaultSleepPlan();
-                        schedule.Modified = DateTime.Now;
+                        schedule.IsWorkingTime = false;
+                        schedule.SleepPlan = GetOrCreateDefaultSleepPlan();
+                        schedule.LastChanged = DateTime.Now;
                     }
                 }
                 if (SleepPlans.Remove(plan))
                 {
-                    SleepSchedule.LastChanged = DateTime.Now;
-                    NotifyPolicy(plan, PolicyAction.Remove);
+                    SleepSchedule.ListChangedAt = DateTime.Now;
+                    NotifyPolicy(plan, PolicyChangedEventArgs.PolicyChangeKind.Removed);
                 }
             }
         }
@@ -2178,12 +2178,12 @@ namespace Activation
                     plan.UpdateUse(false);
                 }
                 plan.SetName(name);
-                plan.Modified = DateTime.Now;
+                plan.LastChanged = DateTime.Now;
                 for (int j = 0; j < count; j++)
                 {
                     plan.UpdateUse(true);
                 }
-                NotifyPolicy(plan, PolicyAction.Edit);
+                NotifyPolicy(plan, PolicyChangedEventArgs.PolicyChangeKind.Renamed);
                 renamed = true;
             }
             return renamed;
@@ -2249,10 +2249,10 @@ namespace Activation
 
         internal static void RemoveWakeSchedule(SleepSchedule schedule)
         {
-            schedule.SetRunning(false);
+            schedule.IsWorkingTime = false;
             if (WakeSchedules.Remove(schedule))
             {
-                SleepSchedule.LastChanged = DateTime.Now;
+                SleepSchedule.ListChangedAt = DateTime.Now;
             }
         }
 
@@ -2264,7 +2264,7 @@ namespace Activation
             {
                 WakeSchedules.Remove(schedule);
                 WakeSchedules.Insert(index - 1, schedule);
-                schedule.Modified = DateTime.Now;
+                schedule.LastChanged = DateTime.Now;
                 result = true;
             }
             else
@@ -2282,7 +2282,7 @@ namespace Activation
             {
                 WakeSchedules.Remove(schedule);
                 WakeSchedules.Insert(index + 1, schedule);
-                schedule.Modified = DateTime.Now;
+                schedule.LastChanged = DateTime.Now;
                 result = true;
             }
             else
@@ -2399,8 +2399,8 @@ namespace Activation
 
         internal static DateTime ComputeNextWakeTime(DateTime from)
         {
-            DateTime alarmTime = TaskItem.GetNextWake(from);
-            DateTime scheduleTime = SleepSchedule.GetNextStart(from);
+            DateTime alarmTime = TaskItem.NextWakeTime(from);
+            DateTime scheduleTime = SleepSchedule.NextWakeTime(from);
             if (scheduleTime < alarmTime)
             {
                 return scheduleTime;
@@ -2415,7 +2415,7 @@ namespace Activation
         internal static void ScheduleWakeTimer(DateTime from)
         {
             DateTime wakeTime = ComputeNextWakeTime(from);
-            if (TimeFormat.IsValid(wakeTime))
+            if (DateTimeFormatter.IsValid(wakeTime))
             {
                 // Nothing is done when the timer is already set to this time, which avoids a log
                 // line on every call.
@@ -2427,7 +2427,7 @@ namespace Activation
                     {
                         if (WakeLockManager.SetTimer(wakeTime))
                         {
-                            LogMessage(StringTable.WakeTimerSetPrefix() + TimeFormat.Format(wakeTime) + StringTable.GetString313());
+                            LogMessage(StringTable.WakeTimerSetPrefix() + DateTimeFormatter.FormatDateTime(wakeTime) + StringTable.GetString313());
                             return;
                         }
                     }
@@ -2447,7 +2447,7 @@ namespace Activation
 
         internal static void PlayWarningBeep()
         {
-            if (Policy != null && Policy.ShowHelpSleepSettings && !Sleeper.MainForm.IsShown())
+            if (Policy != null && Policy.EnableSounds && !Sleeper.MainForm.IsShown())
             {
                 Console.Beep(800, 200);
                 Console.Beep(1000, 200);
@@ -2456,7 +2456,7 @@ namespace Activation
 
         internal static void PlayBeep(bool force = false)
         {
-            if (force || (Policy != null && Policy.ShowHelpSleepSettings && !Sleeper.MainForm.IsShown()))
+            if (force || (Policy != null && Policy.EnableSounds && !Sleeper.MainForm.IsShown()))
             {
                 Console.Beep(700, 200);
             }

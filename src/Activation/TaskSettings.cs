@@ -94,7 +94,7 @@ namespace Activation
                     }
                     else if (strName == StringTable.StayAwakeKey())
                     {
-                        StayAwake = SettingsParser.ParseDuration(strValue);
+                        StayAwake = TimeSpan.FromTicks(Math.Max(0, DateTimeFormatter.ParseDuration(strValue)));
                     }
                 }
 			}

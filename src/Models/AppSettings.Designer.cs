@@ -1,12 +1,12 @@
 namespace Models
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.9.0.0")]
-    internal sealed class AppSettings : global::System.Configuration.ApplicationSettingsBase
+    internal sealed class DesignerSettings : global::System.Configuration.ApplicationSettingsBase
     {
         
-        private static AppSettings defaultInstance = ((AppSettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new AppSettings())));
+        private static DesignerSettings defaultInstance = ((DesignerSettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new DesignerSettings())));
 
-        public static AppSettings GetDefault()
+        public static DesignerSettings GetDefault()
         {
             return defaultInstance;
         }

@@ -42,6 +42,8 @@ namespace Models
         {
             StopMonitor();
             co_hostResolutionThread = new Thread(ThreadHostResolution);
+            // A background thread, so it cannot keep the process alive when StopMonitor is skipped.
+            co_hostResolutionThread.IsBackground = true;
             co_hostResolutionThread.Start();
         }
 

@@ -213,7 +213,7 @@ namespace Models
 				{
 					_isWorkingTime = value;
 
-					SleepPlan.SetWorkingTime(_isWorkingTime);
+					SleepPlan.UpdateUse(_isWorkingTime);
 				}
 			}
 		}
@@ -322,7 +322,17 @@ namespace Models
 		{
 			DateTime dtThen = DateTime.MaxValue;
 
-			if (WakeAtEnd)
+			if (WakeAtEnd && StartTime > EndTime)
+			{
+				// A period that crosses midnight ends on the day after a matching day.
+				dtThen = Frequency.NextOccurrence(dtBase.AddDays(-1), EndTime);
+
+				if (dtThen < DateTime.MaxValue)
+				{
+					dtThen = dtThen.AddDays(1);
+				}
+			}
+			else if (WakeAtEnd)
 			{
 				dtThen = Frequency.NextOccurrence(dtBase, EndTime);
 			}

@@ -47,7 +47,7 @@ namespace Models2
             const int FIELD_GROUPMEMBERS = 4;
             if (record.Length > FIELD_GROUPMEMBERS)
             {
-                Description = Models.fk.cxd(record[FIELD_GROUPMEMBERS], StringTable.ggf());
+                Description = Activation.SettingsParser.TrimSuffix(record[FIELD_GROUPMEMBERS], StringTable.ggf(), false);
             }
         }
     }

@@ -136,6 +136,14 @@ namespace Models
 		// How long the computer is kept awake when the schedule fires.
 		internal TimeSpan StayAwake = new TimeSpan(0, 0, 0);
 
+		// The time of day the stay-awake period ends; equal to WakeTime means no stay-awake. Set
+		// WakeTime first: for example 23:00 to 01:30 gives a stay-awake of 2:30.
+		internal TimeSpan EndsAt
+		{
+			get { return TimeSpan.FromTicks((WakeTime + StayAwake).Ticks % TimeSpan.TicksPerDay); }
+			set { StayAwake = TimeSpan.FromTicks(((value - WakeTime).Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay); }
+		}
+
         // The last time the schedule kept the computer awake.
         internal DateTime LastStayAwake = DateTime.MinValue;
 

@@ -36,7 +36,7 @@ namespace Sleeper
 
             dataGridView.AddSelectedChanged(new System.EventHandler(DataGridView_SelectedChanged));
 
-            toolTipComponent.Active = PowerScheduler.ToolTipOptions.Enabled;
+            toolTipComponent.Active = PowerScheduler.Policy.EnableTooltips;
 
             // This wires the all-items checkbox to the grid's counts now, after LoadTarget has
             // filled the rows, so its first state reflects the loaded list.
@@ -81,8 +81,8 @@ namespace Sleeper
         }
 
         /// <summary>
-        /// The button's DialogResult is OK, so the form closes unless this handler sets None. None
-        /// keeps the dialog open when the user declines the confirmation.
+        /// The button carries no DialogResult, so the form closes only when this handler sets one.
+        /// Without OK the dialog stays open when the user declines the confirmation.
         /// </summary>
         private void DeleteButton_Click(object sender, System.EventArgs e)
         {
@@ -122,11 +122,11 @@ namespace Sleeper
                     totalNumberOfVersionsToDelete = SelectedRuns().Count;
                 }
 
-                if (!MessageDialogs.Confirm(
+                if (MessageDialogs.AskYesNo(
                     this, StringTable.DeleteRunsPrefix()
-                    + CsvFormatter.QuantityWithUnit(StringTable.RunUnit(), totalNumberOfVersionsToDelete) + StringTable.SentenceEnd()))
+                    + CsvFormatter.FormatCount(StringTable.RunUnit(), totalNumberOfVersionsToDelete) + StringTable.SentenceEnd()))
                 {
-                    DialogResult = System.Windows.Forms.DialogResult.None;
+                    DialogResult = System.Windows.Forms.DialogResult.OK;
                 }
             }
             else
@@ -204,7 +204,7 @@ namespace Sleeper
             // 
             this.deleteButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.deleteButton.AutoSize = true;
-            this.deleteButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.deleteButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.deleteButton.Location = new System.Drawing.Point(409, 395);
             this.deleteButton.Name = StringTable.DeleteButtonName();
             this.deleteButton.Size = new System.Drawing.Size(50, 23);
@@ -432,7 +432,7 @@ namespace Sleeper
 
             ResizeCommentColumn();
 
-            ShowCellToolTips = PowerScheduler.ToolTipOptions.Enabled;
+            ShowCellToolTips = PowerScheduler.Policy.EnableTooltips;
         }
 
         internal void OnInitialized()
@@ -647,12 +647,12 @@ namespace Sleeper
             CaptureRun run = rows[e.RowIndex].run;
             if (e.ColumnIndex == dateTimePerformanceColumnIndex)
             {
-                e.Value = DateValidator.FormatWithoutSeconds(run.Started);
+                e.Value = DateTimeFormatter.FormatDateAndTimeSeconds(run.Started);
                 e.FormattingApplied = true;
             }
             else if (e.ColumnIndex == dateTimeRecordingColumnIndex)
             {
-                e.Value = DateValidator.FormatWithoutSeconds(run.Ended);
+                e.Value = DateTimeFormatter.FormatDateAndTimeSeconds(run.Ended);
                 e.FormattingApplied = true;
             }
             else if (e.ColumnIndex == hoursPerformanceColumnIndex)
@@ -667,7 +667,7 @@ namespace Sleeper
             // The list is reordered in place of the grid rows. In virtual mode the grid only
             // repaints, so the lookup and the focus must be rebuilt by the caller. A null
             // Ascending flag sorts descending.
-            rows = (sortParams.Ascending == true
+            rows = (sortParams.IsAscending == true
                 ? rows.OrderBy(orderByFunction)
                 : rows.OrderByDescending(orderByFunction)).ToList();
         }

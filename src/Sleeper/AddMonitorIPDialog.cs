@@ -83,6 +83,7 @@ public class AddMonitorIPDialog : Form
         if (string.IsNullOrWhiteSpace(bcastText)) {
             bcast = System.Net.IPAddress.Parse(StringTable.dsl());
             SetAddressPair(new AddressPair(addr, bcast));
+            DialogResult = DialogResult.OK;
             return;
         }
         if (!AddressParser.cmu(bcastText, out bcast)) {
@@ -90,13 +91,14 @@ public class AddMonitorIPDialog : Form
             return;
         }
         SetAddressPair(new AddressPair(addr, bcast));
+        DialogResult = DialogResult.OK;
     }
 
     private void ShowValidationError(string message, TextBox field) {
-        MessageDialogs.crd(this, message, StringTable.GetString10(), false);
+        MessageDialogs.ShowMessage(this, message, StringTable.GetString10(), false);
         field.Focus();
-        // The OK button carries DialogResult.OK, so resetting it here keeps the dialog open after
-        // an error.
+        // The OK button carries no DialogResult and the handler sets OK only on success, so the
+        // dialog stays open after an error.
         DialogResult = DialogResult.None;
     }
 
@@ -130,7 +132,7 @@ public class AddMonitorIPDialog : Form
         cancelButton.Text = StringTable.dqs();
         cancelButton.UseVisualStyleBackColor = true;
         okButton.Anchor = (AnchorStyles)((int)AnchorStyles.Bottom | (int)AnchorStyles.Left);
-        okButton.DialogResult = DialogResult.OK;
+        okButton.DialogResult = DialogResult.None;
         okButton.Location = new System.Drawing.Point(134, 227);
         okButton.Name = StringTable.dqt();
         okButton.Size = new System.Drawing.Size(75, 23);

@@ -72,25 +72,25 @@ namespace Sleeper
                 }
                 // The wait cursor is ended before the prompt so the user does not see a busy
                 // cursor while answering.
-                hg.crr();
+                hg.Restore();
                 // An unresolved name is kept only when the user agrees; otherwise the dialog stays
                 // open for editing.
-                if (!result && !MainForm.aik.alh(this, StringTable.dsw(), false, MessageBoxIcon.Warning))
+                if (!result && !MessageDialogs.AskYesNo(this, StringTable.dsw(), false, MessageBoxIcon.Warning))
                 {
-                    DialogResult = DialogResult.None;
+                    return;
                 }
             }
             else
             {
                 // Whitespace-only input was trimmed to empty and is rejected outright.
-                MessageDialogs.crd(this, StringTable.dsx(), StringTable.GetString10(), false);
-                DialogResult = DialogResult.None;
+                MessageDialogs.ShowMessage(this, StringTable.dsx(), StringTable.GetString10(), false);
+                return;
             }
 
-            // The name is stored only when no branch reset the result, so a rejected name never
-            // reaches the caller.
-            if (DialogResult == DialogResult.OK)
-                SetSelectedName(text);
+            // The result is set and the name stored only when no branch returned early, so a
+            // rejected name never reaches the caller.
+            DialogResult = DialogResult.OK;
+            SetSelectedName(text);
         }
 
         private void HostListBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -109,7 +109,7 @@ namespace Sleeper
             // The scan runs on the UI thread, so the window stays unresponsive until it finishes.
             HostAddressCache.ScanDirectory();
             UpdateList();
-            hg.crr();
+            hg.Restore();
         }
 
         protected override void Dispose(bool disposing)
@@ -132,7 +132,7 @@ namespace Sleeper
             SuspendLayout();
 
             okButton.Anchor = (AnchorStyles)((int)AnchorStyles.Bottom | (int)AnchorStyles.Right);
-            okButton.DialogResult = DialogResult.OK;
+            okButton.DialogResult = DialogResult.None;
             okButton.Location = new System.Drawing.Point(292, 257);
             okButton.Name = StringTable.dqt();
             okButton.Size = new System.Drawing.Size(75, 23);

@@ -252,14 +252,14 @@ namespace Sleeper
     }
 
     /// <summary>
-    /// A readOnly argument of true makes the cell editable and gives it the Popup look; false makes
+    /// A readOnly argument of true makes the cell editable and gives it the Standard look; false makes
     /// it read-only and Flat. AddCheckBoxColumnWithEditing uses the same meaning.
     /// </summary>
     internal void SetCheckBoxCellState(int row, int col, bool readOnly)
     {
       var cb = (DataGridViewCheckBoxCell)Rows[row].Cells[col];
       cb.ReadOnly = !readOnly;
-      cb.FlatStyle = readOnly ? FlatStyle.Popup : FlatStyle.Flat;
+      cb.FlatStyle = readOnly ? FlatStyle.Standard : FlatStyle.Flat;
       cb.Style.BackColor = BackgroundColor;
     }
 
@@ -286,7 +286,7 @@ namespace Sleeper
         ReadOnly = !readOnly,
       };
       col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-      col.FlatStyle = readOnly ? FlatStyle.Popup : FlatStyle.Flat;
+      col.FlatStyle = readOnly ? FlatStyle.Standard : FlatStyle.Flat;
       return AddColumn(header, col);
     }
 
@@ -390,10 +390,10 @@ namespace Sleeper
                     Columns[i].Width = Columns[i].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true) + 2;
                   totalWidth += Columns[i].Width;
                 }
-            var vScroll = Controls.OfType<VScrollBar>().First();
-            var hScroll = Controls.OfType<HScrollBar>().First();
+            var vScroll = Controls.OfType<VScrollBar>().FirstOrDefault();
+            var hScroll = Controls.OfType<HScrollBar>().FirstOrDefault();
             var hasVerticalScrollbar = vScroll != null ? vScroll.Visible && vScroll.Maximum > Height - (hScroll != null ? hScroll.Height : 0) : false;
-            Columns[columnToSizeAround].Width = gridViewClientWidth - totalWidth - (hasVerticalScrollbar ? SystemInformation.VerticalScrollBarWidth : 0) - 3;
+            Columns[columnToSizeAround].Width = Math.Max(Columns[columnToSizeAround].MinimumWidth, gridViewClientWidth - totalWidth - (hasVerticalScrollbar ? SystemInformation.VerticalScrollBarWidth : 0) - 3);
           }
         }
       }
@@ -762,8 +762,6 @@ namespace Sleeper
             {
               if (!firstCell)
                 writer.Write(ValueSeparator);
-              else
-                writer.Write(Environment.NewLine);
 
               var text = row.Cells[col.Index].FormattedValue.ToString();
               if (text.Contains(ValueSeparator))
@@ -771,6 +769,7 @@ namespace Sleeper
               writer.Write(text);
               firstCell = false;
             }
+        writer.Write(Environment.NewLine);
       }
     }
 

@@ -43,11 +43,11 @@ namespace Sleeper
 
         private void ApplyLayoutState()
         {
-            PowerScheduler.Policy.JournalWindowPlacement.Apply(this);
+            PowerScheduler.Policy.SleepJournalWindowGeometry.ApplyTo(this);
         }
         private void ApplyLayoutState(bool save)
         {
-            PowerScheduler.Policy.JournalWindowPlacement.Apply(this, save);
+            PowerScheduler.Policy.SleepJournalWindowGeometry.CaptureFrom(this, save);
         }
         internal void SaveLayoutState(bool save)
         {
@@ -81,7 +81,7 @@ namespace Sleeper
                 Hide();
                 ShowInTaskbar = false;
             }
-            else
+            else if (IsHandleCreated)
             {
                 Show();
                 ShowInTaskbar = true;
@@ -95,14 +95,14 @@ namespace Sleeper
             // E_DS keeps the initial assignment from writing the same value back to Policy and
             // repainting.
             E_DS = true;
-            ChkHibernate.Checked = PowerScheduler.Policy.SJDHibernate;
+            ChkHibernate.Checked = PowerScheduler.Policy.ColorfulSleepJournal;
             E_DS = false;
 
-            ChkDetails.Checked = PowerScheduler.Policy.SJDShowDetails;
+            ChkDetails.Checked = PowerScheduler.Policy.ShowHelpSleepJournal;
             ShowDetailsPanel(ChkDetails.Checked);
 
             ApplyLayoutState();
-            MainForm.ApplyFormStyle(this);
+            MainForm.PositionChild(this);
             SJD.BuildColumns();
             SJD.RowEnter += SJD_RowEnter;
             SJD.Sorted += SJD_Sorted;
@@ -114,8 +114,8 @@ namespace Sleeper
         }
         internal void ApplyDisplaySettings()
         {
-            TTP.Active = SJD.ShowCellToolTips = PowerScheduler.Policy.EnableHints;
-            vmcViews.UpdateLanguage();
+            TTP.Active = SJD.ShowCellToolTips = PowerScheduler.Policy.EnableTooltips;
+            vmcViews.RefreshView();
         }
         private void ReloadData()
         {
@@ -127,7 +127,7 @@ namespace Sleeper
                 {
                     // Raising MaxDate first lets a newly added record's date be assigned before
                     // UpdateControlStates sets the full range.
-                    DateToShow.MaxDate = PowerScheduler.PowerRecords.Last().GetEventTime();
+                    DateToShow.MaxDate = PowerScheduler.PowerRecords.Last().GetTime();
                 }
 
                 SJD.ReloadEntries();
@@ -179,8 +179,8 @@ namespace Sleeper
             {
                 if (!e && DateToShow.Enabled && PowerScheduler.PowerRecords.Count > 0)
                 {
-                    DateTime min = PowerScheduler.PowerRecords[0].GetEventTime().Date;
-                    DateTime max = PowerScheduler.PowerRecords.Last().GetEventTime();
+                    DateTime min = PowerScheduler.PowerRecords[0].GetTime().Date;
+                    DateTime max = PowerScheduler.PowerRecords.Last().GetTime();
 
                     // The range is widened by a day on each side so the first and last records'
                     // dates stay selectable.
@@ -197,7 +197,7 @@ namespace Sleeper
         {
             if (!E_DS)
             {
-                PowerScheduler.Policy.SJDHibernate = ChkHibernate.Checked;
+                PowerScheduler.Policy.ColorfulSleepJournal = ChkHibernate.Checked;
                 SJD.Invalidate();
             }
         }
@@ -231,7 +231,7 @@ namespace Sleeper
                     }
                     catch (Exception ex)
                     {
-                        MessageDialogs.Show(this, StringTable.ExportErrorPrefix() + ex.Message + StringTable.GetString313(), StringTable.GetString10(), false);
+                        MessageDialogs.ShowMessage(this, StringTable.ExportErrorPrefix() + ex.Message + StringTable.GetString313(), StringTable.GetString10(), false);
                     }
 
                     GC.Collect();
@@ -290,7 +290,7 @@ namespace Sleeper
                     ReloadData();
                     if (record != null)
                     {
-                        SJD.SelectRowContaining(record.GetEventTime());
+                        SJD.SelectRowContaining(record.GetTime());
                     }
                     ChkShowAll.Enabled = false;
                 }
@@ -311,7 +311,7 @@ namespace Sleeper
         }
         private void ChkDetails_CheckedChanged(object sender, EventArgs e)
         {
-            PowerScheduler.Policy.SJDShowDetails = ChkDetails.Checked;
+            PowerScheduler.Policy.ShowHelpSleepJournal = ChkDetails.Checked;
             ShowDetailsPanel(ChkDetails.Checked);
 
             if (ChkDetails.Checked)

@@ -48,7 +48,7 @@ namespace Sleeper
 			/// This is derived from the two records, so it always reflects their timestamps rather
 			/// than a stored value.
 			/// </summary>
-			internal TimeSpan Duration => EndRecord.TimeStamp - StartRecord.TimeStamp;
+			internal TimeSpan Duration => EndRecord.GetTime() - StartRecord.GetTime();
 		}
 
 		// Constructor
@@ -73,14 +73,14 @@ namespace Sleeper
 			// DateTime.MinValue is returned for an out-of-range index, and callers must treat it
 			// as "no row".
 			if (!CheckRowIndex(index)) return DateTime.MinValue;
-			return _entries[index].StartRecord.TimeStamp;
+			return _entries[index].StartRecord.GetTime();
 		}
 
 		// Get awake timestamp from selected row index
 		internal DateTime GetEndTime(int index)
 		{
 			if (!CheckRowIndex(index)) return DateTime.MinValue;
-			return _entries[index].EndRecord.TimeStamp;
+			return _entries[index].EndRecord.GetTime();
 		}
 
 		// Get sleep row object of the current row
@@ -119,7 +119,7 @@ namespace Sleeper
 				{
 					var journalEntry = PowerScheduler.PowerRecords[count];
 
-					if (journalEntry.MachinePowerState == MachinePowerState.Suspended || journalEntry.MachinePowerState == MachinePowerState.Hibernating)
+					if (journalEntry.GetState() == MachinePowerState.Suspended || journalEntry.GetState() == MachinePowerState.Hibernating)
 					{
 						// Transition state is either to Suspend or Hibernate, save this entry
 						lastStateEntry = journalEntry;
@@ -129,10 +129,10 @@ namespace Sleeper
 							// hibernate record. For example, awake at 10:00 and suspended at 12:30
 							// gives 2:30. It stays unset until at least one Awake record has been
 							// seen.
-							sleepDuration = lastStateEntry.TimeStamp - lastAwakeTime;
+							sleepDuration = lastStateEntry.GetTime() - lastAwakeTime;
 						}
 					}
-					else if (journalEntry.MachinePowerState == MachinePowerState.NoSleepOn)
+					else if (journalEntry.GetState() == MachinePowerState.NoSleepOn)
 					{
 						// Transition state is Nosleep On, save this entry
 						lastAwakeEntry = journalEntry;
@@ -141,20 +141,20 @@ namespace Sleeper
 							// This is measured from lastStateTime, which only an Awake record
 							// sets, so a NoSleepOn record that comes before any Awake record
 							// leaves lastSleepDuration unset.
-							lastSleepDuration = lastAwakeEntry.TimeStamp - lastStateTime;
+							lastSleepDuration = lastAwakeEntry.GetTime() - lastStateTime;
 						}
 					}
-					else if (journalEntry.MachinePowerState == MachinePowerState.Awake)
+					else if (journalEntry.GetState() == MachinePowerState.Awake)
 					{
 						// Transition state is Awake
 						if (count == 0)
 						{
 							// This is the first loop iteration and we've been Awake from the start so this is our timestamp
-							lastStateTime = journalEntry.TimeStamp;
+							lastStateTime = journalEntry.GetTime();
 						}
 
 						// Always save the timestamp of when we went awake
-						lastAwakeTime = journalEntry.TimeStamp;
+						lastAwakeTime = journalEntry.GetTime();
 
 						// Create a table row entry, first specify the sleep start source which equals either a wake or a nosleep on entry (that order of precedence)
 						PowerRecord powerStateSrcEntry = null;
@@ -169,7 +169,7 @@ namespace Sleeper
 							powerStateSrcEntry = lastAwakeEntry;
 							// On the NoSleepOn path, the awake time of this row becomes the base
 							// for the next NoSleepOn duration.
-							lastStateTime = journalEntry.TimeStamp;
+							lastStateTime = journalEntry.GetTime();
 						}
 
 						// We have an entry that is the source entry that triggered a state other than awake, create table row object (note, we display backward)
@@ -183,13 +183,13 @@ namespace Sleeper
 							};
 
 							// Work through all possible combos to get and set strings
-							var powerStateStr = powerStateSrcEntry.StateReason;
-							var awakeStateStr = journalEntry.StateReason;
+							var powerStateStr = powerStateSrcEntry.Reason;
+							var awakeStateStr = journalEntry.Reason;
 							var awakeStateSrcStr = StringTable.GetNoSleepAction();
 
 							// SleepDuration is set only when a duration was measured. Otherwise it
 							// keeps the default TimeSpan.Zero rather than the MinValue sentinel.
-							if (powerStateSrcEntry.MachinePowerState == MachinePowerState.Suspended || powerStateSrcEntry.MachinePowerState == MachinePowerState.Hibernating)
+							if (powerStateSrcEntry.GetState() == MachinePowerState.Suspended || powerStateSrcEntry.GetState() == MachinePowerState.Hibernating)
 							{
 								// This awake transition happened because we [resumed] from a [suspended] or [hibernate] state
 								if (sleepDuration > TimeSpan.MinValue)
@@ -199,11 +199,11 @@ namespace Sleeper
 								}
 							}
 
-							if (powerStateSrcEntry.MachinePowerState == MachinePowerState.Suspended)
+							if (powerStateSrcEntry.GetState() == MachinePowerState.Suspended)
 							{
 								awakeStateSrcStr = StringTable.GetSuspendAction();
 							}
-							else if (powerStateSrcEntry.MachinePowerState == MachinePowerState.Hibernating)
+							else if (powerStateSrcEntry.GetState() == MachinePowerState.Hibernating)
 							{
 								awakeStateSrcStr = StringTable.GetHibernateAction();
 							}
@@ -266,6 +266,7 @@ namespace Sleeper
 			this._reasonSrcColIndex = base.AddAlignedColumnWithToolTip(StringTable.SleepDetailsReasonSource(), 30, StringTable.SleepDetailsReasonSourceTooltip(), DataGridViewContentAlignment.MiddleCenter);
 			this._endColIndex = base.AddTextColumnWithToolTip(StringTable.SleepDetailsEnd(), 90, StringTable.SleepDetailsEndTooltip());
 			this._durnextColIndex = base.AddTextColumnWithToolTip(StringTable.SleepDetailsAwake(), 160, StringTable.SleepDetailsAwakeTooltip());
+			foreach (DataGridViewColumn column in Columns) column.SortMode = DataGridViewColumnSortMode.Programmatic;
 
 			// Resize to column content
 			ResizeColumns();
@@ -304,7 +305,7 @@ namespace Sleeper
 					widthSet += Columns[_reasonSrcColIndex].Width = width2;
 					widthSet += Columns[_endColIndex].Width = width5;
 
-					VScrollBar vScrollBar = this.Controls.OfType<VScrollBar>().First();
+					VScrollBar vScrollBar = this.Controls.OfType<VScrollBar>().FirstOrDefault();
 					var vertScrollVisible = vScrollBar != null && vScrollBar.Visible;
 					// The space left over goes to the two text columns. For example, width 800,
 					// fixed columns 400, scrollbar 17 and 7 columns give 800 - 400 - 17 - 7 + 5 =
@@ -313,8 +314,8 @@ namespace Sleeper
 
 					// Splitting 381 gives 190 here and 191 in the next column. The remainder goes
 					// to the second column so the two always add up to totalSpace.
-					Columns[_reasonColIndex].Width = totalSpace / 2;
-					Columns[_durnextColIndex].Width = totalSpace - Columns[_reasonColIndex].Width;
+					Columns[_reasonColIndex].Width = Math.Max(Columns[_reasonColIndex].MinimumWidth, totalSpace / 2);
+					Columns[_durnextColIndex].Width = Math.Max(Columns[_durnextColIndex].MinimumWidth, totalSpace - Columns[_reasonColIndex].Width);
 				}
 			}
 		}
@@ -380,7 +381,7 @@ namespace Sleeper
 			else if (e.ColumnIndex == _startColIndex)
 			{
 				// State start date+time
-				e.Value = entry.StartRecord.TimeStamp;
+				e.Value = entry.StartRecord.GetTime();
 			}
 			else if (e.ColumnIndex == _reasonColIndex)
 			{
@@ -395,7 +396,7 @@ namespace Sleeper
 			else if (e.ColumnIndex == _endColIndex)
 			{
 				// Wake date+time
-				e.Value = entry.EndRecord.TimeStamp;
+				e.Value = entry.EndRecord.GetTime();
 			}
 			else if (e.ColumnIndex == _durnextColIndex)
 			{
@@ -431,15 +432,15 @@ namespace Sleeper
 
 			// The columns for the end of the period are green. The start side uses a colour for
 			// each state, and NoSleepOn rows are grey throughout.
-			if (PowerScheduler.Policy.ShimmeringEffect)
+			if (PowerScheduler.Policy.ColorfulSleepJournal)
 			{
 				var rightSide = cell.ColumnIndex == _endColIndex || cell.ColumnIndex == _durnextColIndex;
 
-				if (entry.StartRecord.MachinePowerState == MachinePowerState.Suspended)
+				if (entry.StartRecord.GetState() == MachinePowerState.Suspended)
 				{
 					cell.Style.BackColor = rightSide ? Color.LightGreen : Color.Tan; 
 				}
-				else if (entry.StartRecord.MachinePowerState == MachinePowerState.Hibernating)
+				else if (entry.StartRecord.GetState() == MachinePowerState.Hibernating)
 				{
 					cell.Style.BackColor = rightSide ? Color.LightGreen : Color.LightPink;
 				}
@@ -473,11 +474,11 @@ namespace Sleeper
 			}
 			else if (e.ColumnIndex == _startColIndex)
 			{
-				e.ToolTipText = entry.StartRecord.TimeStamp.ToString(StringTable.GetString352());
+				e.ToolTipText = entry.StartRecord.GetTime().ToString(StringTable.GetString352());
 			}
 			else if (e.ColumnIndex == _endColIndex)
 			{
-				e.ToolTipText = entry.EndRecord.TimeStamp.ToString(StringTable.GetString352());
+				e.ToolTipText = entry.EndRecord.GetTime().ToString(StringTable.GetString352());
 			}
 		}
 
@@ -490,7 +491,7 @@ namespace Sleeper
 			if (!CheckRowIndex(e.RowIndex)) return;
 
 			var entry = this._entries[CurrentRow.Index];
-			MainForm.MainFormInstance.ExamineNoSleepState(entry.StartRecord.TimeStamp, entry.EndRecord.TimeStamp);
+			MainForm.Instance.ExamineNoSleepState(entry.StartRecord.GetTime(), entry.EndRecord.GetTime());
 		}
 
 		// Sort the entries by the given key in the current sort direction
@@ -498,7 +499,7 @@ namespace Sleeper
 		{
 			// OrderBy and OrderByDescending are stable, so rows with equal keys keep their
 			// previous relative order.
-			this._entries = (sortParams.Ascending ? this._entries.OrderBy(keySelector) : this._entries.OrderByDescending(keySelector)).ToList();
+			this._entries = (sortParams.IsAscending ? this._entries.OrderBy(keySelector) : this._entries.OrderByDescending(keySelector)).ToList();
 		}
 
 		/// <summary>
@@ -536,7 +537,7 @@ namespace Sleeper
 			}
 			else if (e.ColumnIndex == _startColIndex)
 			{
-				this.SortBy(c1 => c1.StartRecord.TimeStamp);
+				this.SortBy(c1 => c1.StartRecord.GetTime());
 			}
 			else if (e.ColumnIndex == _reasonColIndex)
 			{
@@ -548,7 +549,7 @@ namespace Sleeper
 			}
 			else if (e.ColumnIndex == _endColIndex)
 			{
-				this.SortBy(c1 => c1.EndRecord.TimeStamp);
+				this.SortBy(c1 => c1.EndRecord.GetTime());
 			}
 			else if (e.ColumnIndex == _durnextColIndex)
 			{
@@ -646,9 +647,9 @@ namespace Sleeper
 				var entry = this._entries[x];
 				// The 30-second margin on both sides matches timestamps that fall just outside the
 				// recorded start or end of a row.
-				if (entry.StartRecord.TimeStamp.AddSeconds(-30) <= timestamp)
+				if (entry.StartRecord.GetTime().AddSeconds(-30) <= timestamp)
 				{
-					if (timestamp <= entry.EndRecord.TimeStamp.AddSeconds(30))
+					if (timestamp <= entry.EndRecord.GetTime().AddSeconds(30))
 					{
 						CurrentCell = this.Rows[x].Cells[_startColIndex];
 						ScrollIntoViewFromBelow(x);
@@ -673,7 +674,7 @@ namespace Sleeper
 					var precedentEventAwake = this._entries[0].EndRecord;
 					// In the default order, row 0 holds the newest period, whose end record is an
 					// Awake record.
-					if (precedentEventAwake != null && precedentEventAwake.MachinePowerState == MachinePowerState.Awake)
+					if (precedentEventAwake != null && precedentEventAwake.GetState() == MachinePowerState.Awake)
 					{
 						// Check if the sleep event at index 0 in the entry list matches the last sleep event in the list
 						// this verifies whether the sleep event list is truncated
@@ -681,7 +682,7 @@ namespace Sleeper
 
 						// A later Awake record in the journal means rows exist that this list has
 						// not loaded yet.
-						if (mostRecentPowerEvent.MachinePowerState == MachinePowerState.Awake && mostRecentPowerEvent.TimeStamp > precedentEventAwake.TimeStamp)
+						if (mostRecentPowerEvent.GetState() == MachinePowerState.Awake && mostRecentPowerEvent.GetTime() > precedentEventAwake.GetTime())
 						{
 							// State changes exist in the journal after the current sleep event set
 							currentSelectionAwake = false;
@@ -704,7 +705,7 @@ namespace Sleeper
 				var displayEntry = this._entries[indexReverse];
 
 				// Scroll past events on any less pivot-stamp iteration
-				if (displayEntry.StartRecord.TimeStamp.Date >= timestamp.Date || indexReverse == 0)
+				if (displayEntry.StartRecord.GetTime().Date >= timestamp.Date || indexReverse == 0)
 				{
 					// Select row
 					CurrentCell = this.Rows[indexReverse].Cells[_startColIndex];
@@ -747,7 +748,7 @@ namespace Sleeper
 		/// <summary>
 		/// Export data to a writer stream
 		/// </summary>
-		internal override void WriteExportRows(StreamWriter writer, int[] cols = null)
+		internal override void ExportRows(StreamWriter writer, int[] cols = null)
 		{
 			// Export columns
 			ExportColumnHeaders(writer, cols);
@@ -761,10 +762,10 @@ namespace Sleeper
 
 				AppendColumnValue(row, _duraColIndex, GetDurationString(entry.SleepDuration), cols);
 				AppendColumnValue(row, _powerColIndex, entry.StateText, cols);
-				AppendColumnValue(row, _startColIndex, DateValidator.ToExportValue(entry.StartRecord.TimeStamp), cols);
+				AppendColumnValue(row, _startColIndex, DateTimeFormatter.FormatDateTime(entry.StartRecord.GetTime()), cols);
 				AppendColumnValue(row, _reasonColIndex, entry.StartLabel, cols);
 				AppendColumnValue(row, _reasonSrcColIndex, GetDurationString(entry.Duration), cols);
-				AppendColumnValue(row, _endColIndex, DateValidator.ToExportValue(entry.EndRecord.TimeStamp), cols);
+				AppendColumnValue(row, _endColIndex, DateTimeFormatter.FormatDateTime(entry.EndRecord.GetTime()), cols);
 				AppendColumnValue(row, _durnextColIndex, entry.EndLabel, cols, false);
 
 				// Write the row

@@ -58,12 +58,13 @@ namespace Sleeper
         /// </summary>
         internal void Attach(bool e = false)
         {
-            PowerScheduler.AddLogHandler(OnPolicyChanged);
+            PowerScheduler.PolicyChanged -= OnPolicyChanged;
+            PowerScheduler.PolicyChanged += OnPolicyChanged;
             FillPolicyList(e);
         }
         internal void Detach()
         {
-            PowerScheduler.RemoveLogHandler(OnPolicyChanged);
+            PowerScheduler.PolicyChanged -= OnPolicyChanged;
         }
         private void OnPolicyChanged(object e, PolicyChangedEventArgs m)
         {
@@ -94,7 +95,7 @@ namespace Sleeper
         }
         internal void ToggleToolTips()
         {
-            toolTip.Active = PowerScheduler.Policy.ShowToolTips;
+            toolTip.Active = PowerScheduler.Policy.EnableTooltips;
         }
         private void LoadPolicyValues(IdleSession e)
         {
@@ -187,7 +188,7 @@ namespace Sleeper
         /// </summary>
         private void MarkPolicyChanged()
         {
-            this.SelectedPolicy.LastModified = DateTime.Now;
+            this.SelectedPolicy.LastChanged = DateTime.Now;
             PowerScheduler.NotifyPolicy(this.SelectedPolicy, PolicyChangedEventArgs.PolicyChangeKind.Modified);
         }
         private void OnModeChanged(object e, EventArgs m)

@@ -37,11 +37,11 @@ namespace Sleeper {
         }
 
         void SavePosition() {
-            PowerScheduler.Policy.WindowPositions.Save(this);
+            PowerScheduler.Policy.SleepSchedulesWindowGeometry.ApplyTo(this);
         }
 
         void SavePosition(bool e) {
-            PowerScheduler.Policy.WindowPositions.Save(this, e);
+            PowerScheduler.Policy.SleepSchedulesWindowGeometry.CaptureFrom(this, e);
         }
 
         internal void ApplyLayout(bool e) {
@@ -59,14 +59,14 @@ namespace Sleeper {
             SetupAllItems();
 
 			schedulesGrid.BuildColumns();
-			schedulesGrid.add_ScheduleSelected(OnScheduleSelected);
+			schedulesGrid.ScheduleSelected += OnScheduleSelected;
 			schedulesGrid.LoadRows();
 
-            scheduleEditor.add_ScheduleChanged(OnScheduleChanged);
-            policyPanel.PolicySelected(OnPolicySelected);
-            PowerScheduler.AddLogHandler(OnPolicyChanged);
+            scheduleEditor.ScheduleChanged += OnScheduleChanged;
+            policyPanel.PolicySelected += OnPolicySelected;
+            PowerScheduler.PolicyChanged += OnPolicyChanged;
 
-            showHelpCheckBox.Checked = PowerScheduler.Policy.ShowHelp;
+            showHelpCheckBox.Checked = PowerScheduler.Policy.ShowHelpSleepSettings;
             SetHelpVisible(showHelpCheckBox.Checked);
             RefreshState();
 
@@ -80,12 +80,12 @@ namespace Sleeper {
         void SetupAllItems() {
             AllItemsCheckBox allItems = allItemsCheckBox;
 
-            allItems.RowCount = GetRowCount;
-            allItems.CheckedCount = GetEnabledCount;
-			allItems.SetAllChecked = schedulesGrid.SetAllEnabled;
-			allItems.ItemNoun = StringTable.SchedulesNoun();
+            allItems.GetNumberOfItems = GetRowCount;
+            allItems.GetNumberOfSelectedItems = GetEnabledCount;
+			allItems.SetSelectedItems = schedulesGrid.SetAllEnabled;
+			allItems.NoneSelectedStateLabel = StringTable.SchedulesNoun();
 
-            allItems.UpdateState(false);
+            allItems.SetCheckState(false);
         }
 
         void OnPolicyChanged(object e, PolicyChangedEventArgs x) {
@@ -96,7 +96,7 @@ namespace Sleeper {
         }
 
         internal void RefreshState() {
-            toolTip.Active = schedulesGrid.ShowCellToolTips = PowerScheduler.Policy.ShowToolTips;
+            toolTip.Active = schedulesGrid.ShowCellToolTips = PowerScheduler.Policy.EnableTooltips;
             viewManager.RefreshView();
             scheduleEditor.ApplyActiveState();
             policyPanel.ToggleToolTips();
@@ -105,10 +105,11 @@ namespace Sleeper {
         void SleepSchedulesForm_FormClosed(object e, FormClosedEventArgs x) {
 			// Handlers attached in Load are detached here so the shared scheduler and panels stop
 			// calling back into a closed form.
-			schedulesGrid.remove_ScheduleSelected(OnScheduleSelected);
-            scheduleEditor.remove_ScheduleChanged(OnScheduleChanged);
-			policyPanel.PolicySelected2(OnPolicySelected);
-			PowerScheduler.RemoveLogHandler(OnPolicyChanged);
+			schedulesGrid.ScheduleSelected -= OnScheduleSelected;
+            scheduleEditor.ScheduleChanged -= OnScheduleChanged;
+			policyPanel.PolicySelected -= OnPolicySelected;
+			PowerScheduler.PolicyChanged -= OnPolicyChanged;
+            policyPanel.Detach();
             ApplyLayout(false);
 			// Clearing the static instance lets a new window be created next time.
 			Instance = null;
@@ -136,9 +137,9 @@ namespace Sleeper {
         }
 
         void OnScheduleSelected(object e, ScheduleEventArgs x) {
-            allItemsCheckBox.UpdateState(false);
-            scheduleEditor.LoadRecord(x.Schedule());
-            policyPanel.ShowPolicy(x.Schedule().Policy);
+            allItemsCheckBox.SetCheckState(false);
+            scheduleEditor.LoadRecord(x.Schedule);
+            policyPanel.ShowPolicy(x.Schedule.SleepPlan);
 		}
 
         internal void RefreshSelection() {
@@ -163,32 +164,32 @@ namespace Sleeper {
             if (p != null) {
                 // Compares by reference; only a different policy object deactivates the schedule
                 // and commits the new policy.
-                if ((object)p.Policy != (object)x.Policy()) {// if it changed
-                    p.Activate(false);
-                    p.Policy = x.Policy();
-                    p.Commit();
+                if ((object)p.SleepPlan != (object)x.Policy) {// if it changed
+                    p.IsWorkingTime = false;
+                    p.SleepPlan = x.Policy;
+                    p.UpdateWorkingTime();
                 }
                 // The modified time is stamped even when the same policy is picked again.
-                p.Modified = DateTime.Now;
+                p.LastChanged = DateTime.Now;
                 schedulesGrid.RefreshCurrentRow();
                 schedulesGrid.UpdateDisplay();
-                MainForm.Instance.RefreshList();// update the main list
+                MainForm.Instance.RefreshSchedules();// update the main list
             }
         }
 
         void OnScheduleChanged(object e, ScheduleChangedEventArgs x) {
             // Assumes a schedule is selected; a null selection here throws.
             SleepSchedule p = schedulesGrid.SelectedSchedule();
-            p.StartEnabled = x.StartEnabled();
-            p.Selection = x.Selection();
-            p.Start = x.Start();
-            p.End = x.End();
-            p.Advanced = x.Advanced();
-            p.Modified = DateTime.Now;
-            p.Commit();
+            p.Enabled = x.Enabled;
+            p.Frequency = x.Schedule;
+            p.StartTime = x.Start;
+            p.EndTime = x.End;
+            p.WakeAtEnd = x.WakeAtEnd;
+            p.LastChanged = DateTime.Now;
+            p.UpdateWorkingTime();
             schedulesGrid.RefreshSchedule(p);
             schedulesGrid.UpdateDisplay();
-            allItemsCheckBox.UpdateState(false);
+            allItemsCheckBox.SetCheckState(false);
             MainForm.Instance.RefreshSchedules();
         }
 
@@ -210,8 +211,8 @@ namespace Sleeper {
                 // At least one wake schedule must remain, so with fewer than two the user is told
                 // and nothing is removed.
                 if (PowerScheduler.WakeSchedules.Count < 2)
-                    MessageDialogs.Show(this, StringTable.LastScheduleMessage(), StringTable.GetString10(), false);
-                else if (MessageDialogs.Show(this, StringTable.DeleteConfirmMessage())) {
+                    MessageDialogs.ShowMessage(this, StringTable.LastScheduleMessage(), StringTable.GetString10(), false);
+                else if (MessageDialogs.AskYesNo(this, StringTable.DeleteConfirmMessage())) {
 					PowerScheduler.RemoveWakeSchedule(p);
                     schedulesGrid.LoadRows();
                 }
@@ -243,7 +244,7 @@ namespace Sleeper {
         }
 
         void showHelpCheckBox_CheckedChanged(object e, EventArgs x) {
-            PowerScheduler.Policy.ShowHelp = showHelpCheckBox.Checked;
+            PowerScheduler.Policy.ShowHelpSleepSettings = showHelpCheckBox.Checked;
             SetHelpVisible(showHelpCheckBox.Checked);
         }
 
@@ -284,7 +285,7 @@ namespace Sleeper {
             }
 
             // fix cramped layouts:
-            if (showHelpCheckBox.Checked && !MessageDialogs.FitsInside(this, helpPanel))
+            if (showHelpCheckBox.Checked && !MessageDialogs.IsFullyVisible(this, helpPanel))
                 schedulesPanel.Height = schedulesPanel.MinimumSize.Height;
         }
 
@@ -577,7 +578,7 @@ namespace Sleeper {
         }
 
         int GetEnabledCount() {
-            return schedulesGrid.EnabledCount();
+            return schedulesGrid.EnabledCount;
         }
     }
 }

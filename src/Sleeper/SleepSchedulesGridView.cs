@@ -64,7 +64,7 @@ namespace Sleeper
             Columns[stopTimeColumn].MinimumWidth = 60;
             // The extra option column only exists when PowerScheduler.CanRun() is true; refreshRow
             // checks the same condition before writing to it.
-            if (PowerScheduler.CanRun())
+            if (PowerScheduler.CanRun)
             {
                 extraOptionColumn = AddCheckBoxColumnWithToolTip(StringTable.eru(), 60, StringTable.erv() + Environment.NewLine + StringTable.gdd() + Environment.NewLine + StringTable.gde(), true);
             }
@@ -141,7 +141,7 @@ namespace Sleeper
             {
             var dataGridViewRow = (DataGridViewRow)o;
             var sleepSchedule = dataGridViewRow.Tag as SleepSchedule;
-            if (sleepSchedule != null && sleepSchedule.bcb)
+            if (sleepSchedule != null && sleepSchedule.Enabled)
             {
                 r++;
             }
@@ -191,7 +191,7 @@ namespace Sleeper
             foreach (DataGridViewRow row in Rows)
             {
                 var sleepSchedule = row.Tag as SleepSchedule;
-                if (sleepSchedule != null && sleepSchedule.bmu == uniqueIdOfSleepScheduleSelectedInJobsDB)
+                if (sleepSchedule != null && sleepSchedule.Id == uniqueIdOfSleepScheduleSelectedInJobsDB)
                 {
                     CurrentCell = row.Cells[0];
                     return true;
@@ -221,25 +221,25 @@ namespace Sleeper
             {
                 // Guard stays raised across all cell writes so none of them is taken as a user
                 // edit.
-                setterGuard.cnx(true);
-                SetCellBoolValue(rowIndex, enabledColumn, sleepSchedule.bcb);
-                SetCellText(rowIndex, scheduleColumn, sleepSchedule.bcc.bnh());
-                SetCellText(rowIndex, patternColumn, sleepSchedule.bbx.rs());
+                setterGuard.SetBusy(true);
+                SetCellBoolValue(rowIndex, enabledColumn, sleepSchedule.Enabled);
+                SetCellText(rowIndex, scheduleColumn, sleepSchedule.SleepPlan.GetName());
+                SetCellText(rowIndex, patternColumn, sleepSchedule.Frequency.GetKey());
                 DateTime date = DateTime.Now.Date;
-                TimeSpan startTime = sleepSchedule.bby;
-                TimeSpan stopTime = sleepSchedule.bbz;
+                TimeSpan startTime = sleepSchedule.StartTime;
+                TimeSpan stopTime = sleepSchedule.EndTime;
                 // The times are put on today's date only so they can be formatted as a DateTime;
                 // the date part is not shown. For example, 22:30:00 becomes 22:30 today.
                 DateTime startTimeOnToday = new DateTime(date.Year, date.Month, date.Day, startTime.Hours, startTime.Minutes, startTime.Seconds);
                 SetCellText(rowIndex, startTimeColumn, startTimeOnToday.ToString(StringTable.GetString337()));
                 DateTime stopTimeOnToday = new DateTime(date.Year, date.Month, date.Day, stopTime.Hours, stopTime.Minutes, stopTime.Seconds);
                 SetCellText(rowIndex, stopTimeColumn, stopTimeOnToday.ToString(StringTable.GetString337()));
-                if (PowerScheduler.CanRun())
+                if (PowerScheduler.CanRun)
                 {
-                    SetCellBoolValue(rowIndex, extraOptionColumn, sleepSchedule.bca);
+                    SetCellBoolValue(rowIndex, extraOptionColumn, sleepSchedule.WakeAtEnd);
                 }
-                SetCellText(rowIndex, notesColumn, sleepSchedule.bbx.rq());
-                setterGuard.cnx(false);
+                SetCellText(rowIndex, notesColumn, sleepSchedule.Frequency.Describe());
+                setterGuard.SetBusy(false);
             }
         }
         protected override void OnCurrentCellChanged(EventArgs e)
@@ -262,7 +262,7 @@ namespace Sleeper
         {
             // Writes made by refreshRow or SetAllEnabled are ignored here, so they never mark the
             // schedule as changed.
-            if (!setterGuard.cnx())
+            if (!setterGuard.IsBusy())
             {
                 if (!rowIndexIsValid(e.RowIndex))
                 {
@@ -280,15 +280,15 @@ namespace Sleeper
                             bool boolValue = IsCellChecked(CurrentRow, e.ColumnIndex);
                             if (e.ColumnIndex == enabledColumn)
                             {
-                                sleepSchedule.bcb = boolValue;
+                                sleepSchedule.Enabled = boolValue;
                                 // Each user toggle stamps bmv with the current time.
-                                sleepSchedule.bmv = DateTime.Now;
+                                sleepSchedule.LastChanged = DateTime.Now;
                                 UpdateDisplay();
                             }
                             else if (e.ColumnIndex == extraOptionColumn)
                             {
-                                sleepSchedule.bca = boolValue;
-                                sleepSchedule.bmv = DateTime.Now;
+                                sleepSchedule.WakeAtEnd = boolValue;
+                                sleepSchedule.LastChanged = DateTime.Now;
                             }
                             triggerEditSleepScheduleDialog(sleepSchedule);
                         }
@@ -302,18 +302,18 @@ namespace Sleeper
             {
                 // One guard spans the whole loop, so each row is stamped here directly instead of
                 // through OnCellValueChanged.
-                setterGuard.cnx(true);
+                setterGuard.SetBusy(true);
                 foreach (DataGridViewRow row in Rows)
                 {
                     var sleepSchedule = row.Tag as SleepSchedule;
                     if (sleepSchedule != null)
                     {
-                        sleepSchedule.bcb = checkAll;
-                        sleepSchedule.bmv = DateTime.Now;
-                        SetCellBoolValue(row.Index, enabledColumn, sleepSchedule.bcb);
+                        sleepSchedule.Enabled = checkAll;
+                        sleepSchedule.LastChanged = DateTime.Now;
+                        SetCellBoolValue(row.Index, enabledColumn, sleepSchedule.Enabled);
                     }
                 }
-                setterGuard.cnx(false);
+                setterGuard.SetBusy(false);
                 triggerEditSleepScheduleDialog(SelectedSchedule());
                 UpdateDisplay();
             }
@@ -330,8 +330,8 @@ namespace Sleeper
                 DataGridViewCell cell = row.Cells[scheduleColumn];
                 // Every row is assumed to carry a SleepSchedule tag here, unlike in the other
                 // loops, which check for null.
-                bool hasSleeperRunningAsCommands = sleepSchedule.bcg();
-                cell.Value = (hasSleeperRunningAsCommands ? StringTable.gdh() : StringTable.GetString10()) + sleepSchedule.bcc.bnh();
+                bool hasSleeperRunningAsCommands = sleepSchedule.IsWorkingTime;
+                cell.Value = (hasSleeperRunningAsCommands ? StringTable.gdh() : StringTable.GetString10()) + sleepSchedule.SleepPlan.GetName();
                 cell.Style.ForeColor = (hasSleeperRunningAsCommands) ? Color.Red : base.DefaultCellStyle.ForeColor;
                 cell.Style.SelectionForeColor = (hasSleeperRunningAsCommands) ? Color.Yellow : base.DefaultCellStyle.SelectionForeColor;
             }

@@ -30,9 +30,9 @@ namespace Sleeper
         }
         private void onTimerTick(object sender, EventArgs e)
         {
-            // Activity is only checked when policy flag cjq is set and a session is attached. It
+            // Activity is only checked when CancelSleepCountdownIfBusy is set and a session is attached. It
             // cancels the power-down before the countdown can finish.
-            if (PowerScheduler.Policy.cjq && session != null && (session.bni(PowerScheduler.GetPowerContext()) || PowerScheduler.UpdateActiveTasks()))
+            if (PowerScheduler.Policy.CancelSleepCountdownIfBusy && session != null && (session.IsBusy(PowerScheduler.GetPowerContext()) || PowerScheduler.UpdateActiveTasks()))
             {
                 timerDialogCountdown.Stop();
                 this.DialogResult = DialogResult.Cancel;
@@ -67,14 +67,14 @@ namespace Sleeper
             }
             labelMessage.Text = string.Format(StringTable.ffo(), actionName);
             showSecondsLeft(countdownSeconds);
-            if (PowerScheduler.IsWakeReasonRecent() && PowerScheduler.LastWakeReason() == StringTable.eai())
+            if (PowerScheduler.IsWakeReasonRecent() && PowerScheduler.LastWakeReason == StringTable.eai())
             {
                 this.Text = this.Text + StringTable.ffp();
             }
         }
         private void logResult(string actionResult)
         {
-            PowerScheduler.LogMessage(string.Format(StringTable.ffq(), session != null ? StringTable.ffr() + session.bnh() + StringTable.dxi() : StringTable.GetString10(), this.pendingPowerState, actionResult));
+            PowerScheduler.LogMessage(string.Format(StringTable.ffq(), session != null ? StringTable.ffr() + session.GetName() + StringTable.dxi() : StringTable.GetString10(), this.pendingPowerState, actionResult));
         }
         protected override void Dispose(bool disposing)
         {

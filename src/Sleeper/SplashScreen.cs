@@ -241,7 +241,7 @@ namespace Sleeper
                 // converts to seconds, rounded down plus one. For example, 0.5 / 0.0025 = 200
                 // ticks, 10 s, shown as 11.
                 int timeLeft = 1 + (int) (50d * ((1.0d - percentageAsDouble)/progressStep))/1_000; 
-                this.labelEstimatedTime.Text = CsvFormatter.cpl(StringTable.ffx(), timeLeft) +StringTable.ffy();
+                this.labelEstimatedTime.Text = CsvFormatter.FormatCount(StringTable.ffx(), timeLeft) +StringTable.ffy();
             }
         }
         private void onDoubleClick(object e, EventArgs a)
@@ -274,7 +274,7 @@ namespace Sleeper
             foreach (string bc in progressData.Split(SeparatorChar))
             {
                 string left, right;
-                if (SettingsParser.cpy(bc, out left, out right))
+                if (SettingsParser.TryParseKeyValue(bc, out left, out right))
                 {
                     if (left == StringTable.ffz())
                     {

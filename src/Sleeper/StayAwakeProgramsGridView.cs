@@ -103,7 +103,7 @@ namespace Sleeper
         /// </summary>
         internal void SuspendRefresh()
         {
-            this.isDisableUIEvents.Set(true);
+            this.isDisableUIEvents.SetBusy(true);
             this.pollTimer.Stop();
         }
 
@@ -223,7 +223,7 @@ namespace Sleeper
             {
                 // Suppresses OnCellValueChanged so each checkbox write does not call SetIsActive
                 // again and report the selection once per row.
-                this.ignoreEvents.Set(true);
+                this.ignoreEvents.SetBusy(true);
                 foreach (DataGridViewRow row in this.Rows)
                 {
                     var stayAwakeProg = this.GetTagAt(row.Index);
@@ -233,7 +233,7 @@ namespace Sleeper
                         this.SetCellBoolValue(row.Index, this.colActive, stayAwakeProg.GetIsActive());
                     }
                 }
-                this.ignoreEvents.Set(false);
+                this.ignoreEvents.SetBusy(false);
 
                 // Reported once after all rows change instead of once per row.
                 this.ShowSelectedSleepPolicy(this.GetCurrentItem());
@@ -248,10 +248,10 @@ namespace Sleeper
             DataGridViewRow row = GetRow(stayProg);
             if (row != null)
             {
-                this.ignoreEvents.Set(true);
+                this.ignoreEvents.SetBusy(true);
                 this.UpdateRow(row.Index);
                 this.InvalidateRow(row.Index);
-                this.ignoreEvents.Set(false);
+                this.ignoreEvents.SetBusy(false);
             }
         }
 
@@ -283,16 +283,15 @@ namespace Sleeper
             var stayAwakeProg = GetTagAt(rowIndex);
             if (stayAwakeProg != null)
             {
-                this.ignoreEvents.Set(true);
+                this.ignoreEvents.SetBusy(true);
                 this.SetCellBoolValue(rowIndex, this.colActive, stayAwakeProg.GetIsActive());
                 this.UpdateProgramCell(rowIndex);
-                this.SetCellText(rowIndex, this.colExecutable, stayAwakeProg.GetExecutable());
                 this.SetItem(rowIndex, this.colExecutableAccess, string.Format(StringTable.ColVal_CPUPercent(), stayAwakeProg.GetExecutableAccess()));
                 this.SetItem(rowIndex, this.colNetwork, TimeFormatter.FormatRate(stayAwakeProg.GetNetworkRate()));
                 this.SetCellBoolValue(rowIndex, this.colCaptions, stayAwakeProg.IsEnabled());
                 this.SetCellText(rowIndex, this.colCalcMethod, StayAwakeProgramsGridView.GetCalcMethodText(stayAwakeProg.CalculationMethod));
                 this.SetItem(rowIndex, this.colIsInGroup, DateTimeFormatter.FormatDurationPattern(stayAwakeProg.GetDuration(), false));
-                this.ignoreEvents.Set(false);
+                this.ignoreEvents.SetBusy(false);
 
                 // Called after the guard is released because both helpers set and clear the same
                 // guard themselves.
@@ -345,7 +344,7 @@ namespace Sleeper
             var stayAwakeProg = GetTagAt(rowIndex);
             if (stayAwakeProg != null)
             {
-                this.ignoreEvents.Set(true);
+                this.ignoreEvents.SetBusy(true);
                 string str;
                 var stayAwakeIsApplied = stayAwakeProg.GetIsApplying(out str);
                 this.SetCellText(rowIndex, this.colApplying, stayAwakeIsApplied ? StringTable.ColVal_Applying() : string.Empty);
@@ -384,7 +383,7 @@ namespace Sleeper
                     this.SetCellText(rowIndex, this.colCPUThresholdPercent, string.Empty);
                     this.SetCellText(rowIndex, this.colDiskRate, string.Empty);
                 }
-                this.ignoreEvents.Set(false);
+                this.ignoreEvents.SetBusy(false);
             }
         }
 
@@ -467,7 +466,7 @@ namespace Sleeper
         /// </summary>
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
-            if (!this.ignoreEvents.IsSet())
+            if (!this.ignoreEvents.IsBusy())
             {
                 if (!IsValidRowIndex(e.RowIndex))
                     return;
@@ -512,9 +511,9 @@ namespace Sleeper
             var stayAwakeProg = this.GetTagAt(rowIndex);
             this.SetCheckBoxCellState(rowIndex, colCaptions, stayAwakeProg != null ? stayAwakeProg.CanEnable() : false);
 
-            this.ignoreEvents.Set(true);
+            this.ignoreEvents.SetBusy(true);
             SetCellBoolValue(rowIndex, colCaptions, stayAwakeProg.IsEnabled());
-            this.ignoreEvents.Set(false);
+            this.ignoreEvents.SetBusy(false);
         }
 
         private PolicyNames GetTagAt(int rowIndex) => this.Rows[rowIndex].Tag as PolicyNames;
@@ -565,7 +564,7 @@ namespace Sleeper
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
-            if (!this.isDisableUIEvents.IsSet())
+            if (!this.isDisableUIEvents.IsBusy())
             {
                 for (var rowindex = 0; rowindex < RowCount; rowindex++)
                 {

@@ -41,9 +41,9 @@ namespace Sleeper
             this.Text = StringTable.ProgramName() + this.Text;
         }
 
-        private void RegisterWindowPlacement() => PowerScheduler.Policy.SystemInfoCaptureWindowGeometry.Register(this);
+        private void RegisterWindowPlacement() => PowerScheduler.Policy.SystemInfoCaptureWindowGeometry.ApplyTo(this);
 
-        private void RegisterWindowPlacement(bool isEnabled) => PowerScheduler.Policy.SystemInfoCaptureWindowGeometry.Register(this, isEnabled);
+        private void RegisterWindowPlacement(bool isEnabled) => PowerScheduler.Policy.SystemInfoCaptureWindowGeometry.CaptureFrom(this, isEnabled);
         internal void SetWindowPlacementEnabled(bool isEnabled)
         {
             RegisterWindowPlacement(isEnabled);
@@ -53,11 +53,11 @@ namespace Sleeper
         private void SystemTrayForm_Load(object sender, EventArgs e)
         {
             RegisterWindowPlacement();
-            MainForm.RegisterOwnedForm(this);
+            MainForm.PositionChild(this);
 
-            AddressParser.SetText(this.richTextBox4console, StringTable.SystemState_Label());
-            this.sleepPolUi.PolicySelected(new EventHandler<PolicySelectedEventArgs>(this.OnPolicySelected));
-            PowerScheduler.AddLogHandler(new EventHandler<PolicyChangedEventArgs>(this.OnPolicyChanged));
+            AddressParser.SetRichText(this.richTextBox4console, StringTable.SystemState_Label());
+            this.sleepPolUi.PolicySelected += new EventHandler<PolicySelectedEventArgs>(this.OnPolicySelected);
+            PowerScheduler.PolicyChanged += new EventHandler<PolicyChangedEventArgs>(this.OnPolicyChanged);
             this.sleepPolUi.Attach(true);
 
             this.perfGraphControl1.InitializeCapture();
@@ -84,7 +84,7 @@ namespace Sleeper
 
         private void OnPolicyChanged(object sender, PolicyChangedEventArgs e)
         {
-            if (e.Policy == this.sleepPolUi.SelectedPolicy() && e.Kind == PolicyChangeKind.QuickEdit)
+            if (e.Policy == this.sleepPolUi.SelectedPolicy && e.Kind == PolicyChangedEventArgs.PolicyChangeKind.Modified)
             {
                 this.FilesNotify(e.Policy.Timeouts);
             }
@@ -92,9 +92,9 @@ namespace Sleeper
 
         private void FilesNotify(PolicyTimeouts timeouts)
         {
-            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_WinsleepStayAwake(), timeouts.OwnStayAwake);
-            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_OtherAppStayAwake(), timeouts.OtherStayAwake);
-            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_AdminAppStayAwake(), timeouts.AdminStayAwake);
+            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_WinsleepStayAwake(), timeouts.TurnOffMonitorAfter);
+            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_OtherAppStayAwake(), timeouts.LockWorkstationAfter);
+            this.perfGraphControl1.SetSeriesValue(StringTable._RIDX_ChartTag_AdminAppStayAwake(), timeouts.ReducedBrightness);
             this.perfGraphControl1.RedrawChart();
         }
 
@@ -166,7 +166,7 @@ namespace Sleeper
         internal void ApplyDisplayOptions()
         {
             this.toolTip.Active = PowerScheduler.Policy.ShowHelpStayAwakePrograms;
-            this.viewManager.ApplySettings();
+            this.viewManager.RefreshView();
             this.sleepPolUi.ToggleToolTips();
             this.perfGraphControl1.RefreshOptions();
         }
@@ -176,8 +176,8 @@ namespace Sleeper
             // Removal works with a new delegate instance because delegates to the same method and
             // target compare equal.
             this.CurrentPowerRequestStatus.RemoveStatusChangedHandler(new EventHandler<EventArgs>(this.AppRqStatus_EvSleepStatus));
-            this.sleepPolUi.PolicySelected2(new EventHandler<PolicySelectedEventArgs>(this.OnPolicySelected));
-            PowerScheduler.RemoveLogHandler(new EventHandler<PolicyChangedEventArgs>(this.OnPolicyChanged));
+            this.sleepPolUi.PolicySelected -= new EventHandler<PolicySelectedEventArgs>(this.OnPolicySelected);
+            PowerScheduler.PolicyChanged -= new EventHandler<PolicyChangedEventArgs>(this.OnPolicyChanged);
             this.sleepPolUi.Detach();
             this.perfGraphControl1.DetachCapture();
             this.SetWindowPlacementEnabled(false);
@@ -208,7 +208,7 @@ namespace Sleeper
             if (this.CurrentPowerRequestStatus.IsEnabled())
             {
                 DateTime since = this.CurrentPowerRequestStatus.GetEnabledSince();
-                if (DateValidator.IsValid(since))
+                if (DateTimeFormatter.IsValid(since))
                 {
                     text = StringTable.ActiveDurationText() + DateTimeFormatter.FormatDuration(DateTime.Now - since, false);
                 }

@@ -138,7 +138,7 @@ namespace Sleeper
             if (item != null)
             {
                 // Prevent updates of the settings during the initial population of these controls.
-                _externalAction = item.Settings;
+                _externalAction = item.Task;
                 // Set before any control is written. Assigning Checked or Text raises
                 // CheckedChanged or TextChanged, and without this flag every handler would write
                 // the value straight back into the settings and fire a notification for each
@@ -150,10 +150,10 @@ namespace Sleeper
                 ToggleControlState(true);
 
                 // Populate the settings into the controls.
-                _externalTaskCheckBox.Checked = _externalAction.EnableChecking;
-                _externalTaskAppTextBox.Text = _externalAction.ApplicationFile;
-                _externalTaskTextBox.Text = _externalAction.Application;
-                _forgetApplicationCheckBox.Checked = _externalAction.ForgetAfterClosing;
+                _externalTaskCheckBox.Checked = _externalAction.Enabled;
+                _externalTaskAppTextBox.Text = _externalAction.Target;
+                _externalTaskTextBox.Text = _externalAction.Arguments;
+                _forgetApplicationCheckBox.Checked = _externalAction.StartMinimized;
 
                 // This relies on _externalAction having just been set from item.Settings.
                 // RefreshSummary has no null guard of its own.
@@ -184,7 +184,7 @@ namespace Sleeper
         {
             // This reads the shared tooltip option each time it is called. Callers must call it
             // again after the option changes.
-            _tooltip.Active = PowerScheduler.ToolTipOptions.TooltipsOn;
+            _tooltip.Active = PowerScheduler.Policy.EnableTooltips;
         }
 
         ///<summary>
@@ -205,7 +205,7 @@ namespace Sleeper
         /// <summary>
         /// Updates text label containing the match summary.
         /// </summary>
-        internal void RefreshSummary() { _externalTaskMatchDisclosure.Text = _externalAction.GetMatchSynopsis(); }
+        internal void RefreshSummary() { _externalTaskMatchDisclosure.Text = _externalAction.GetLastRunText(); }
 
         /// <summary>
         /// Adds a listener for updates of this panel's settings.
@@ -247,7 +247,7 @@ namespace Sleeper
             // applies in the other change handlers.
             if (_isLoading || _externalAction == null) return;
 
-            _externalAction.EnableChecking = _externalTaskCheckBox.Checked;
+            _externalAction.Enabled = _externalTaskCheckBox.Checked;
             FireNotifySubscriptionUpdated();
         }
 
@@ -261,7 +261,7 @@ namespace Sleeper
             if (_isLoading || _externalAction == null) return;
 
             // The TaskID textbox maps to Application, not ApplicationFile.
-            _externalAction.Application = _externalTaskTextBox.Text;
+            _externalAction.Arguments = _externalTaskTextBox.Text;
             FireNotifySubscriptionUpdated();
         }
 
@@ -276,7 +276,7 @@ namespace Sleeper
 
             // Each keystroke updates ApplicationFile and fires a notification. The path is not
             // validated here.
-            _externalAction.ApplicationFile = _externalTaskAppTextBox.Text;
+            _externalAction.Target = _externalTaskAppTextBox.Text;
             FireNotifySubscriptionUpdated();
         }
 
@@ -291,9 +291,9 @@ namespace Sleeper
             // be present.
             if (_externalAction == null) return;
 
-            if (!_externalAction.CheckFileSelection())
+            if (!_externalAction.Run())
             {
-                MessageDialogs.CreateDialog(this, StringTable.GetInvalidCodeParameterHeader(),
+                MessageDialogs.ShowMessage(this, StringTable.GetInvalidCodeParameterHeader(),
                     StringTable.GetString10(), false);
             }
 
@@ -311,7 +311,7 @@ namespace Sleeper
         {
             if (_isLoading || _externalAction == null) return;
 
-            _externalAction.ForgetAfterClosing = _forgetApplicationCheckBox.Checked;
+            _externalAction.StartMinimized = _forgetApplicationCheckBox.Checked;
             FireNotifySubscriptionUpdated();
         }
 
@@ -365,13 +365,13 @@ namespace Sleeper
         {
             // The confirmation dialog is shown only when an item is loaded. Cancelling it leaves
             // the settings untouched.
-            if (_action == null || !MessageDialogs.CreateDialog(this,
+            if (_action == null || !MessageDialogs.AskYesNo(this,
                 StringTable.GetRemoveExternalTaskBody())) return;
 
             // Both the item and the panel's own reference get the same new TaskSettings. LoadItem
             // reads item.Settings, so reloading shows the defaults, and _isLoading suppresses the
             // per-control events during that reload.
-            _action.Settings = _externalAction = new TaskSettings();
+            _action.Task = _externalAction = new TaskSettings();
             LoadItem(_action);
 
             // This is the single notification for the removal, since the reload above fires none.

@@ -434,12 +434,12 @@ namespace Sleeper
         /// <summary>
         /// An event is in range when its day lies within the range days, both ends included.
         /// </summary>
-        private bool IsInRange(TimedPowerEvent powerEvent) { return ((powerEvent.GetTime().Date >= this.RangeStartDate()) && (powerEvent.GetTime().Date <= this.RangeEndDate())); }
+        private bool IsInRange(PowerRecord powerEvent) { return ((powerEvent.GetTime().Date >= this.RangeStartDate()) && (powerEvent.GetTime().Date <= this.RangeEndDate())); }
         /// <summary>
         /// A window is in range when it overlaps the range days at all. Parts outside the range are
         /// dropped later by AddBar.
         /// </summary>
-        private bool IsInRange(PolicyWindow window) { return ((window.End.Date >= this.RangeStartDate()) && (window.Start.Date <= this.RangeEndDate())); }
+        private bool IsInRange(ActivityInterval window) { return ((window.End.Date >= this.RangeStartDate()) && (window.Start.Date <= this.RangeEndDate())); }
 
         private void UpdateDateLimits()
         {
@@ -481,7 +481,7 @@ namespace Sleeper
             {
                 this.UpdateDateLimits();
                 this.SuspendLayout();
-                MessageDialogs.SuspendDrawing(this.graph);
+                ControlRedraw.SuspendRedraw(this.graph);
                 this.UpdateDateRange();
 
                 // Bars are clipped at 23:59:59 of the last range day, or at now if that is
@@ -526,7 +526,7 @@ namespace Sleeper
                         if (record.GetTime() <= graphEndTime)
                         {
                             stateStart = record.GetTime();
-                            stateType = ToBarType(record.GetPowerState());
+                            stateType = ToBarType(record.GetState());
                         }
                     }
 
@@ -546,7 +546,7 @@ namespace Sleeper
                 if (this.IsSeriesShown(StringTable.CombinedPoliciesSeriesName()))
                 {
                     // -- gather the combined policy events ("graph combined policies")
-                    foreach (PolicyRecord record in PolicyStore.CombinedRecords)
+                    foreach (PolicyRecord record in PowerHistory.Records)
                     {
                         if (this.IsInRange(record))
                         {
@@ -569,7 +569,7 @@ namespace Sleeper
                         var policyKeyName = this.SeriesNameFor(policyName);
                         if (this.IsSeriesShown(policyKeyName))
                         {
-                            foreach (PolicyWindow window in PowerScheduler.ActivityIntervals[policyName])
+                            foreach (ActivityInterval window in PowerScheduler.ActivityIntervals[policyName])
                             {
                                 if (this.IsInRange(window))
                                 {
@@ -583,7 +583,7 @@ namespace Sleeper
                 if (this.IsSeriesShown(StringTable.StayAwakeSeriesName()))
                 {
                     // -- gather the StayAwake events ("graph stay awake")
-                    foreach (PolicyRecord record in PolicyStore.StayAwakeRecords)
+                    foreach (PolicyRecord record in PowerHistory.StayAwakeRecords)
                     {
                         if (this.IsInRange(record))
                         {
@@ -599,7 +599,7 @@ namespace Sleeper
                 this.AddLegendItems();
                 
                 this.UpdateBackColor();
-                MessageDialogs.ResumeDrawing(this.graph);
+                ControlRedraw.ResumeRedraw(this.graph);
                 this.ResumeLayout(true);
                 this.Update();
             }
@@ -612,7 +612,7 @@ namespace Sleeper
         /// </summary>
         private BarType GetBarType(PolicyRecord record)
         {
-            var hasProgram = (record.Policies.Find(policyName => PolicyNames.IsProgram(policyName)) != null);
+            var hasProgram = (record.Policies.Find(policyName => PolicyNames.IsProgramName(policyName)) != null);
             var hasStayAwake = (record.Policies.Find(policyName => PowerScheduler.IsProcessRunning(policyName)) != null);
             var nonProgramCount = record.Policies.FindAll(this.IsCountedPolicy).Count;
 
@@ -832,7 +832,7 @@ namespace Sleeper
 
         private void Graph_DoubleClick(object sender, EventArgs e)
         {
-            Point cursorPosition = Cursor.Position;
+            Point cursorPosition = System.Windows.Forms.Cursor.Position;
             Point clientPosition = this.graph.PointToClient(cursorPosition);
 
             HitTestResult hit = this.graph.HitTest(clientPosition.X, clientPosition.Y);
@@ -886,7 +886,13 @@ namespace Sleeper
 
             var matches = new List<DataPoint>();
 
-            foreach (var point in this.graph.Series[StringTable.PowerStateSeriesName()].Points)
+            var powerStateSeries = this.graph.Series.FindByName(StringTable.PowerStateSeriesName());
+            if (powerStateSeries == null)
+            {
+                return;
+            }
+
+            foreach (var point in powerStateSeries.Points)
             {
                 PointTag tag = point.Tag as PointTag;
                 // Only sleep, hibernate and unknown bars can blink; awake bars are skipped.
@@ -1017,7 +1023,7 @@ namespace Sleeper
 
         private void ShowLegendCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked())
+            if (!this.settingsGuard.IsBusy())
             {
                 this.ShowLegend = this.showLegendCheckBox.Checked;
                 this.RedrawChart();
@@ -1031,14 +1037,14 @@ namespace Sleeper
 
             // Controls are filled from the stored state under the lock, so their change handlers
             // do not write back or redraw.
-            this.settingsGuard.SetLocked(true);
+            this.settingsGuard.SetBusy(true);
             this.showLegendCheckBox.Checked = this.ShowLegend;
             this.powerStateCheckBox.Checked = this.EnabledSeries.Contains(StringTable.PowerStateSeriesName());
             this.combinedPoliciesCheckBox.Checked = this.EnabledSeries.Contains(StringTable.CombinedPoliciesSeriesName());
             this.stayAwakeCheckBox.Checked = this.EnabledSeries.Contains(StringTable.StayAwakeSeriesName());
             this.programsCheckBox.Checked = this.EnabledSeries.Contains(this.SeriesNameFor(StringTable.ProgramsPolicyName()));
             this.FillPolicyCriteriaList();
-            this.settingsGuard.SetLocked(false);
+            this.settingsGuard.SetBusy(false);
 
             this.UpdateCustomPoliciesButton();
             this.UpdateDefaultViewCheckBox();
@@ -1047,7 +1053,7 @@ namespace Sleeper
         private void FillPolicyCriteriaList()
         {
             var list = this.policyCriteriaList;
-            MessageDialogs.SuspendDrawing(list);
+            ControlRedraw.SuspendRedraw(list);
 
             int selectedIndex = list.SelectedIndex; // -- store as it's cleared when we call Items.Clear()
 
@@ -1070,7 +1076,7 @@ namespace Sleeper
 
             list.Visible = this.policyCriteriaLabel.Visible = (list.Items.Count > 0);
 
-            MessageDialogs.ResumeDrawing(list);
+            ControlRedraw.ResumeRedraw(list);
         }
 
         private void UpdateCustomPoliciesButton()
@@ -1093,11 +1099,11 @@ namespace Sleeper
 
         private void DefaultViewCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked() && defaultViewCheckBox.Checked)
+            if (!this.settingsGuard.IsBusy() && defaultViewCheckBox.Checked)
             {
                 // The lock keeps the checkbox handlers below from each redrawing and changing
                 // EnabledSeries while the default view is applied.
-                this.settingsGuard.SetLocked(true);
+                this.settingsGuard.SetBusy(true);
                 this.ShowLegend = true;
                 this.SetAllPoliciesEnabled(false);
 
@@ -1113,11 +1119,11 @@ namespace Sleeper
                 this.stayAwakeCheckBox.Checked = false;
                 this.programsCheckBox.Checked = false;
 
-                foreach (int index in this.policyCriteriaList.CheckedIndices) { this.policyCriteriaList.SetItemChecked(index, false); }
+                foreach (int index in new System.Collections.ArrayList(this.policyCriteriaList.CheckedIndices)) { this.policyCriteriaList.SetItemChecked(index, false); }
 
                 this.programsCheckBox.Checked = false;
 
-                this.settingsGuard.SetLocked(false);
+                this.settingsGuard.SetBusy(false);
 
                 this.UpdateDefaultViewCheckBox();
 
@@ -1143,7 +1149,7 @@ namespace Sleeper
 
         private void PowerStateCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked())
+            if (!this.settingsGuard.IsBusy())
             {
                 this.SetSeriesEnabled(StringTable.PowerStateSeriesName(), powerStateCheckBox.Checked);
                 this.RedrawChart();
@@ -1154,7 +1160,7 @@ namespace Sleeper
 
         private void CombinedPoliciesCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked())
+            if (!this.settingsGuard.IsBusy())
             {
                 this.SetSeriesEnabled(StringTable.CombinedPoliciesSeriesName(), combinedPoliciesCheckBox.Checked);
                 this.RedrawChart();
@@ -1165,7 +1171,7 @@ namespace Sleeper
 
         private void ProgramsCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked())
+            if (!this.settingsGuard.IsBusy())
             {
                 this.SetSeriesEnabled(this.SeriesNameFor(StringTable.ProgramsPolicyName()), programsCheckBox.Checked);
                 this.RedrawChart();
@@ -1176,7 +1182,7 @@ namespace Sleeper
 
         private void StayAwakeCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            if (!this.settingsGuard.IsLocked())
+            if (!this.settingsGuard.IsBusy())
             {
                 this.SetSeriesEnabled(StringTable.StayAwakeSeriesName(), stayAwakeCheckBox.Checked);
                 this.RedrawChart();
@@ -1189,7 +1195,7 @@ namespace Sleeper
         {
             // ItemCheck is raised before the item's state changes. The guards stop this handler
             // from running when the check is being set by code.
-            if (this.itemCheckGuard.IsLocked() || this.settingsGuard.IsLocked()) { return; } // -- avoid firing again, if we're auto checking/unchecking an item!
+            if (this.itemCheckGuard.IsBusy() || this.settingsGuard.IsBusy()) { return; } // -- avoid firing again, if we're auto checking/unchecking an item!
 
             if (e.Index >= 0)
             {
@@ -1202,9 +1208,9 @@ namespace Sleeper
 
                 // The new state is applied under the guard before the default-view check, so
                 // IsDefaultView counts this item with its new value.
-                this.itemCheckGuard.SetLocked(true);
+                this.itemCheckGuard.SetBusy(true);
                 list.SetItemCheckState(e.Index, e.NewValue);
-                this.itemCheckGuard.SetLocked(false);
+                this.itemCheckGuard.SetBusy(false);
 
                 this.UpdateDefaultViewCheckBox();
                 this.ShowNoChangesNote(true);
@@ -1219,9 +1225,9 @@ namespace Sleeper
 
             // Held locked so setting the checkbox from code does not reset the view through its
             // own handler.
-            this.settingsGuard.SetLocked(true);
+            this.settingsGuard.SetBusy(true);
             this.defaultViewCheckBox.Checked = isDefault;
-            this.settingsGuard.SetLocked(false);
+            this.settingsGuard.SetBusy(false);
         }
 
         /// <returns>user selected default views?</returns>
@@ -1234,13 +1240,13 @@ namespace Sleeper
         {
             // The current lists are handed over before the dialog opens, and read back only on OK,
             // which replaces both list instances.
-            PowerScheduler.Policy.SeriesExcluded(this.CustomPolicies);
-            PowerScheduler.Policy.SeriesVisible(this.EnabledSeries);
+            PowerScheduler.Policy.SeriesExcluded = this.CustomPolicies;
+            PowerScheduler.Policy.SeriesVisible = this.EnabledSeries;
             var dialog = new ManageCustomPoliciesDialog();
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                this.CustomPolicies = PowerScheduler.Policy.SeriesExcluded();
-                this.EnabledSeries = PowerScheduler.Policy.SeriesVisible();
+                this.CustomPolicies = PowerScheduler.Policy.SeriesExcluded;
+                this.EnabledSeries = PowerScheduler.Policy.SeriesVisible;
 
                 this.RedrawChart();
                 this.RefreshSettingsControls();

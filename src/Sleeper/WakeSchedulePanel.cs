@@ -45,7 +45,7 @@ namespace Sleeper
 
     internal void UpdateToolTipState()
     {
-      this.toolTip.Active = PowerScheduler.ToolTipOptions.ShowToolTips;
+      this.toolTip.Active = PowerScheduler.Policy.EnableTooltips;
     }
 
     /// <summary>
@@ -56,15 +56,15 @@ namespace Sleeper
     internal void ShowSchedule(TaskItem value)
     {
       this.updateGuard.SetBusy(true);
-      if (value != null && value.MachineState != null)
+      if (value != null && value.Frequency != null)
       {
         this.checkBoxActive.Enabled = true;
-        this.checkBoxActive.Checked = value.Active;
+        this.checkBoxActive.Checked = value.Enabled;
         this.datePickerBeginsAt.Enabled = true;
-        this.datePickerBeginsAt.SetValue(value.BeginsAt);
+        this.datePickerBeginsAt.SetValue(value.WakeTime);
         this.datePickerEndsAt.Enabled = true;
         this.datePickerEndsAt.SetValue(value.EndsAt);
-        this.binder.WakeSchedulePeriod = value.MachineState;
+        this.binder.WakeSchedulePeriod = value.Frequency;
       }
       else
       {
@@ -314,9 +314,9 @@ namespace Sleeper
       this.comboBoxTypes.FormattingEnabled = true;
       this.comboBoxTypes.Items.AddRange(new object[3]
       {
+        (Object) "Daily",
         (Object) "Weekly",
         (Object) "Monthly",
-        (Object) "Yearly"
       });
       this.comboBoxTypes.Location = new Point(166, 23);
       this.comboBoxTypes.Name = "comboBoxTypes";

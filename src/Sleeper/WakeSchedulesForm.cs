@@ -62,12 +62,12 @@ namespace Sleeper
 
         void RestoreWindowState()
         {
-            PowerScheduler.Policy.cjg.ciq(this);
+            PowerScheduler.Policy.WakeSchedulesWindowGeometry.ApplyTo(this);
         }
 
         void SaveWindowState(bool state)
         {
-            PowerScheduler.Policy.cjg.ciq(this, state);
+            PowerScheduler.Policy.WakeSchedulesWindowGeometry.CaptureFrom(this, state);
         }
 
         internal void SetWindowState(bool state)
@@ -78,8 +78,8 @@ namespace Sleeper
         private void WakeSchedulesForm_Load(object sender, EventArgs e)
         {
             RestoreWindowState();
-            MainForm.alh(this);
-            AddressParser.cmu(logView, StringTable.ftm());
+            MainForm.PositionChild(this);
+            AddressParser.SetRichText(logView, StringTable.ftm());
             schedulePanel.ScheduleChanged += SchedulePanel_ScheduleChanged;
             taskPanel.SubscribeSettingsChanged(TaskPanel_SettingsChanged);
             ConfigureCheckAll();
@@ -88,7 +88,7 @@ namespace Sleeper
             // Columns and the selection handler must be in place before loading, so the first
             // selection fills the schedule and task panels.
             dataGridView.LoadSchedules();
-            logCheckBox.Checked = PowerScheduler.Policy.cki;
+            logCheckBox.Checked = PowerScheduler.Policy.AskToClose;
             SetLogVisible(logCheckBox.Checked);
             RefreshOptions();
             // Adding splitter exceptions to limit their dragging
@@ -104,25 +104,25 @@ namespace Sleeper
         {
             // Configuring the select all checkbox during the load event
             AllItemsCheckBox x = checkAllCheckBox;
-            x.coa = GetRowCount;
-            x.cob = GetEnabledCount;
-            x.coc = dataGridView.SetAllEnabled;
-            x.cod = StringTable.efj();
-            x.coh(false);
+            x.GetNumberOfItems = GetRowCount;
+            x.GetNumberOfSelectedItems = GetEnabledCount;
+            x.SetSelectedItems = dataGridView.SetAllEnabled;
+            x.NoneSelectedStateLabel = StringTable.efj();
+            x.SetCheckState(false);
         }
 
         internal void RefreshOptions()
         {
             // These are configuration settings that could change at any time.
             cuwToolTips();
-            sortFilterControl.csh();
+            sortFilterControl.RefreshView();
             schedulePanel.UpdateToolTipState();
             taskPanel.RefreshTooltips();
         }
 
         void cuwToolTips()
         {
-            toolTip.Active = dataGridView.ShowCellToolTips = PowerScheduler.Policy.cjy;
+            toolTip.Active = dataGridView.ShowCellToolTips = PowerScheduler.Policy.EnableTooltips;
         }
 
 
@@ -163,7 +163,7 @@ namespace Sleeper
         // Logic for handling a selection change in the grid view.
         void DataGridView_CurrentScheduleChanged(object sender, CurrentScheduleEventArgs e)
         {
-            checkAllCheckBox.coh(false);
+            checkAllCheckBox.SetCheckState(false);
             schedulePanel.ShowSchedule(e.Schedule);
             taskPanel.LoadItem(e.Schedule);
         }
@@ -172,7 +172,7 @@ namespace Sleeper
         {
             // The current item's id is read before reloading, since reloading rebuilds the rows
             // and would otherwise lose the selection.
-            Guid id = GetCurrentItem().bmu;
+            Guid id = GetCurrentItem().Id;
             dataGridView.LoadSchedules();
             dataGridView.SelectScheduleById(id);
             // Moving focus away and back forces the grid to show the reselected row as focused.
@@ -193,15 +193,16 @@ namespace Sleeper
 
         void TaskPanel_SettingsChanged(object sender, EventArgs e)
         {
+            GetCurrentItem().LastChanged = DateTime.Now;
             dataGridView.RefreshCurrentRow();
         }
 
         void AddButton_Click(object sender, EventArgs e)
         {
-            TaskItem item = TaskItem.bbp();
+            TaskItem item = TaskItem.AddNew();
             dataGridView.LoadSchedules();
             SelectItem(item);
-            MainForm.aik.ama();
+            MainForm.Instance.RefreshSchedules();
         }
 
         void SelectItem(TaskItem item)
@@ -220,9 +221,9 @@ namespace Sleeper
             if (row != null)
             {
                 // The schedule is removed and the grid reloaded only when the user confirms.
-                if (MessageDialogs.crd(this, StringTable.ftn()))
+                if (MessageDialogs.AskYesNo(this, StringTable.ftn()))
                 {
-                    TaskItem.rq(row);
+                    TaskItem.Remove(row);
                     dataGridView.LoadSchedules();
                 }
             }
@@ -231,7 +232,7 @@ namespace Sleeper
                 // With no current schedule the buttons only beep.
                 PowerScheduler.PlayBeep(false);
             }
-            MainForm.aik.ama();
+            MainForm.Instance.RefreshSchedules();
         }
 
         void StopAllButton_Click(object sender, EventArgs e2)
@@ -239,7 +240,7 @@ namespace Sleeper
             TaskItem row = dataGridView.GetCurrentSchedule();
             if (row != null)
             {
-                TaskItem.bbn(row);
+                TaskItem.MoveUp(row);
                 dataGridView.LoadSchedules();
                 dataGridView.SelectSchedule(row);
             }
@@ -254,7 +255,7 @@ namespace Sleeper
             TaskItem row = dataGridView.GetCurrentSchedule();
             if (row != null)
             {
-                TaskItem.bbo(row);
+                TaskItem.MoveDown(row);
                 dataGridView.LoadSchedules();
                 dataGridView.SelectSchedule(row);
             }
@@ -268,15 +269,15 @@ namespace Sleeper
         {
             //schedule has been updated for the selected task, so reset the values.
             TaskItem row = dataGridView.GetCurrentSchedule();
-            row.bbf = e.Enabled;
-            row.bbk = e.Schedule;
-            row.bbg = e.Start;
-            row.bbh = e.End;
+            row.Enabled = e.Enabled;
+            row.Frequency = e.Schedule;
+            row.WakeTime = e.Start;
+            row.EndsAt = e.End;
             // The change time is stamped with local time, not UTC.
-            row.bmv = DateTime.Now;
+            row.LastChanged = DateTime.Now;
             dataGridView.RefreshCurrentRow();
-            checkAllCheckBox.coh(false);
-            MainForm.aik.ama();
+            checkAllCheckBox.SetCheckState(false);
+            MainForm.Instance.RefreshSchedules();
         }
 
         // Logic for advanced options, showing the debug panel
@@ -288,7 +289,7 @@ namespace Sleeper
 
         void LogCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            PowerScheduler.Policy.cki = logCheckBox.Checked;
+            PowerScheduler.Policy.AskToClose = logCheckBox.Checked;
             SetLogVisible(logCheckBox.Checked);
         }
 
@@ -342,7 +343,7 @@ namespace Sleeper
             }
             // When the log is shown and the check on the log panel fails, the bottom panel falls
             // back to its minimum height.
-            if (logCheckBox.Checked && !MessageDialogs.cre(this, logPanel))
+            if (logCheckBox.Checked && !MessageDialogs.IsFullyVisible(this, logPanel))
             {
                 bottomPanel.Height = bottomPanel.MinimumSize.Height;
             }
@@ -358,7 +359,7 @@ namespace Sleeper
                 {
                     // The results box is overwritten with a timestamped header, then one line for
                     // each entry, or a single line when the list is empty.
-                    debugResults.Text = StringTable.fto() + DateValidator.cns(DateTime.Now) + StringTable.ftp() + Environment.NewLine;
+                    debugResults.Text = StringTable.fto() + DateTimeFormatter.FormatDateAndTime(DateTime.Now) + StringTable.ftp() + Environment.NewLine;
                     if (debug.Count > 0)
                     {
                         foreach (var task in debug)
@@ -380,7 +381,7 @@ namespace Sleeper
             {
                 // Any failure while building the list is reported in a dialog instead of being
                 // thrown.
-                MessageDialogs.crd(this, StringTable.ftr() + ex.Message, StringTable.GetString10(), false);
+                MessageDialogs.ShowMessage(this, StringTable.ftr() + ex.Message, StringTable.GetString10(), false);
             }
         }
 
@@ -434,8 +435,8 @@ namespace Sleeper
             this.startAllButton.Name = "startAllButton";
             this.startAllButton.Size = new System.Drawing.Size(79, 23);
             this.startAllButton.TabIndex = 4;
-            this.startAllButton.Text = "&Start Schedulers";
-            this.toolTip.SetToolTip(this.startAllButton, "Turn on all scheduled wakepoint tasks as a group.");
+            this.startAllButton.Text = StringTable.DownButtonText();
+            this.toolTip.SetToolTip(this.startAllButton, StringTable.DownButtonToolTip());
             this.startAllButton.UseVisualStyleBackColor = true;
             this.startAllButton.Click += new System.EventHandler(StartAllButton_Click);
             // 
@@ -445,8 +446,8 @@ namespace Sleeper
             this.stopAllButton.Name = "stopAllButton";
             this.stopAllButton.Size = new System.Drawing.Size(67, 23);
             this.stopAllButton.TabIndex = 3;
-            this.stopAllButton.Text = "S&top Schedulers";
-            this.toolTip.SetToolTip(this.stopAllButton, "Turn off all scheduled wakepoint tasks as a group.");
+            this.stopAllButton.Text = StringTable.UpButtonText();
+            this.toolTip.SetToolTip(this.stopAllButton, StringTable.UpButtonToolTip());
             this.stopAllButton.UseVisualStyleBackColor = true;
             this.stopAllButton.Click += new System.EventHandler(StopAllButton_Click);
             // 
@@ -557,8 +558,8 @@ namespace Sleeper
             this.logCheckBox.Name = "logCheckBox";
             this.logCheckBox.Size = new System.Drawing.Size(76, 17);
             this.logCheckBox.TabIndex = 6;
-            this.logCheckBox.Text = "Show Log";
-            this.toolTip.SetToolTip(this.logCheckBox, "Shows an area below the schedules where actions are logged for audit purposes.");
+            this.logCheckBox.Text = StringTable.ShowHelpCheckBoxText();
+            this.toolTip.SetToolTip(this.logCheckBox, StringTable.ShowHelpCheckBoxToolTip());
             this.logCheckBox.UseVisualStyleBackColor = true;
             this.logCheckBox.CheckedChanged += new System.EventHandler(LogCheckBox_CheckedChanged);
             // 

@@ -64,7 +64,7 @@ namespace Sleeper
       // single event follows for row 0, or null when the list is empty.
       this.loading = true;
       this.Rows.Clear();
-      foreach (TaskItem wakeSchedule in TaskItem.WakeSchedules)
+      foreach (TaskItem wakeSchedule in TaskItem.Items)
       {
         int index = this.Rows.Add();
         this.Rows[index].Tag = (object) wakeSchedule;
@@ -140,7 +140,7 @@ namespace Sleeper
     {
       foreach (DataGridViewRow row in this.Rows)
       {
-        if (row.Tag is TaskItem tag && tag.InstanceMarker == guid)
+        if (row.Tag is TaskItem tag && tag.Id == guid)
         {
           this.CurrentCell = row.Cells[0];
           return true;
@@ -166,31 +166,31 @@ namespace Sleeper
       // Busy while cells are written, so OnCellValueChanged does not treat these writes as user
       // edits and stamp InstanceChanged.
       this.updateGuard.SetBusy(true);
-      this.SetCellBoolValue(index, this.enabledColumn, wakeSchedule.Active);
-      this.SetCellText(index, this.stateColumn, wakeSchedule.MachineState.GetStateText());
+      this.SetCellBoolValue(index, this.enabledColumn, wakeSchedule.Enabled);
+      this.SetCellText(index, this.stateColumn, wakeSchedule.Frequency.GetKey());
       // Only the time of day is kept; today's date is used only to format it, so a BeginsAt of
       // 07:30 shows as 07:30 whatever the date.
       DateTime date = DateTime.Now.Date;
-      TimeSpan beginsAt = wakeSchedule.BeginsAt;
+      TimeSpan beginsAt = wakeSchedule.WakeTime;
       DateTime dateTime = new DateTime(date.Year, date.Month, date.Day, beginsAt.Hours, beginsAt.Minutes, beginsAt.Seconds);
       this.SetCellText(index, this.timeColumn, dateTime.ToString(StringTable.GetString337()));
-      this.SetCellText(index, this.typeColumn, wakeSchedule.MachineState.GetTypeText());
-      this.SetCellBoolValue(index, this.muteColumn, wakeSchedule.MediaPlayer.Mute);
+      this.SetCellText(index, this.typeColumn, wakeSchedule.Frequency.Describe());
+      this.SetCellBoolValue(index, this.muteColumn, wakeSchedule.Task.Enabled);
       string text = string.Empty;
       // GetFileName throws on a path with invalid characters; the cell then shows the invalid text
       // instead of the grid failing.
       try
       {
-        if (!string.IsNullOrWhiteSpace(wakeSchedule.MediaPlayer.AppPath))
-          text = Path.GetFileName(wakeSchedule.MediaPlayer.AppPath);
+        if (!string.IsNullOrWhiteSpace(wakeSchedule.Task.Target))
+          text = Path.GetFileName(wakeSchedule.Task.Target);
       }
       catch (Exception)
       {
         text = StringTable.Invalid();
       }
       this.SetCellText(index, this.soundColumn, text);
-      this.SetCellText(index, this.argumentsColumn, wakeSchedule.MediaPlayer.GetAppArgumentiTunes());
-      this.Rows[index].Cells[this.argumentsColumn].ToolTipText = DateValidator.WordWrap(wakeSchedule.MediaPlayer.AppTunesArgs);
+      this.SetCellText(index, this.argumentsColumn, wakeSchedule.Task.Arguments);
+      this.Rows[index].Cells[this.argumentsColumn].ToolTipText = TextUtil.WordWrap(wakeSchedule.Task.Arguments);
       this.updateGuard.SetBusy(false);
     }
 
@@ -222,14 +222,14 @@ namespace Sleeper
       bool cbVal = this.IsCellChecked(this.CurrentRow, e.ColumnIndex);
       if (e.ColumnIndex == this.enabledColumn)
       {
-        wakeSchedule.Active = cbVal;
+        wakeSchedule.Enabled = cbVal;
         // InstanceChanged is stamped only when a value is actually written to the schedule.
-        wakeSchedule.InstanceChanged = DateTime.Now;
+        wakeSchedule.LastChanged = DateTime.Now;
       }
-      else if (e.ColumnIndex == this.muteColumn && wakeSchedule.MediaPlayer != null)
+      else if (e.ColumnIndex == this.muteColumn && wakeSchedule.Task != null)
       {
-        wakeSchedule.MediaPlayer.Mute = cbVal;
-        wakeSchedule.InstanceChanged = DateTime.Now;
+        wakeSchedule.Task.Enabled = cbVal;
+        wakeSchedule.LastChanged = DateTime.Now;
       }
       this.RaiseCurrentScheduleChanged(wakeSchedule);
     }
@@ -252,7 +252,7 @@ namespace Sleeper
         foreach (DataGridViewRow row in this.Rows)
         {
           TaskItem wakeSchedule = this.GetScheduleAt(row.Index);
-          if (wakeSchedule != null && wakeSchedule.Active)
+          if (wakeSchedule != null && wakeSchedule.Enabled)
             ++num;
         }
         return num;
@@ -273,9 +273,9 @@ namespace Sleeper
           TaskItem wakeSchedule = this.GetScheduleAt(row.Index);
           if (wakeSchedule != null)
           {
-            wakeSchedule.Active = enabled;
-            wakeSchedule.InstanceChanged = DateTime.Now;
-            this.SetCellBoolValue(row.Index, this.enabledColumn, wakeSchedule.Active);
+            wakeSchedule.Enabled = enabled;
+            wakeSchedule.LastChanged = DateTime.Now;
+            this.SetCellBoolValue(row.Index, this.enabledColumn, wakeSchedule.Enabled);
           }
         }
         this.updateGuard.SetBusy(false);
