@@ -1,4 +1,5 @@
 using System;
+using System.Numerics;
 using System.Security.Cryptography;
 
 namespace Activation
@@ -23,8 +24,8 @@ namespace Activation
         private static readonly byte[] Md5AlgorithmId = { 0x30, 0x0c, 0x06, 0x08, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 0x02, 0x05, 0x05, 0x00 };
 
         private readonly int keySize;
-        private uint[] modulus;
-        private byte[] exponent;
+        private BigInteger modulus;
+        private BigInteger exponent;
         private int modulusLength;
 
         internal g(int keySize)
@@ -38,8 +39,7 @@ namespace Activation
         /// </summary>
         internal void hc(string key)
         {
-            modulus = null;
-            exponent = null;
+            modulusLength = 0;
             try
             {
                 using (RSA rsa = RSA.Create())
@@ -50,15 +50,14 @@ namespace Activation
                     if (modulusBytes.Length * 8 == keySize && parameters.Exponent != null && parameters.Exponent.Length > 0)
                     {
                         modulusLength = modulusBytes.Length;
-                        modulus = ToWords(modulusBytes);
-                        exponent = parameters.Exponent;
+                        modulus = ToNumber(modulusBytes);
+                        exponent = ToNumber(parameters.Exponent);
                     }
                 }
             }
             catch (Exception)
             {
-                modulus = null;
-                exponent = null;
+                modulusLength = 0;
             }
         }
 
@@ -68,7 +67,7 @@ namespace Activation
         /// </summary>
         internal bool ha(byte[] hash, byte[] signature, h algorithm)
         {
-            if (modulus == null || hash == null || signature == null || signature.Length != modulusLength)
+            if (modulusLength == 0 || hash == null || signature == null || signature.Length != modulusLength)
             {
                 return false;
             }
@@ -77,12 +76,12 @@ namespace Activation
             {
                 return false;
             }
-            uint[] s = ToWords(signature);
-            if (Compare(s, modulus) >= 0)
+            BigInteger s = ToNumber(signature);
+            if (s >= modulus)
             {
                 return false;
             }
-            byte[] block = ToBytes(ModPow(s, exponent, modulus), modulusLength);
+            byte[] block = ToBytes(BigInteger.ModPow(s, exponent, modulus), modulusLength);
             byte[] expected = new byte[modulusLength];
             expected[0] = 0x00;
             expected[1] = 0x01;
@@ -130,104 +129,27 @@ namespace Activation
         }
 
         /// <summary>
-        /// Big-endian bytes to little-endian 32-bit words.
+        /// Big-endian unsigned bytes to a number.
         /// </summary>
-        private static uint[] ToWords(byte[] value)
+        private static BigInteger ToNumber(byte[] value)
         {
-            uint[] words = new uint[(value.Length + 3) / 4];
+            byte[] littleEndian = new byte[value.Length + 1];
             for (int index = 0; index < value.Length; index++)
             {
-                words[index / 4] |= (uint)value[value.Length - 1 - index] << (8 * (index % 4));
+                littleEndian[index] = value[value.Length - 1 - index];
             }
-            return words;
+            return new BigInteger(littleEndian);
         }
 
-        private static byte[] ToBytes(uint[] words, int length)
+        private static byte[] ToBytes(BigInteger number, int length)
         {
+            byte[] littleEndian = number.ToByteArray();
             byte[] value = new byte[length];
-            for (int index = 0; index < length && index / 4 < words.Length; index++)
+            for (int index = 0; index < length && index < littleEndian.Length; index++)
             {
-                value[length - 1 - index] = (byte)(words[index / 4] >> (8 * (index % 4)));
+                value[length - 1 - index] = littleEndian[index];
             }
             return value;
-        }
-
-        private static uint[] ModPow(uint[] value, byte[] power, uint[] mod)
-        {
-            uint[] result = new uint[] { 1 };
-            foreach (byte b in power)
-            {
-                for (int bit = 7; bit >= 0; bit--)
-                {
-                    result = Remainder(Multiply(result, result), mod);
-                    if (((b >> bit) & 1) != 0)
-                    {
-                        result = Remainder(Multiply(result, value), mod);
-                    }
-                }
-            }
-            return result;
-        }
-
-        private static uint[] Multiply(uint[] a, uint[] b)
-        {
-            uint[] product = new uint[a.Length + b.Length];
-            for (int x = 0; x < a.Length; x++)
-            {
-                ulong carry = 0;
-                for (int y = 0; y < b.Length; y++)
-                {
-                    ulong t = (ulong)a[x] * b[y] + product[x + y] + carry;
-                    product[x + y] = (uint)t;
-                    carry = t >> 32;
-                }
-                product[x + b.Length] = (uint)carry;
-            }
-            return product;
-        }
-
-        /// <summary>
-        /// Long division one bit at a time; the remainder stays below twice the modulus, so one
-        /// subtraction per bit is enough.
-        /// </summary>
-        private static uint[] Remainder(uint[] value, uint[] mod)
-        {
-            uint[] remainder = new uint[mod.Length + 1];
-            for (int bit = value.Length * 32 - 1; bit >= 0; bit--)
-            {
-                uint carry = (value[bit / 32] >> (bit % 32)) & 1;
-                for (int index = 0; index < remainder.Length; index++)
-                {
-                    uint next = remainder[index] >> 31;
-                    remainder[index] = (remainder[index] << 1) | carry;
-                    carry = next;
-                }
-                if (Compare(remainder, mod) >= 0)
-                {
-                    long borrow = 0;
-                    for (int index = 0; index < remainder.Length; index++)
-                    {
-                        long difference = (long)remainder[index] - (index < mod.Length ? mod[index] : 0) - borrow;
-                        borrow = difference < 0 ? 1 : 0;
-                        remainder[index] = (uint)difference;
-                    }
-                }
-            }
-            return remainder;
-        }
-
-        private static int Compare(uint[] a, uint[] b)
-        {
-            for (int index = Math.Max(a.Length, b.Length) - 1; index >= 0; index--)
-            {
-                uint x = index < a.Length ? a[index] : 0;
-                uint y = index < b.Length ? b[index] : 0;
-                if (x != y)
-                {
-                    return x < y ? -1 : 1;
-                }
-            }
-            return 0;
         }
     }
 }
