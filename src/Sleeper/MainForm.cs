@@ -306,6 +306,7 @@ namespace Sleeper
             SleepJournalForm.Instance?.SaveLayoutState(true);
             SleepSchedulesForm.Instance?.ApplyLayout(true);
             WakeSchedulesForm.Instance?.SetWindowState(true);
+            StayAwakeProgramsForm.Instance?.SetWindowState(true);
             SystemInfoCaptureForm.Current?.SetWindowPlacementEnabled(true);
             PowerScheduler.Policy.GraphDays = Graph.Days;
             PowerScheduler.Policy.ShowLegend = Graph.ShowLegend;

@@ -88,7 +88,7 @@ namespace Sleeper
             // Columns and the selection handler must be in place before loading, so the first
             // selection fills the schedule and task panels.
             dataGridView.LoadSchedules();
-            logCheckBox.Checked = PowerScheduler.Policy.AskToClose;
+            logCheckBox.Checked = PowerScheduler.Policy.ShowHelpWakeSettings;
             SetLogVisible(logCheckBox.Checked);
             RefreshOptions();
             // Adding splitter exceptions to limit their dragging
@@ -289,7 +289,7 @@ namespace Sleeper
 
         void LogCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            PowerScheduler.Policy.AskToClose = logCheckBox.Checked;
+            PowerScheduler.Policy.ShowHelpWakeSettings = logCheckBox.Checked;
             SetLogVisible(logCheckBox.Checked);
         }
 
