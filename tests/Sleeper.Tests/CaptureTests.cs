@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Activation;
@@ -17,11 +16,6 @@ namespace Sleeper.Tests
 {
     public class CaptureTests
     {
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static IdleMonitor Monitor => PowerScheduler.IdleWatcher;
 
         /// <summary>Opens the capture window from the main window's tool strip (or brings it back).</summary>
@@ -36,33 +30,14 @@ namespace Sleeper.Tests
 
         private static Series Series(SystemInfoCaptureForm form, string name)
         {
-            return Field<Chart>(Field<PerformanceGraphControl>(form, "perfGraphControl1"), "chart").Series[name];
-        }
-
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
-            {
-                if (condition())
-                {
-                    return true;
-                }
-            }
-            return condition();
-        }
-
-        private static Form WaitForForm(Func<Form, bool> match)
-        {
-            Form found = null;
-            Assert.True(WaitFor(() => (found = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(match))) != null, 10), "no such window opened");
-            return found;
+            return TestHost.Field<Chart>(TestHost.Field<PerformanceGraphControl>(form, "perfGraphControl1"), "chart").Series[name];
         }
 
         /// <summary>Answers the message box the running click shows and returns its text.</summary>
         private static string Answer(DialogResult answer)
         {
-            Form box = WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
-            return TestHost.Ui(() => { string text = Field<string>(box, "msgbox_text"); box.DialogResult = answer; return text; });
+            Form box = TestHost.WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
+            return TestHost.Ui(() => { string text = TestHost.Field<string>(box, "msgbox_text"); box.DialogResult = answer; return text; });
         }
 
         [Fact]
@@ -70,19 +45,19 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             SystemInfoCaptureForm form = Open();
-            Button start = Field<Button>(form, "toggleOff");
-            Button stop = Field<Button>(form, "toggleOn");
+            Button start = TestHost.Field<Button>(form, "toggleOff");
+            Button stop = TestHost.Field<Button>(form, "toggleOn");
             TestHost.Ui(() => start.PerformClick());
             TestHost.Ui(() => { });
             Assert.True(TestHost.Ui(() => stop.BackColor == Color.Coral && start.BackColor != Color.LightSkyBlue));
-            Assert.StartsWith(StringTable.ActiveDurationText(), TestHost.Ui(() => Field<Label>(form, "applyingDur").Text));
+            Assert.StartsWith(StringTable.ActiveDurationText(), TestHost.Ui(() => TestHost.Field<Label>(form, "applyingDur").Text));
             // The first sample is taken at the start, the next one by the capture's timer.
-            Assert.True(WaitFor(() => TestHost.Ui(() => Series(form, "CPU").Points.Count >= 2 && Series(form, "Network").Points.Count >= 2), 15), "the graph got no samples");
+            Assert.True(TestHost.WaitFor(() => TestHost.Ui(() => Series(form, "CPU").Points.Count >= 2 && Series(form, "Network").Points.Count >= 2), 15), "the graph got no samples");
 
             TestHost.Ui(() => stop.PerformClick());
             TestHost.Ui(() => { });
             Assert.True(TestHost.Ui(() => start.BackColor == Color.LightSkyBlue && stop.BackColor != Color.Coral));
-            Assert.Equal(string.Empty, TestHost.Ui(() => Field<Label>(form, "applyingDur").Text));
+            Assert.Equal(string.Empty, TestHost.Ui(() => TestHost.Field<Label>(form, "applyingDur").Text));
             CaptureRun run = Monitor.Target.Runs.Last();
             Assert.False(Monitor.IsActive());
             Assert.True(run.Records.Count >= 3);
@@ -114,7 +89,7 @@ namespace Sleeper.Tests
                 Assert.False(Monitor.IsActive());
                 Assert.True(Monitor.IsEnabled());
                 Assert.Equal(runs + 1, Monitor.Target.Runs.Count);
-                Assert.True(WaitFor(() => Monitor.IsActive(), 10), "no new run after the sleep");
+                Assert.True(TestHost.WaitFor(() => Monitor.IsActive(), 10), "no new run after the sleep");
                 Assert.Equal(runs + 2, Monitor.Target.Runs.Count);
             }
             finally
@@ -128,8 +103,8 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             SystemInfoCaptureForm form = Open();
-            SleepPolicyPanel panel = Field<SleepPolicyPanel>(form, "sleepPolUi");
-            ComboBox policies = Field<ComboBox>(panel, "comboBoxPolicySelection");
+            SleepPolicyPanel panel = TestHost.Field<SleepPolicyPanel>(form, "sleepPolUi");
+            ComboBox policies = TestHost.Field<ComboBox>(panel, "comboBoxPolicySelection");
             Func<float[]> lines = () => TestHost.Ui(() => new[] { StringTable._RIDX_ChartTag_WinsleepStayAwake(), StringTable._RIDX_ChartTag_OtherAppStayAwake(), StringTable._RIDX_ChartTag_AdminAppStayAwake() }
                 .Select(tag => Series(form, tag).Points.Select(p => (float)p.YValues[0]).Distinct().Single()).ToArray());
 
@@ -142,7 +117,7 @@ namespace Sleeper.Tests
             Assert.Equal(new[] { other.Timeouts.TurnOffMonitorAfter, other.Timeouts.LockWorkstationAfter, other.Timeouts.ReducedBrightness }, lines());
 
             float disk = other.Timeouts.LockWorkstationAfter;
-            NumericUpDown diskThreshold = Field<NumericUpDown>(panel, "numericLockScreenTimeout");
+            NumericUpDown diskThreshold = TestHost.Field<NumericUpDown>(panel, "numericLockScreenTimeout");
             try
             {
                 TestHost.Ui(() => diskThreshold.Value = disk == 7 ? 8 : 7);
@@ -157,8 +132,8 @@ namespace Sleeper.Tests
         /// <summary>Ticks the dialog's rows whose runs match.</summary>
         private static void Tick(RemoveCaptureRunsDialog dialog, Func<CaptureRun, bool> match)
         {
-            PerformanceCaptureRunsGridView grid = Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView");
-            foreach (object row in Field<IList>(grid, "rows"))
+            PerformanceCaptureRunsGridView grid = TestHost.Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView");
+            foreach (object row in TestHost.Field<IList>(grid, "rows"))
             {
                 FieldInfo run = row.GetType().GetField("run", BindingFlags.NonPublic | BindingFlags.Instance);
                 row.GetType().GetField("isChecked", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, match((CaptureRun)run.GetValue(row)));
@@ -170,7 +145,7 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             SystemInfoCaptureForm form = Open();
-            PerformanceGraphControl graph = Field<PerformanceGraphControl>(form, "perfGraphControl1");
+            PerformanceGraphControl graph = TestHost.Field<PerformanceGraphControl>(form, "perfGraphControl1");
             DateTime now = DateTime.Now;
             List<CaptureRun> made = new List<CaptureRun>();
             foreach (int hoursAgo in new[] { 30, 10, 20 })
@@ -188,25 +163,25 @@ namespace Sleeper.Tests
             Func<CaptureRun, string> fileOf = run => Path.Combine(PowerScheduler.GetDataFilePath, Monitor.Target.GetFolderName(), run.GetDirectoryName());
 
             // With none ticked the all-items box says so, and Delete closes the dialog, removing nothing.
-            var click = TestHost.UiAsync(() => Field<Button>(graph, "removeRunsButton").PerformClick());
-            var dialog = (RemoveCaptureRunsDialog)WaitForForm(f => f is RemoveCaptureRunsDialog);
-            List<DateTime> listed = TestHost.Ui(() => Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView").Rows.Cast<DataGridViewRow>().Select(r => (DateTime)r.Cells[1].Value).ToList());
+            var click = TestHost.UiAsync(() => TestHost.Field<Button>(graph, "removeRunsButton").PerformClick());
+            var dialog = (RemoveCaptureRunsDialog)TestHost.WaitForForm(f => f is RemoveCaptureRunsDialog);
+            List<DateTime> listed = TestHost.Ui(() => TestHost.Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView").Rows.Cast<DataGridViewRow>().Select(r => (DateTime)r.Cells[1].Value).ToList());
             Assert.Equal(listed.OrderByDescending(t => t), listed);
             Assert.Equal(Monitor.Target.Runs.Count, listed.Count);
-            Assert.Equal(StringTable.NoneSelectedText(), TestHost.Ui(() => Field<AllItemsCheckBox>(dialog, "outerAllItemsCheckBox").Text));
-            TestHost.Ui(() => Field<Button>(dialog, "deleteButton").PerformClick());
+            Assert.Equal(StringTable.NoneSelectedText(), TestHost.Ui(() => TestHost.Field<AllItemsCheckBox>(dialog, "outerAllItemsCheckBox").Text));
+            TestHost.Ui(() => TestHost.Field<Button>(dialog, "deleteButton").PerformClick());
             Assert.True(click.Wait(TimeSpan.FromSeconds(10)));
             Assert.True(made.All(Monitor.Target.Runs.Contains));
 
             // Declining the confirmation keeps the dialog open; confirming removes the ticked run and its file.
-            click = TestHost.UiAsync(() => Field<Button>(graph, "removeRunsButton").PerformClick());
-            dialog = (RemoveCaptureRunsDialog)WaitForForm(f => f is RemoveCaptureRunsDialog);
+            click = TestHost.UiAsync(() => TestHost.Field<Button>(graph, "removeRunsButton").PerformClick());
+            dialog = (RemoveCaptureRunsDialog)TestHost.WaitForForm(f => f is RemoveCaptureRunsDialog);
             TestHost.Ui(() => Tick(dialog, run => run == middle));
-            var delete = TestHost.UiAsync(() => Field<Button>(dialog, "deleteButton").PerformClick());
+            var delete = TestHost.UiAsync(() => TestHost.Field<Button>(dialog, "deleteButton").PerformClick());
             Assert.Contains(CsvFormatter.FormatCount(StringTable.RunUnit(), 1), Answer(DialogResult.No));
             Assert.True(delete.Wait(TimeSpan.FromSeconds(10)));
             Assert.True(TestHost.Ui(() => dialog.Visible));
-            delete = TestHost.UiAsync(() => Field<Button>(dialog, "deleteButton").PerformClick());
+            delete = TestHost.UiAsync(() => TestHost.Field<Button>(dialog, "deleteButton").PerformClick());
             Answer(DialogResult.Yes);
             Assert.True(click.Wait(TimeSpan.FromSeconds(10)));
             Assert.DoesNotContain(middle, Monitor.Target.Runs);
@@ -220,19 +195,19 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             SystemInfoCaptureForm form = Open();
-            CheckBox box = Field<CheckBox>(form, "cbPwrAction");
+            CheckBox box = TestHost.Field<CheckBox>(form, "cbPwrAction");
             bool was = TestHost.Ui(() => box.Checked);
             TestHost.Ui(() => box.Checked = !was);
-            Assert.Equal(!was, TestHost.Ui(() => Field<Panel>(form, "statusTxt").Visible));
+            Assert.Equal(!was, TestHost.Ui(() => TestHost.Field<Panel>(form, "statusTxt").Visible));
             Assert.Equal(!was, PowerScheduler.Policy.EnableDataCache);
             Assert.Contains(SettingsParser.ToKeyFlag(StringTable.EnableDataCacheKey(), !was), PowerScheduler.Policy.ToSettingsString());
 
             // Opened again, the window shows the pane as it was left.
             TestHost.Ui(() => form.Close());
             form = Open();
-            Assert.Equal(!was, TestHost.Ui(() => Field<CheckBox>(form, "cbPwrAction").Checked && Field<Panel>(form, "statusTxt").Visible));
-            TestHost.Ui(() => Field<CheckBox>(form, "cbPwrAction").Checked = was);
-            Assert.Equal(was, TestHost.Ui(() => Field<Panel>(form, "statusTxt").Visible));
+            Assert.Equal(!was, TestHost.Ui(() => TestHost.Field<CheckBox>(form, "cbPwrAction").Checked && TestHost.Field<Panel>(form, "statusTxt").Visible));
+            TestHost.Ui(() => TestHost.Field<CheckBox>(form, "cbPwrAction").Checked = was);
+            Assert.Equal(was, TestHost.Ui(() => TestHost.Field<Panel>(form, "statusTxt").Visible));
         }
     }
 }

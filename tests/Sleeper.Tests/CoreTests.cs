@@ -21,39 +21,12 @@ namespace Sleeper.Tests
 
         private static string LegacyFolder => Path.Combine(PowerScheduler.AppDataFolder, StringTable.LegacyFolderName());
 
-        /// <summary>
-        /// betweenRuns runs after Shutdown and before the next Initialize, when the program is
-        /// not running and its files can be changed. fresh deletes the data folder, as on a
-        /// machine where the program never ran.
-        /// </summary>
-        private static void Restart(bool fresh, Action betweenRuns = null)
-        {
-            PowerScheduler.Shutdown(true);
-            if (fresh)
-            {
-                Directory.Delete(PowerScheduler.AppDataFolder, true);
-            }
-            betweenRuns?.Invoke();
-            PowerScheduler.SleepPlans = new List<IdleSession>();
-            PowerScheduler.WakeSchedules = new List<SleepSchedule>();
-            TaskItem.Items = new List<TaskItem>();
-            PowerScheduler.StayAwakePrograms.Clear();
-            PowerScheduler.PowerRecords.Clear();
-            PowerScheduler.ActivityRecords.Clear();
-            PowerScheduler.ActivityIntervals.Clear();
-            PowerHistory.Records.Clear();
-            PowerHistory.StayAwakeRecords.Clear();
-            PowerScheduler.IsShuttingDown = false;
-            PowerScheduler.Initialize();
-            SplashScreen.CloseSplash();
-        }
-
         [Fact]
         public void FirstStartCreatesFoldersLogDefaultAndIdlePoliciesAndOneSchedule()
         {
             TestHost.Ui(() =>
             {
-                Restart(true);
+                TestHost.Restart(true);
                 foreach (string folder in new[] { PowerScheduler.LogFolder, SettingsFolder, PowerScheduler.GetDataFilePath, PowerScheduler.GetDataCacheFilePath, PowerScheduler.ExportFolder, PowerScheduler.ArchiveFolder, PowerScheduler.StateFolder })
                 {
                     Assert.True(Directory.Exists(folder), folder);
@@ -92,7 +65,7 @@ namespace Sleeper.Tests
                 int graphDays = PowerScheduler.Policy.GraphDays == 7 ? 5 : 7;
                 PowerScheduler.Policy.GraphDays = graphDays;
 
-                Restart(false);
+                TestHost.Restart();
 
                 IdleSession loadedPlan = PowerScheduler.FindSleepPlan(name);
                 Assert.NotNull(loadedPlan);
@@ -116,7 +89,7 @@ namespace Sleeper.Tests
         {
             TestHost.Ui(() =>
             {
-                Restart(false, () => PowerScheduler.SettingsStore.Write(string.Join(Environment.NewLine,
+                TestHost.Restart(false, () => PowerScheduler.SettingsStore.Write(string.Join(Environment.NewLine,
                     StringTable.SleepPlanPrefix() + new IdleSession("Before", PowerState.Suspend).ToSettingsString(),
                     StringTable.WakeSchedulePrefix() + StringTable.FrequencyEntry() + "Bogus",
                     StringTable.SleepPlanPrefix() + new IdleSession("After", PowerState.Suspend).ToSettingsString())));
@@ -137,7 +110,7 @@ namespace Sleeper.Tests
             {
                 IdleSession plan = new IdleSession("Legacy plan", PowerState.Hibernate);
                 SleepSchedule schedule = new SleepSchedule(new TimeSpan(1, 0, 0), new TimeSpan(2, 0, 0), plan);
-                Restart(false, () =>
+                TestHost.Restart(false, () =>
                 {
                     foreach (string file in Directory.GetFiles(SettingsFolder, StringTable.SettingsFileName() + "*"))
                     {
@@ -172,7 +145,7 @@ namespace Sleeper.Tests
             {
                 DateTime t1 = DateTime.Now.AddDays(-1);
                 DateTime t2 = t1.AddHours(1), t3 = t1.AddHours(2), t4 = t1.AddHours(3), lastAlive = t1.AddHours(4);
-                Restart(false, () =>
+                TestHost.Restart(false, () =>
                 {
                     File.WriteAllLines(Path.Combine(PowerScheduler.StateFolder, StringTable.PowerLogName()), new[]
                     {

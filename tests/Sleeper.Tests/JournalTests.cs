@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Activation;
@@ -42,16 +41,6 @@ namespace Sleeper.Tests
             Line(68, "Unknown"),
             Line(68.1, "Awake"),
         };
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static object Call(object owner, string name, params object[] args)
-        {
-            return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
-        }
 
         private static List<PowerRecord> UseHistory(IEnumerable<string> lines)
         {
@@ -108,7 +97,7 @@ namespace Sleeper.Tests
 
         private static SleepJournalGridView Grid(SleepJournalForm journal)
         {
-            return Field<SleepJournalGridView>(journal, "SJD");
+            return TestHost.Field<SleepJournalGridView>(journal, "SJD");
         }
 
         private static string[] Row(SleepJournalForm journal, int row)
@@ -124,7 +113,7 @@ namespace Sleeper.Tests
 
         private static void ClickHeader(SleepJournalForm journal, int column)
         {
-            Call(Grid(journal), "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
+            TestHost.Call(Grid(journal), "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(column, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
         }
 
         [Fact]
@@ -143,7 +132,7 @@ namespace Sleeper.Tests
         {
             var picked = WithJournal(journal =>
             {
-                var picker = Field<DateTimePicker>(journal, "DateToShow");
+                var picker = TestHost.Field<DateTimePicker>(journal, "DateToShow");
                 var starts = new List<DateTime>();
                 foreach (var day in new[] { Day0.AddDays(1), Day0, Day0.AddDays(-1) })
                 {
@@ -169,8 +158,8 @@ namespace Sleeper.Tests
                 var glyph = grid.Columns[ReasonColumn].HeaderCell.SortGlyphDirection;
                 ClickHeader(journal, ReasonColumn);
                 var descending = Enumerable.Range(0, grid.RowCount).Select(row => Row(journal, row)[ReasonColumn]).ToList();
-                var showAll = Field<CheckBox>(journal, "ChkShowAll");
-                return new { ascending, kept, glyph, descending, keptAgain = CurrentStart(journal), showAll.Checked, showAll.Enabled, PickerEnabled = Field<DateTimePicker>(journal, "DateToShow").Enabled };
+                var showAll = TestHost.Field<CheckBox>(journal, "ChkShowAll");
+                return new { ascending, kept, glyph, descending, keptAgain = CurrentStart(journal), showAll.Checked, showAll.Enabled, PickerEnabled = TestHost.Field<DateTimePicker>(journal, "DateToShow").Enabled };
             });
 
             Assert.Equal(new[] { "Battery, low", "Lid", "Sleep plan: Idle" }, result.ascending);
@@ -191,7 +180,7 @@ namespace Sleeper.Tests
                 var grid = Grid(journal);
                 grid.SelectCell(1);
                 ClickHeader(journal, DurationColumn);
-                var showAll = Field<CheckBox>(journal, "ChkShowAll");
+                var showAll = TestHost.Field<CheckBox>(journal, "ChkShowAll");
                 showAll.Checked = true;
                 var starts = Enumerable.Range(0, grid.RowCount).Select(row => Row(journal, row)[StartColumn]).ToList();
                 return new { starts, current = CurrentStart(journal), showAll.Enabled, glyph = grid.Columns[DurationColumn].HeaderCell.SortGlyphDirection };
@@ -210,15 +199,15 @@ namespace Sleeper.Tests
             {
                 var grid = Grid(journal);
                 Func<int, int, Color> colour = (row, col) => grid.Rows[row].Cells[col].FormattedValue != null ? grid.Rows[row].Cells[col].Style.BackColor : Color.Empty;
-                var colourBox = Field<CheckBox>(journal, "ChkHibernate");
-                var detailsBox = Field<CheckBox>(journal, "ChkDetails");
+                var colourBox = TestHost.Field<CheckBox>(journal, "ChkHibernate");
+                var detailsBox = TestHost.Field<CheckBox>(journal, "ChkDetails");
                 colourBox.Checked = false;
                 var plain = colour(0, StartColumn);
                 colourBox.Checked = true;
                 var coloured = new[] { colour(0, StartColumn), colour(1, StartColumn), colour(1, EndColumn) };
                 var colourSaved = PowerScheduler.Policy.ColorfulSleepJournal;
                 detailsBox.Checked = !detailsBox.Checked;
-                var details = new[] { detailsBox.Checked, Field<Panel>(journal, "PanDetails").Visible, PowerScheduler.Policy.ShowHelpSleepJournal };
+                var details = new[] { detailsBox.Checked, TestHost.Field<Panel>(journal, "PanDetails").Visible, PowerScheduler.Policy.ShowHelpSleepJournal };
                 detailsBox.Checked = !detailsBox.Checked;
                 colourBox.Checked = false;
                 return new { plain, coloured, colourSaved, details, colourOff = PowerScheduler.Policy.ColorfulSleepJournal };
@@ -242,19 +231,19 @@ namespace Sleeper.Tests
             try
             {
                 var journal = TestHost.Ui(() => OpenJournal());
-                var export = TestHost.UiAsync(() => Field<Button>(journal, "ButExportData").PerformClick());
-                var dialog = WaitForForm(form => form.GetType().FullName.Contains("DialogForm"));
+                var export = TestHost.UiAsync(() => TestHost.Field<Button>(journal, "ButExportData").PerformClick());
+                var dialog = TestHost.WaitForForm(form => form.GetType().FullName.Contains("DialogForm"));
                 TestHost.Ui(() =>
                 {
-                    var saveDialog = Field<SaveFileDialog>(journal, "SFD");
+                    var saveDialog = TestHost.Field<SaveFileDialog>(journal, "SFD");
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saveDialog)).Text = path;
                     typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(saveDialog, new object[] { null, EventArgs.Empty });
                 });
                 string message = null;
                 if (!export.Wait(TimeSpan.FromSeconds(5)))
                 {
-                    var box = WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
-                    message = TestHost.Ui(() => { var text = Field<string>(box, "msgbox_text"); box.Close(); return text; });
+                    var box = TestHost.WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
+                    message = TestHost.Ui(() => { var text = TestHost.Field<string>(box, "msgbox_text"); box.Close(); return text; });
                 }
                 Assert.True(export.Wait(TimeSpan.FromSeconds(30)));
                 TestHost.Ui(() => journal.Close());
@@ -264,20 +253,6 @@ namespace Sleeper.Tests
             {
                 TestHost.Ui(() => RestoreHistory(saved));
             }
-        }
-
-        private static Form WaitForForm(Func<Form, bool> match)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                var found = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(match));
-                if (found != null)
-                {
-                    return found;
-                }
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException("No such window opened.");
         }
 
         [Fact]
@@ -313,13 +288,13 @@ namespace Sleeper.Tests
 
         private static Chart Chart
         {
-            get { return Field<Chart>(Graph, "graph"); }
+            get { return TestHost.Field<Chart>(Graph, "graph"); }
         }
 
         /// <summary>The graph as the main window sets it up by default: 4 days until today, legend, power state and policies.</summary>
         private static void ResetGraph()
         {
-            Field<CheckBox>(Graph, "untilTodayCheckBox").Checked = true;
+            TestHost.Field<CheckBox>(Graph, "untilTodayCheckBox").Checked = true;
             Graph.Days = 4;
             Graph.ShowLegend = true;
             Graph.EnabledSeries = new List<string> { StringTable.PowerStateSeriesName(), StringTable.CombinedPoliciesSeriesName() };
@@ -335,13 +310,13 @@ namespace Sleeper.Tests
                 ResetGraph();
                 var grid = Grid(journal);
                 grid.SelectCell(1);
-                Call(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(StartColumn, 1));
-                var animation = Field<object>(Graph, "animation");
+                TestHost.Call(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(StartColumn, 1));
+                var animation = TestHost.Field<object>(Graph, "animation");
                 var points = animation == null ? new List<DataPoint>() : (List<DataPoint>)animation.GetType().GetField("Points", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(animation);
-                Call(Graph, "BlinkTimer_Tick", null, EventArgs.Empty);
+                TestHost.Call(Graph, "BlinkTimer_Tick", null, EventArgs.Empty);
                 var colours = points.Select(point => point.Color).ToList();
                 Graph.StopBlink();
-                return new { colours, blinking = Field<System.Windows.Forms.Timer>(Graph, "blinkTimer"), start = Graph.RangeStartDate(), end = Graph.RangeEndDate(), after = points.Select(point => point.Color).ToList() };
+                return new { colours, blinking = TestHost.Field<System.Windows.Forms.Timer>(Graph, "blinkTimer"), start = Graph.RangeStartDate(), end = Graph.RangeEndDate(), after = points.Select(point => point.Color).ToList() };
             });
 
             Assert.Equal(new[] { Color.Yellow, Color.Yellow }, result.colours);
@@ -368,7 +343,7 @@ namespace Sleeper.Tests
                     var y = Enumerable.Range(0, Chart.Height).First(row => { var hit = Chart.HitTest(x, row); return hit.Series == powerState && powerState.Points[hit.PointIndex] == bar; });
                     var target = new Point(x, y);
                     System.Windows.Forms.Cursor.Position = Chart.PointToScreen(target);
-                    Call(Graph, "Graph_DoubleClick", Chart, EventArgs.Empty);
+                    TestHost.Call(Graph, "Graph_DoubleClick", Chart, EventArgs.Empty);
                     var journal = SleepJournalForm.Instance;
                     var start = journal == null ? DateTime.MinValue : CurrentStart(journal);
                     journal?.Close();
@@ -402,7 +377,7 @@ namespace Sleeper.Tests
                     var legend = Chart.Legends[0].CustomItems.Select(item => item.Name).ToList();
                     var before = Chart.Series.FindByName(StringTable.PowerStateSeriesName()).Points.Count;
                     PowerScheduler.PowerRecords.AddRange(History.Skip(3).Take(4).Select(line => new PowerRecord(line)));
-                    Call(Graph, "RefreshButton_Click", Field<Button>(Graph, "refreshButton"), EventArgs.Empty);
+                    TestHost.Call(Graph, "RefreshButton_Click", TestHost.Field<Button>(Graph, "refreshButton"), EventArgs.Empty);
                     var after = Chart.Series.FindByName(StringTable.PowerStateSeriesName()).Points.Count;
                     return new { range, series, legend, before, after };
                 }

@@ -15,28 +15,9 @@ namespace Sleeper.Tests
 {
     public class MonitorTests
     {
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
-            {
-                if (condition())
-                {
-                    return true;
-                }
-            }
-            return condition();
-        }
-
         private static T WaitForForm<T>() where T : Form
         {
-            T found = null;
-            Assert.True(WaitFor(() => (found = TestHost.Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault())) != null, 10), "no " + typeof(T).Name + " opened");
-            return found;
+            return (T)TestHost.WaitForForm(form => form is T);
         }
 
         /// <summary>Opens the monitors window from the main window's tool strip.</summary>
@@ -52,14 +33,14 @@ namespace Sleeper.Tests
         /// <summary>Clicks the dialog's OK button; returns the text of the message box it shows (answered), or null.</summary>
         private static string ClickOk(Form dialog, DialogResult answer)
         {
-            Task click = TestHost.UiAsync(() => Field<Button>(dialog, "okButton").PerformClick());
+            Task click = TestHost.UiAsync(() => TestHost.Field<Button>(dialog, "okButton").PerformClick());
             Form box = null;
-            if (!WaitFor(() => click.IsCompleted || (box = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().FullName.Contains("MessageBoxForm")))) != null, 10) || box == null)
+            if (!TestHost.WaitFor(() => click.IsCompleted || (box = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().FullName.Contains("MessageBoxForm")))) != null, 10) || box == null)
             {
                 Assert.True(click.Wait(TimeSpan.FromSeconds(5)));
                 return null;
             }
-            string text = TestHost.Ui(() => { string t = Field<string>(box, "msgbox_text"); box.DialogResult = answer; return t; });
+            string text = TestHost.Ui(() => { string t = TestHost.Field<string>(box, "msgbox_text"); box.DialogResult = answer; return t; });
             Assert.True(click.Wait(TimeSpan.FromSeconds(10)));
             return text;
         }
@@ -68,8 +49,8 @@ namespace Sleeper.Tests
         {
             TestHost.Ui(() =>
             {
-                Field<ListBox>(form, "hostListBox").SelectedItem = item;
-                Field<Button>(form, "removeButton").PerformClick();
+                TestHost.Field<ListBox>(form, "hostListBox").SelectedItem = item;
+                TestHost.Field<Button>(form, "removeButton").PerformClick();
             });
         }
 
@@ -78,9 +59,9 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             MonitorsForm form = Open();
-            Task add = TestHost.UiAsync(() => Field<Button>(form, "addAddressButton").PerformClick());
+            Task add = TestHost.UiAsync(() => TestHost.Field<Button>(form, "addAddressButton").PerformClick());
             AddMonitorIPDialog dialog = WaitForForm<AddMonitorIPDialog>();
-            TextBox address = Field<TextBox>(dialog, "addressTextBox");
+            TextBox address = TestHost.Field<TextBox>(dialog, "addressTextBox");
             Assert.Equal(StringTable.dsj(), ClickOk(dialog, DialogResult.OK));
             foreach (string bad in new[] { "1..2", "300.1.1.1", "10" })
             {
@@ -88,12 +69,12 @@ namespace Sleeper.Tests
                 Assert.Equal(StringTable.dsk(), ClickOk(dialog, DialogResult.OK));
                 Assert.True(TestHost.Ui(() => dialog.Visible), bad + " closed the dialog");
             }
-            TestHost.Ui(() => { address.Text = "127.0.0.2"; Field<TextBox>(dialog, "broadcastTextBox").Text = "127.255.255.255"; });
+            TestHost.Ui(() => { address.Text = "127.0.0.2"; TestHost.Field<TextBox>(dialog, "broadcastTextBox").Text = "127.255.255.255"; });
             Assert.Null(ClickOk(dialog, DialogResult.OK));
             Assert.True(add.Wait(TimeSpan.FromSeconds(10)));
 
             AddressPair added = PowerScheduler.Display.Addresses.Single(p => p.ToString() == "127.0.0.2/127.255.255.255");
-            Assert.Contains(added, TestHost.Ui(() => Field<ListBox>(form, "hostListBox").Items.Cast<object>().ToList()));
+            Assert.Contains(added, TestHost.Ui(() => TestHost.Field<ListBox>(form, "hostListBox").Items.Cast<object>().ToList()));
             // The next start reads the saved monitor line back.
             string line = PowerScheduler.SettingsStore.ReadLines().Single(l => l.StartsWith(StringTable.DisplaySettingsPrefix()));
             DisplaySettings restarted = new DisplaySettings(SettingsParser.TrimSuffix(line, StringTable.DisplaySettingsKey(), true));
@@ -109,11 +90,11 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             MonitorsForm form = Open();
-            Task add = TestHost.UiAsync(() => Field<Button>(form, "addNameButton").PerformClick());
+            Task add = TestHost.UiAsync(() => TestHost.Field<Button>(form, "addNameButton").PerformClick());
             AddMonitorNameDialog dialog = WaitForForm<AddMonitorNameDialog>();
-            ListBox hosts = Field<ListBox>(dialog, "hostListBox");
-            TextBox name = Field<TextBox>(dialog, "nameTextBox");
-            TestHost.Ui(() => Field<Button>(dialog, "scanButton").PerformClick());
+            ListBox hosts = TestHost.Field<ListBox>(dialog, "hostListBox");
+            TextBox name = TestHost.Field<TextBox>(dialog, "nameTextBox");
+            TestHost.Ui(() => TestHost.Field<Button>(dialog, "scanButton").PerformClick());
             Assert.Contains("localhost", TestHost.Ui(() => hosts.Items.Cast<string>().ToList()));
 
             Assert.Equal(StringTable.dsx(), ClickOk(dialog, DialogResult.OK));
@@ -127,7 +108,7 @@ namespace Sleeper.Tests
             Assert.True(add.Wait(TimeSpan.FromSeconds(10)));
 
             Assert.Contains("localhost", PowerScheduler.Display.HostNames);
-            Assert.Contains("localhost", TestHost.Ui(() => Field<ListBox>(form, "hostListBox").Items.Cast<object>().ToList()));
+            Assert.Contains("localhost", TestHost.Ui(() => TestHost.Field<ListBox>(form, "hostListBox").Items.Cast<object>().ToList()));
             Remove(form, "localhost");
             Assert.DoesNotContain("localhost", PowerScheduler.Display.HostNames);
             TestHost.Ui(() => form.Close());
@@ -144,7 +125,7 @@ namespace Sleeper.Tests
                 PowerScheduler.Display.HostNames.Add("localhost");
             }
             MonitorsForm form = Open();
-            CheckBox keepAlive = Field<CheckBox>(form, "keepAliveCheckBox");
+            CheckBox keepAlive = TestHost.Field<CheckBox>(form, "keepAliveCheckBox");
             using (UdpClient receiver = new UdpClient(new IPEndPoint(IPAddress.Any, 9)))
             {
                 receiver.Client.ReceiveTimeout = 10000;
@@ -163,7 +144,7 @@ namespace Sleeper.Tests
                     KeepAliveWorker worker = PowerScheduler.KeepAlive;
                     TestHost.Ui(() => keepAlive.Checked = false);
                     Assert.Null(PowerScheduler.KeepAlive);
-                    Assert.False(Field<Thread>(worker, "thread").IsAlive);
+                    Assert.False(TestHost.Field<Thread>(worker, "thread").IsAlive);
                     Assert.Null(resolver.GetValue(null));
                     Assert.Contains(SettingsParser.ToKeyFlag("keepAliveEnabled", false), PowerScheduler.SettingsStore.ReadLines().First(l => l.StartsWith(StringTable.DisplaySettingsPrefix())));
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Activation;
 using Localization;
@@ -19,16 +18,6 @@ namespace Sleeper.Tests
     /// </summary>
     public class SleepTests
     {
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static void Call(object owner, string name, params object[] args)
-        {
-            owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
-        }
-
         /// <summary>Opens the window afresh from the main window's tool strip (UI thread).</summary>
         private static SleepSchedulesForm Open()
         {
@@ -38,11 +27,11 @@ namespace Sleeper.Tests
             return SleepSchedulesForm.Instance;
         }
 
-        private static SleepSchedulesGridView Grid(SleepSchedulesForm form) => Field<SleepSchedulesGridView>(form, "schedulesGrid");
+        private static SleepSchedulesGridView Grid(SleepSchedulesForm form) => TestHost.Field<SleepSchedulesGridView>(form, "schedulesGrid");
 
-        private static ScheduleEditor Editor(SleepSchedulesForm form) => Field<ScheduleEditor>(form, "scheduleEditor");
+        private static ScheduleEditor Editor(SleepSchedulesForm form) => TestHost.Field<ScheduleEditor>(form, "scheduleEditor");
 
-        private static SleepPolicyPanel Panel(SleepSchedulesForm form) => Field<SleepPolicyPanel>(form, "policyPanel");
+        private static SleepPolicyPanel Panel(SleepSchedulesForm form) => TestHost.Field<SleepPolicyPanel>(form, "policyPanel");
 
         private static IdleSession DefaultPlan => PowerScheduler.FindSleepPlan(StringTable.DefaultPlanName());
 
@@ -56,64 +45,25 @@ namespace Sleeper.Tests
         /// <summary>A schedule from two to three hours ahead.</summary>
         private static SleepSchedule Later(IdleSession plan) => new SleepSchedule(FromNow(2), FromNow(3), plan);
 
-        /// <summary>
-        /// The program's restart, as CoreTests does it: Shutdown saves, the engine's lists are
-        /// emptied, Initialize loads the settings file again (UI thread, window closed).
-        /// </summary>
+        /// <summary>The program's restart (TestHost.Restart) with the window closed first (UI thread).</summary>
         private static void Restart()
         {
             SleepSchedulesForm.Instance?.Close();
-            PowerScheduler.Shutdown(true);
-            PowerScheduler.SleepPlans = new List<IdleSession>();
-            PowerScheduler.WakeSchedules = new List<SleepSchedule>();
-            TaskItem.Items = new List<TaskItem>();
-            PowerScheduler.StayAwakePrograms.Clear();
-            PowerScheduler.PowerRecords.Clear();
-            PowerScheduler.ActivityRecords.Clear();
-            PowerScheduler.ActivityIntervals.Clear();
-            PowerHistory.Records.Clear();
-            PowerHistory.StayAwakeRecords.Clear();
-            PowerScheduler.IsShuttingDown = false;
-            PowerScheduler.Initialize();
-            SplashScreen.CloseSplash();
-        }
-
-        private static Form WaitForForm(Func<Form, bool> match)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                Form found = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(match));
-                if (found != null)
-                {
-                    return found;
-                }
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException("No such window opened.");
-        }
-
-        /// <summary>Runs the click, answers the message box it shows and returns the box's text.</summary>
-        private static string Answer(Action click, DialogResult answer)
-        {
-            var clicked = TestHost.UiAsync(click);
-            Form box = WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
-            string text = TestHost.Ui(() => { string t = Field<string>(box, "msgbox_text"); box.DialogResult = answer; return t; });
-            Assert.True(clicked.Wait(TimeSpan.FromSeconds(10)));
-            return text;
+            TestHost.Restart();
         }
 
         /// <summary>Clicks Rename, types the name into the dialog, confirms, and returns the message shown or null.</summary>
         private static string Rename(SleepSchedulesForm form, string name)
         {
-            var clicked = TestHost.UiAsync(() => Field<Button>(Panel(form), "buttonRename").PerformClick());
-            Form dialog = WaitForForm(f => f is RenameSleepPolicyDialog);
-            TestHost.Ui(() => { Field<TextBox>(dialog, "textBoxName").Text = name; dialog.DialogResult = DialogResult.OK; });
+            var clicked = TestHost.UiAsync(() => TestHost.Field<Button>(Panel(form), "buttonRename").PerformClick());
+            Form dialog = TestHost.WaitForForm(f => f is RenameSleepPolicyDialog);
+            TestHost.Ui(() => { TestHost.Field<TextBox>(dialog, "textBoxName").Text = name; dialog.DialogResult = DialogResult.OK; });
             if (clicked.Wait(TimeSpan.FromSeconds(3)))
             {
                 return null;
             }
-            Form box = WaitForForm(f => f.GetType().FullName.Contains("MessageBoxForm"));
-            string text = TestHost.Ui(() => { string t = Field<string>(box, "msgbox_text"); box.DialogResult = DialogResult.OK; return t; });
+            Form box = TestHost.WaitForForm(f => f.GetType().FullName.Contains("MessageBoxForm"));
+            string text = TestHost.Ui(() => { string t = TestHost.Field<string>(box, "msgbox_text"); box.DialogResult = DialogResult.OK; return t; });
             Assert.True(clicked.Wait(TimeSpan.FromSeconds(10)));
             return text;
         }
@@ -127,26 +77,26 @@ namespace Sleeper.Tests
                 PowerScheduler.WakeSchedules = new List<SleepSchedule> { Later(DefaultPlan) };
                 return Open();
             });
-            Assert.Equal(StringTable.LastScheduleMessage(), Answer(() => Field<Button>(form, "buttonDelete").PerformClick(), DialogResult.OK));
+            Assert.Equal(StringTable.LastScheduleMessage(), TestHost.Answer(() => TestHost.Field<Button>(form, "buttonDelete").PerformClick(), DialogResult.OK));
             SleepSchedule added = TestHost.Ui(() =>
             {
                 Assert.Single(PowerScheduler.WakeSchedules);
-                Field<Button>(form, "buttonNew").PerformClick();
+                TestHost.Field<Button>(form, "buttonNew").PerformClick();
                 SleepSchedule schedule = PowerScheduler.WakeSchedules[1];
                 Assert.Equal(2, Grid(form).Rows.Count);
                 Assert.Same(schedule, Grid(form).SelectedSchedule());
                 Assert.Equal(new object[] { false, TimeSpan.Zero, TimeSpan.FromHours(6), DefaultPlan }, new object[] { schedule.Enabled, schedule.StartTime, schedule.EndTime, schedule.SleepPlan });
-                Field<Button>(form, "buttonUp").PerformClick();
+                TestHost.Field<Button>(form, "buttonUp").PerformClick();
                 Assert.Same(schedule, PowerScheduler.WakeSchedules[0]);
                 Assert.Same(schedule, Grid(form).SelectedSchedule());
-                Field<Button>(form, "buttonUp").PerformClick();
+                TestHost.Field<Button>(form, "buttonUp").PerformClick();
                 Assert.Same(schedule, PowerScheduler.WakeSchedules[0]);
-                Field<Button>(form, "buttonDown").PerformClick();
+                TestHost.Field<Button>(form, "buttonDown").PerformClick();
                 Assert.Same(schedule, PowerScheduler.WakeSchedules[1]);
                 Assert.Same(schedule, Grid(form).SelectedSchedule());
                 return schedule;
             });
-            Assert.Equal(StringTable.DeleteConfirmMessage(), Answer(() => Field<Button>(form, "buttonDelete").PerformClick(), DialogResult.Yes));
+            Assert.Equal(StringTable.DeleteConfirmMessage(), TestHost.Answer(() => TestHost.Field<Button>(form, "buttonDelete").PerformClick(), DialogResult.Yes));
             TestHost.Ui(() =>
             {
                 Assert.DoesNotContain(added, PowerScheduler.WakeSchedules);
@@ -175,7 +125,7 @@ namespace Sleeper.Tests
                     PowerScheduler.Policy.SleepWarningDelaySeconds = 60;
                     SleepSchedulesForm opened = Open();
                     Grid(opened).CurrentCell = Grid(opened).Rows[1].Cells[0];
-                    Field<Button>(opened, "buttonUp").PerformClick();
+                    TestHost.Field<Button>(opened, "buttonUp").PerformClick();
                     return opened;
                 });
                 var applied = TestHost.UiAsync(() =>
@@ -187,9 +137,9 @@ namespace Sleeper.Tests
                     }
                     PowerScheduler.ApplySleepPlan();
                 });
-                var countdown = (SleepWarningDialog)WaitForForm(f => f is SleepWarningDialog);
+                var countdown = (SleepWarningDialog)TestHost.WaitForForm(f => f is SleepWarningDialog);
                 Assert.Same(plans[1], TestHost.Ui(() => countdown.session));
-                TestHost.Ui(() => Field<Button>(countdown, "_buttonCancel").PerformClick());
+                TestHost.Ui(() => TestHost.Field<Button>(countdown, "_buttonCancel").PerformClick());
                 Assert.True(applied.Wait(TimeSpan.FromSeconds(10)));
                 TestHost.Ui(() => form.Close());
             }
@@ -218,29 +168,29 @@ namespace Sleeper.Tests
                 PowerScheduler.WakeSchedules = schedules;
                 SleepSchedulesForm form = Open();
                 SleepSchedulesGridView grid = Grid(form);
-                var allItems = Field<CheckBox>(form, "allItemsCheckBox");
+                var allItems = TestHost.Field<CheckBox>(form, "allItemsCheckBox");
                 DateTime before = DateTime.Now;
 
                 grid.CurrentCell = grid.Rows[1].Cells[0];
-                grid.Rows[1].Cells[Field<int>(grid, "enabledColumn")].Value = true;
+                grid.Rows[1].Cells[TestHost.Field<int>(grid, "enabledColumn")].Value = true;
                 Assert.True(schedules[1].Enabled);
                 Assert.True(schedules[1].LastChanged >= before);
-                Assert.True(Field<CheckBox>(Editor(form), "checkBoxEnabled").Checked);
+                Assert.True(TestHost.Field<CheckBox>(Editor(form), "checkBoxEnabled").Checked);
                 Assert.Equal(CheckState.Indeterminate, allItems.CheckState);
 
-                grid.Rows[1].Cells[Field<int>(grid, "extraOptionColumn")].Value = true;
+                grid.Rows[1].Cells[TestHost.Field<int>(grid, "extraOptionColumn")].Value = true;
                 Assert.True(schedules[1].WakeAtEnd);
                 DateTime wake = SleepSchedule.NextWakeTime(DateTime.Now);
                 Assert.Equal(schedules[1].EndTime, wake.TimeOfDay);
                 Assert.True(wake > DateTime.Now && wake <= DateTime.Now.AddDays(1));
 
-                Call(allItems, "OnClick", EventArgs.Empty);
+                TestHost.Call(allItems, "OnClick", EventArgs.Empty);
                 Assert.True(schedules.All(s => s.Enabled));
                 Assert.Equal(CheckState.Checked, allItems.CheckState);
-                Call(allItems, "OnClick", EventArgs.Empty);
+                TestHost.Call(allItems, "OnClick", EventArgs.Empty);
                 Assert.True(schedules.All(s => !s.Enabled));
                 Assert.Equal(CheckState.Unchecked, allItems.CheckState);
-                Assert.All(grid.Rows.Cast<DataGridViewRow>(), row => Assert.False((bool)row.Cells[Field<int>(grid, "enabledColumn")].Value));
+                Assert.All(grid.Rows.Cast<DataGridViewRow>(), row => Assert.False((bool)row.Cells[TestHost.Field<int>(grid, "enabledColumn")].Value));
                 form.Close();
             });
         }
@@ -264,11 +214,11 @@ namespace Sleeper.Tests
                 SleepSchedulesForm form = Open();
                 SleepSchedulesGridView grid = Grid(form);
                 ScheduleEditor editor = Editor(form);
-                var start = Field<TimePicker>(editor, "timePickerStart");
-                var end = Field<TimePicker>(editor, "timePickerEnd");
-                DataGridViewCell policyCell = grid.Rows[0].Cells[Field<int>(grid, "scheduleColumn")];
+                var start = TestHost.Field<TimePicker>(editor, "timePickerStart");
+                var end = TestHost.Field<TimePicker>(editor, "timePickerEnd");
+                DataGridViewCell policyCell = grid.Rows[0].Cells[TestHost.Field<int>(grid, "scheduleColumn")];
 
-                Field<ComboBox>(Panel(form), "comboBoxPolicySelection").SelectedItem = "Edited";
+                TestHost.Field<ComboBox>(Panel(form), "comboBoxPolicySelection").SelectedItem = "Edited";
                 Assert.Same(plan, schedule.SleepPlan);
                 start.Value = start.Value.Date + FromNow(-1);
                 end.Value = end.Value.Date + FromNow(1);
@@ -278,10 +228,10 @@ namespace Sleeper.Tests
 
                 start.Value = start.Value.Date + new TimeSpan(22, 30, 0);
                 end.Value = end.Value.Date + new TimeSpan(23, 45, 0);
-                Field<ComboBox>(editor, "comboBoxTypes").SelectedIndex = 1;
-                Field<CheckedListBox>(editor, "checkedListBoxDays").SetItemChecked(2, true);
+                TestHost.Field<ComboBox>(editor, "comboBoxTypes").SelectedIndex = 1;
+                TestHost.Field<CheckedListBox>(editor, "checkedListBoxDays").SetItemChecked(2, true);
                 Assert.Equal(new object[] { new TimeSpan(22, 30, 0), new TimeSpan(23, 45, 0), StringTable.WeeklyKey(), DayOfWeek.Wednesday.ToString() },
-                    new object[] { schedule.StartTime, schedule.EndTime, grid.Rows[0].Cells[Field<int>(grid, "patternColumn")].Value, grid.Rows[0].Cells[Field<int>(grid, "notesColumn")].Value });
+                    new object[] { schedule.StartTime, schedule.EndTime, grid.Rows[0].Cells[TestHost.Field<int>(grid, "patternColumn")].Value, grid.Rows[0].Cells[TestHost.Field<int>(grid, "notesColumn")].Value });
                 Assert.Equal(DayOfWeek.Wednesday, Assert.Single(((DayCheckResult)schedule.Frequency).Days));
                 Assert.Equal(DateTime.Now.DayOfWeek == DayOfWeek.Wednesday && DateTime.Now.TimeOfDay > schedule.StartTime && DateTime.Now.TimeOfDay < schedule.EndTime, schedule.IsWorkingTime);
                 return schedule.Id;
@@ -294,8 +244,8 @@ namespace Sleeper.Tests
                 Assert.Equal(new object[] { true, new TimeSpan(22, 30, 0), new TimeSpan(23, 45, 0), "Edited" }, new object[] { loaded.Enabled, loaded.StartTime, loaded.EndTime, loaded.SleepPlan.GetName() });
                 Assert.Equal(DayOfWeek.Wednesday, Assert.Single(((DayCheckResult)loaded.Frequency).Days));
                 SleepSchedulesForm form = Open();
-                Assert.Equal(1, Field<ComboBox>(Editor(form), "comboBoxTypes").SelectedIndex);
-                Assert.Equal(new[] { 2 }, Field<CheckedListBox>(Editor(form), "checkedListBoxDays").CheckedIndices.Cast<int>());
+                Assert.Equal(1, TestHost.Field<ComboBox>(Editor(form), "comboBoxTypes").SelectedIndex);
+                Assert.Equal(new[] { 2 }, TestHost.Field<CheckedListBox>(Editor(form), "checkedListBoxDays").CheckedIndices.Cast<int>());
                 loaded.Enabled = false;
                 loaded.UpdateWorkingTime();
                 form.Close();
@@ -317,11 +267,11 @@ namespace Sleeper.Tests
                 return Open();
             });
             SleepPolicyPanel panel = TestHost.Ui(() => Panel(form));
-            Assert.Equal(StringTable.DefaultPolicyRenameError(), Answer(() => Field<Button>(panel, "buttonRename").PerformClick(), DialogResult.OK));
-            Assert.Equal(StringTable.DefaultPolicyRemoveError(), Answer(() => Field<Button>(panel, "buttonRemove").PerformClick(), DialogResult.OK));
+            Assert.Equal(StringTable.DefaultPolicyRenameError(), TestHost.Answer(() => TestHost.Field<Button>(panel, "buttonRename").PerformClick(), DialogResult.OK));
+            Assert.Equal(StringTable.DefaultPolicyRemoveError(), TestHost.Answer(() => TestHost.Field<Button>(panel, "buttonRemove").PerformClick(), DialogResult.OK));
             IdleSession added = TestHost.Ui(() =>
             {
-                Field<Button>(panel, "buttonAdd").PerformClick();
+                TestHost.Field<Button>(panel, "buttonAdd").PerformClick();
                 IdleSession plan = PowerScheduler.SleepPlans.Last();
                 Assert.StartsWith(StringTable.NewPlanPrefix(), plan.GetName());
                 Assert.Single(PowerScheduler.SleepPlans, p => p.GetName() == plan.GetName());
@@ -337,14 +287,14 @@ namespace Sleeper.Tests
             TestHost.Ui(() =>
             {
                 Assert.Equal("Night Owl", added.GetName());
-                Assert.Equal("Night Owl", Field<ComboBox>(panel, "comboBoxPolicySelection").SelectedItem);
-                Assert.EndsWith("Night Owl", (string)Grid(SleepSchedulesForm.Instance).Rows[0].Cells[Field<int>(Grid(SleepSchedulesForm.Instance), "scheduleColumn")].Value);
-                Field<ComboBox>(panel, "comboBoxMode").SelectedIndex = 1;
-                Field<NumericUpDown>(panel, "numericTurnOffScreen").Value = 31;
-                Field<NumericUpDown>(panel, "numericLockScreenTimeout").Value = 32;
-                Field<NumericUpDown>(panel, "numericDimDisplayAfter").Value = 33;
-                Field<NumericUpDown>(panel, "numericDimScreenTimeout").Value = 34;
-                Field<NumericUpDown>(panel, "numericAwayModeDelay").Value = 35;
+                Assert.Equal("Night Owl", TestHost.Field<ComboBox>(panel, "comboBoxPolicySelection").SelectedItem);
+                Assert.EndsWith("Night Owl", (string)Grid(SleepSchedulesForm.Instance).Rows[0].Cells[TestHost.Field<int>(Grid(SleepSchedulesForm.Instance), "scheduleColumn")].Value);
+                TestHost.Field<ComboBox>(panel, "comboBoxMode").SelectedIndex = 1;
+                TestHost.Field<NumericUpDown>(panel, "numericTurnOffScreen").Value = 31;
+                TestHost.Field<NumericUpDown>(panel, "numericLockScreenTimeout").Value = 32;
+                TestHost.Field<NumericUpDown>(panel, "numericDimDisplayAfter").Value = 33;
+                TestHost.Field<NumericUpDown>(panel, "numericDimScreenTimeout").Value = 34;
+                TestHost.Field<NumericUpDown>(panel, "numericAwayModeDelay").Value = 35;
                 Restart();
             });
             form = TestHost.Ui(() =>
@@ -356,13 +306,13 @@ namespace Sleeper.Tests
                 Assert.Same(plan, PowerScheduler.WakeSchedules[0].SleepPlan);
                 return Open();
             });
-            Assert.Equal(StringTable.RemovePolicyQuestionStart() + "Night Owl" + StringTable.RemovePolicyQuestionEnd(), Answer(() => Field<Button>(Panel(form), "buttonRemove").PerformClick(), DialogResult.Yes));
+            Assert.Equal(StringTable.RemovePolicyQuestionStart() + "Night Owl" + StringTable.RemovePolicyQuestionEnd(), TestHost.Answer(() => TestHost.Field<Button>(Panel(form), "buttonRemove").PerformClick(), DialogResult.Yes));
             TestHost.Ui(() =>
             {
                 Assert.Null(PowerScheduler.FindSleepPlan("Night Owl"));
                 Assert.Same(DefaultPlan, PowerScheduler.WakeSchedules[0].SleepPlan);
-                Assert.Equal(StringTable.DefaultPlanName(), Field<ComboBox>(Panel(form), "comboBoxPolicySelection").SelectedItem);
-                Assert.Equal(StringTable.DefaultPlanName(), Grid(form).Rows[0].Cells[Field<int>(Grid(form), "scheduleColumn")].Value);
+                Assert.Equal(StringTable.DefaultPlanName(), TestHost.Field<ComboBox>(Panel(form), "comboBoxPolicySelection").SelectedItem);
+                Assert.Equal(StringTable.DefaultPlanName(), Grid(form).Rows[0].Cells[TestHost.Field<int>(Grid(form), "scheduleColumn")].Value);
                 form.Close();
             });
         }
@@ -373,17 +323,17 @@ namespace Sleeper.Tests
             TestHost.Ui(() =>
             {
                 SleepSchedulesForm form = Open();
-                var help = Field<CheckBox>(form, "showHelpCheckBox");
+                var help = TestHost.Field<CheckBox>(form, "showHelpCheckBox");
                 bool shown = help.Checked;
-                Assert.Equal(shown, Field<Panel>(form, "helpPanel").Visible);
+                Assert.Equal(shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
                 help.Checked = !shown;
-                Assert.Equal(!shown, Field<Panel>(form, "helpPanel").Visible);
+                Assert.Equal(!shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
                 Assert.Equal(!shown, PowerScheduler.Policy.ShowHelpSleepSettings);
                 Restart();
                 Assert.Equal(!shown, PowerScheduler.Policy.ShowHelpSleepSettings);
                 form = Open();
-                Assert.Equal(!shown, Field<CheckBox>(form, "showHelpCheckBox").Checked);
-                Assert.Equal(!shown, Field<Panel>(form, "helpPanel").Visible);
+                Assert.Equal(!shown, TestHost.Field<CheckBox>(form, "showHelpCheckBox").Checked);
+                Assert.Equal(!shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
                 form.Close();
             });
         }

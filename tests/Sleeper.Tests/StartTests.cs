@@ -37,12 +37,12 @@ namespace Sleeper.Tests
                 try
                 {
                     string message = StringTable.LicenseInvalidMessage();
-                    Assert.True(WaitFor(() => Directory.GetFiles(home, "*.log", SearchOption.AllDirectories)
+                    Assert.True(TestHost.WaitFor(() => Directory.GetFiles(home, "*.log", SearchOption.AllDirectories)
                         .Any(f => ReadShared(f).Contains(message)), 60), "the log shows no licence refusal");
                     // The refusal is shown in a message box titled with the product name; closing it, as a user
                     // would, ends the program.
                     IntPtr[] shown = null;
-                    Assert.True(WaitFor(() => (shown = X11.TopLevelWindows().Except(windowsBefore)
+                    Assert.True(TestHost.WaitFor(() => (shown = X11.TopLevelWindows().Except(windowsBefore)
                         .Where(w => X11.IsClosable(w, StringTable.GetString177())).ToArray()).Length > 0, 20), "no message window");
                     foreach (IntPtr window in shown)
                     {
@@ -74,9 +74,9 @@ namespace Sleeper.Tests
             {
                 DateTime start = DateTime.Now;
                 var tick = TestHost.UiAsync(() => TestHost.Form.EngineTimer_Tick(null, EventArgs.Empty));
-                Assert.True(WaitFor(() => TestHost.Ui(() => Application.OpenForms.OfType<SleepWarningDialog>().Any()), 20), "no countdown shown");
+                Assert.True(TestHost.WaitFor(() => TestHost.Ui(() => Application.OpenForms.OfType<SleepWarningDialog>().Any()), 20), "no countdown shown");
                 Assert.True(tick.Wait(30000), "the countdown did not end");
-                Assert.True(WaitFor(() => TestHost.Ui(() => !TestHost.Form.IsSuspended && StatesSince(start).LastOrDefault() == MachinePowerState.Awake), 20), "no resume recorded");
+                Assert.True(TestHost.WaitFor(() => TestHost.Ui(() => !TestHost.Form.IsSuspended && StatesSince(start).LastOrDefault() == MachinePowerState.Awake), 20), "no resume recorded");
                 List<MachinePowerState> states = TestHost.Ui(() => StatesSince(start));
                 Assert.Equal(new List<MachinePowerState> { MachinePowerState.Suspended, MachinePowerState.Awake }, states.Skip(states.IndexOf(MachinePowerState.Suspended)).ToList());
             }
@@ -154,20 +154,6 @@ namespace Sleeper.Tests
             {
                 return PowerScheduler.PowerRecords.Where(r => r.GetTime() >= start).Select(r => r.GetState()).ToList();
             }
-        }
-
-        private static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Thread.Sleep(200);
-            }
-            return true;
         }
 
         private static string ReadShared(string path)

@@ -56,7 +56,7 @@ namespace Sleeper.Tests
         /// </summary>
         private static void RestartWith(params PolicyNames[] programs)
         {
-            WakeTests.Restart(() => PowerScheduler.SettingsStore.Write(PowerScheduler.SettingsText + string.Concat(
+            TestHost.Restart(betweenRuns: () => PowerScheduler.SettingsStore.Write(PowerScheduler.SettingsText + string.Concat(
                 programs.Select(program => Environment.NewLine + StringTable.ProgramSettingsWritePrefix() + program.ToSettingsString()))));
         }
 
@@ -81,12 +81,12 @@ namespace Sleeper.Tests
         private static StayAwakeProgramsGridView OpenGrid()
         {
             TestHost.Ui(() => WakeTests.ClickToolStrip("stayAwakeProgramsButton"));
-            return TestHost.Ui(() => WakeTests.Field<StayAwakeProgramsGridView>(StayAwakeProgramsForm.Instance, "programsGrid"));
+            return TestHost.Ui(() => TestHost.Field<StayAwakeProgramsGridView>(StayAwakeProgramsForm.Instance, "programsGrid"));
         }
 
         private static DataGridViewCell Cell(StayAwakeProgramsGridView grid, int row, string column)
         {
-            return grid.Rows[row].Cells[WakeTests.Field<int>(grid, column)];
+            return grid.Rows[row].Cells[TestHost.Field<int>(grid, column)];
         }
 
         [Fact]
@@ -98,7 +98,7 @@ namespace Sleeper.Tests
             {
                 TestHost.Ui(() => RestartWith(Program(Path.Combine(TestHost.Home, name), StayAwakeCalculationMethod.MaxValueOverInterval), Program("/nonexistent/" + NewName(), StayAwakeCalculationMethod.Simple)));
                 var grid = OpenGrid();
-                Assert.True(WakeTests.WaitFor(() => TestHost.Ui(() => PowerScheduler.StayAwakePrograms[0].GetIsApplying(out _)), 15));
+                Assert.True(TestHost.WaitFor(() => TestHost.Ui(() => PowerScheduler.StayAwakePrograms[0].GetIsApplying(out _)), 15));
                 TestHost.Ui(() =>
                 {
                     grid.RefreshAllRows();
@@ -134,7 +134,7 @@ namespace Sleeper.Tests
                 TestHost.Ui(() =>
                 {
                     var form = StayAwakeProgramsForm.Instance;
-                    var all = WakeTests.Field<AllItemsCheckBox>(form, "allItemsCheckBox");
+                    var all = TestHost.Field<AllItemsCheckBox>(form, "allItemsCheckBox");
                     Assert.Equal(CheckState.Checked, all.CheckState);
                     Cell(grid, 0, "colActive").Value = false;
                     Assert.False(PowerScheduler.StayAwakePrograms[0].GetIsActive());
@@ -181,7 +181,7 @@ namespace Sleeper.Tests
             {
                 TestHost.Ui(() => RestartWith(Program(Path.Combine(TestHost.Home, name), StayAwakeCalculationMethod.AverageValueOverInterval)));
                 PolicyNames program = TestHost.Ui(() => PowerScheduler.StayAwakePrograms[0]);
-                Assert.True(WakeTests.WaitFor(() => program.GetIsApplying(out _), 15));
+                Assert.True(TestHost.WaitFor(() => program.GetIsApplying(out _), 15));
                 Func<int> sleeps = () => PowerScheduler.PowerRecords.Count(r => r.GetState() == MachinePowerState.Suspended);
                 int before = TestHost.Ui(() =>
                 {
@@ -202,7 +202,7 @@ namespace Sleeper.Tests
                 });
 
                 busy.Kill();
-                Assert.True(WakeTests.WaitFor(() => !program.IsRunning(), 10));
+                Assert.True(TestHost.WaitFor(() => !program.IsRunning(), 10));
                 TestHost.Ui(() =>
                 {
                     PowerScheduler.ApplySleepPlan();
@@ -255,7 +255,7 @@ namespace Sleeper.Tests
                 program.Initialize();
                 Assert.False(program.TryFindRunning(out _));
                 Assert.True(program.IsRunning());
-                Assert.True(WakeTests.WaitFor(() => program.HasPerformanceData(), 10));
+                Assert.True(TestHost.WaitFor(() => program.HasPerformanceData(), 10));
                 Assert.False(program.GetIsApplying(out _));
 
                 program.CpuThreshold = -1f;

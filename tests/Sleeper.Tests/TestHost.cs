@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Activation;
+using Models;
 using Xunit;
 
 // WinForms state and the engine's statics are shared: tests run one at a time.
@@ -45,6 +49,9 @@ namespace Sleeper.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, ".config"));
             AppDomain.CurrentDomain.ProcessExit += (s, e) =>
             {
+                // The main window is closed as a user closes it (Shutdown included), so no timer of the
+                // program writes into the folder once it is deleted.
+                try { mainForm?.BeginInvoke((MethodInvoker)mainForm.Close).AsyncWaitHandle.WaitOne(5000); } catch (Exception) { }
                 try { Directory.Delete(Home, true); } catch (Exception) { }
             };
         }
@@ -165,6 +172,76 @@ namespace Sleeper.Tests
                 }
             }));
             return done.Task;
+        }
+
+        /// <summary>
+        /// betweenRuns runs after Shutdown and before the next Initialize, when the program is
+        /// not running and its files can be changed. fresh deletes the data folder, as on a
+        /// machine where the program never ran.
+        /// </summary>
+        internal static void Restart(bool fresh = false, Action betweenRuns = null)
+        {
+            PowerScheduler.Shutdown(true);
+            if (fresh)
+            {
+                Directory.Delete(PowerScheduler.AppDataFolder, true);
+            }
+            betweenRuns?.Invoke();
+            PowerScheduler.SleepPlans = new List<IdleSession>();
+            PowerScheduler.WakeSchedules = new List<SleepSchedule>();
+            TaskItem.Items = new List<TaskItem>();
+            PowerScheduler.StayAwakePrograms.Clear();
+            PowerScheduler.PowerRecords.Clear();
+            PowerScheduler.ActivityRecords.Clear();
+            PowerScheduler.ActivityIntervals.Clear();
+            PowerHistory.Records.Clear();
+            PowerHistory.StayAwakeRecords.Clear();
+            PowerScheduler.IsShuttingDown = false;
+            PowerScheduler.Initialize();
+            SplashScreen.CloseSplash();
+        }
+
+        /// <summary>Polls the condition every 100 ms for up to the given seconds; false if it never held.</summary>
+        internal static bool WaitFor(Func<bool> condition, int seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
+            {
+                if (condition())
+                {
+                    return true;
+                }
+            }
+            return condition();
+        }
+
+        /// <summary>Waits up to 10 s for an open window that matches and returns it; fails the test if none opens.</summary>
+        internal static Form WaitForForm(Func<Form, bool> match)
+        {
+            Form found = null;
+            Assert.True(WaitFor(() => (found = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(match))) != null, 10), "no such window opened");
+            return found;
+        }
+
+        /// <summary>Runs the action without waiting, answers the message box it shows and returns the box's text.</summary>
+        internal static string Answer(Action action, DialogResult answer)
+        {
+            var run = UiAsync(action);
+            Form box = WaitForForm(form => form.GetType().FullName.Contains("MessageBoxForm"));
+            string text = Ui(() => { string t = Field<string>(box, "msgbox_text"); box.DialogResult = answer; return t; });
+            Assert.True(run.Wait(TimeSpan.FromSeconds(10)));
+            return text;
+        }
+
+        /// <summary>The value of the owner's private instance field.</summary>
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>Calls the owner's private instance method and returns its result.</summary>
+        internal static object Call(object owner, string name, params object[] args)
+        {
+            return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
         }
     }
 }

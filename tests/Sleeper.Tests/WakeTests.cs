@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -19,58 +18,14 @@ namespace Sleeper.Tests
     /// </summary>
     public class WakeTests
     {
-        internal static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         internal static void Click(object owner, string button)
         {
-            Field<Button>(owner, button).PerformClick();
+            TestHost.Field<Button>(owner, button).PerformClick();
         }
 
         internal static void ClickToolStrip(string name)
         {
-            Field<ToolStrip>(TestHost.Form, "toolStrip").Items[name].PerformClick();
-        }
-
-        /// <summary>
-        /// Runs the action without waiting, answers the message box it shows and returns its text.
-        /// </summary>
-        internal static string Answer(Action action, DialogResult answer)
-        {
-            var run = TestHost.UiAsync(action);
-            Form box = null;
-            for (int i = 0; i < 100 && box == null; i++)
-            {
-                box = TestHost.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().FullName.Contains("MessageBoxForm")));
-                Thread.Sleep(box == null ? 100 : 0);
-            }
-            Assert.NotNull(box);
-            string text = TestHost.Ui(() => { string t = Field<string>(box, "msgbox_text"); box.DialogResult = answer; return t; });
-            Assert.True(run.Wait(TimeSpan.FromSeconds(10)));
-            return text;
-        }
-
-        /// <summary>
-        /// Shutdown and Initialize, as a restart of the program does.
-        /// </summary>
-        internal static void Restart(Action betweenRuns = null)
-        {
-            PowerScheduler.Shutdown(true);
-            betweenRuns?.Invoke();
-            PowerScheduler.SleepPlans = new List<IdleSession>();
-            PowerScheduler.WakeSchedules = new List<SleepSchedule>();
-            TaskItem.Items = new List<TaskItem>();
-            PowerScheduler.StayAwakePrograms.Clear();
-            PowerScheduler.PowerRecords.Clear();
-            PowerScheduler.ActivityRecords.Clear();
-            PowerScheduler.ActivityIntervals.Clear();
-            PowerHistory.Records.Clear();
-            PowerHistory.StayAwakeRecords.Clear();
-            PowerScheduler.IsShuttingDown = false;
-            PowerScheduler.Initialize();
-            SplashScreen.CloseSplash();
+            TestHost.Field<ToolStrip>(TestHost.Form, "toolStrip").Items[name].PerformClick();
         }
 
         /// <summary>
@@ -85,19 +40,6 @@ namespace Sleeper.Tests
             return path;
         }
 
-        internal static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            for (int i = 0; i < seconds * 10; i++)
-            {
-                if (condition())
-                {
-                    return true;
-                }
-                Thread.Sleep(100);
-            }
-            return condition();
-        }
-
         private static WakeSchedulesForm OpenWindow()
         {
             TestHost.Ui(() => ClickToolStrip("wakeSchedulesButton"));
@@ -106,7 +48,7 @@ namespace Sleeper.Tests
 
         private static WakeSchedulesGridView Grid(WakeSchedulesForm form)
         {
-            return Field<WakeSchedulesGridView>(form, "dataGridView");
+            return TestHost.Field<WakeSchedulesGridView>(form, "dataGridView");
         }
 
         private static void Select(WakeSchedulesForm form, TaskItem alarm)
@@ -123,7 +65,7 @@ namespace Sleeper.Tests
             {
                 TestHost.Ui(() =>
                 {
-                    Field<WakeSchedulesGridView>(form, "dataGridView").LoadSchedules();
+                    TestHost.Field<WakeSchedulesGridView>(form, "dataGridView").LoadSchedules();
                     Click(form, "addButton");
                     Click(form, "addButton");
                     Assert.Equal(2, TaskItem.Items.Count);
@@ -132,31 +74,31 @@ namespace Sleeper.Tests
                     Assert.IsType<DailyFrequency>(first.Frequency);
                     Assert.False(first.Enabled);
                     Assert.Same(second, Grid(form).GetCurrentSchedule());
-                    var panel = Field<WakeSchedulePanel>(form, "schedulePanel");
-                    Assert.Equal("Daily", Field<ComboBox>(panel, "comboBoxTypes").SelectedItem);
+                    var panel = TestHost.Field<WakeSchedulePanel>(form, "schedulePanel");
+                    Assert.Equal("Daily", TestHost.Field<ComboBox>(panel, "comboBoxTypes").SelectedItem);
 
                     Click(form, "stopAllButton");
                     Assert.Same(second, TaskItem.Items[0]);
                     Click(form, "startAllButton");
                     Assert.Same(second, TaskItem.Items[1]);
 
-                    Field<CheckBox>(panel, "checkBoxActive").Checked = true;
-                    Field<CheckBox>(Field<TaskPanel>(form, "taskPanel"), "_externalTaskCheckBox").Checked = true;
+                    TestHost.Field<CheckBox>(panel, "checkBoxActive").Checked = true;
+                    TestHost.Field<CheckBox>(TestHost.Field<TaskPanel>(form, "taskPanel"), "_externalTaskCheckBox").Checked = true;
                     Assert.True(second.Enabled);
                     Assert.True(second.Task.Enabled);
                     Assert.False(first.Enabled);
 
-                    var all = Field<AllItemsCheckBox>(form, "checkAllCheckBox");
+                    var all = TestHost.Field<AllItemsCheckBox>(form, "checkAllCheckBox");
                     Assert.Equal(CheckState.Indeterminate, all.CheckState);
                     typeof(CheckBox).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(all, new object[] { EventArgs.Empty });
                     Assert.True(first.Enabled && second.Enabled);
                     Assert.Equal(CheckState.Checked, all.CheckState);
                 });
 
-                string question = Answer(() => Click(form, "deleteButton"), DialogResult.No);
+                string question = TestHost.Answer(() => Click(form, "deleteButton"), DialogResult.No);
                 Assert.Equal(StringTable.ftn(), question);
                 Assert.Equal(2, TestHost.Ui(() => TaskItem.Items.Count));
-                Answer(() => Click(form, "deleteButton"), DialogResult.Yes);
+                TestHost.Answer(() => Click(form, "deleteButton"), DialogResult.Yes);
                 Assert.Single(TestHost.Ui(() => TaskItem.Items.ToList()));
                 Assert.Equal(1, TestHost.Ui(() => Grid(form).Rows.Count));
             }
@@ -177,16 +119,16 @@ namespace Sleeper.Tests
                     TaskItem.Items.Clear();
                     TaskItem weekly = TaskItem.AddNew(), monthly = TaskItem.AddNew();
                     Grid(form).LoadSchedules();
-                    var panel = Field<WakeSchedulePanel>(form, "schedulePanel");
-                    var begins = Field<DateTimePicker>(panel, "datePickerBeginsAt");
-                    var ends = Field<DateTimePicker>(panel, "datePickerEndsAt");
-                    var types = Field<ComboBox>(panel, "comboBoxTypes");
+                    var panel = TestHost.Field<WakeSchedulePanel>(form, "schedulePanel");
+                    var begins = TestHost.Field<DateTimePicker>(panel, "datePickerBeginsAt");
+                    var ends = TestHost.Field<DateTimePicker>(panel, "datePickerEndsAt");
+                    var types = TestHost.Field<ComboBox>(panel, "comboBoxTypes");
 
                     Select(form, weekly);
                     begins.Value = begins.Value.Date + new TimeSpan(23, 0, 0);
                     ends.Value = ends.Value.Date + new TimeSpan(1, 30, 0);
                     types.SelectedIndex = 1;
-                    Field<CheckedListBox>(panel, "checkedListBoxDays").SetItemChecked(6, true);
+                    TestHost.Field<CheckedListBox>(panel, "checkedListBoxDays").SetItemChecked(6, true);
                     Assert.Equal(new TimeSpan(23, 0, 0), weekly.WakeTime);
                     Assert.Equal(new TimeSpan(2, 30, 0), weekly.StayAwake);
                     Assert.Equal(new[] { DayOfWeek.Sunday }, ((DayCheckResult)weekly.Frequency).Days.ToArray());
@@ -196,12 +138,12 @@ namespace Sleeper.Tests
 
                     Select(form, monthly);
                     types.SelectedIndex = 2;
-                    Field<CheckedListBox>(panel, "checkedListBoxMonths").SetItemChecked(14, true);
+                    TestHost.Field<CheckedListBox>(panel, "checkedListBoxMonths").SetItemChecked(14, true);
                     Assert.Equal(new[] { 15 }, ((ItemCheckResult)monthly.Frequency).Days.ToArray());
                     Assert.Equal("15", Grid(form).CurrentRow.Cells[3].Value);
 
                     form.Close();
-                    Restart();
+                    TestHost.Restart();
                     Assert.Equal(2, TaskItem.Items.Count);
                     TaskItem loaded = TaskItem.Items[0];
                     Assert.Equal(weekly.Id, loaded.Id);
@@ -230,35 +172,35 @@ namespace Sleeper.Tests
                     TaskItem.Items.Clear();
                     TaskItem.AddNew();
                     Grid(form).LoadSchedules();
-                    var taskPanel = Field<TaskPanel>(form, "taskPanel");
-                    Field<TextBox>(taskPanel, "_externalTaskAppTextBox").Text = script;
-                    Field<TextBox>(taskPanel, "_externalTaskTextBox").Text = "--wake now";
-                    Field<CheckBox>(taskPanel, "_forgetApplicationCheckBox").Checked = true;
+                    var taskPanel = TestHost.Field<TaskPanel>(form, "taskPanel");
+                    TestHost.Field<TextBox>(taskPanel, "_externalTaskAppTextBox").Text = script;
+                    TestHost.Field<TextBox>(taskPanel, "_externalTaskTextBox").Text = "--wake now";
+                    TestHost.Field<CheckBox>(taskPanel, "_forgetApplicationCheckBox").Checked = true;
                     Click(taskPanel, "_findMatchingExternalTaskButton");
                     return taskPanel;
                 });
-                Assert.True(WaitFor(() => File.Exists(output), 10));
+                Assert.True(TestHost.WaitFor(() => File.Exists(output), 10));
                 Assert.Equal(new[] { "--wake now" }, File.ReadAllLines(output));
                 TestHost.Ui(() =>
                 {
                     TaskItem alarm = TaskItem.Items[0];
                     Assert.True(alarm.Task.StartMinimized);
                     Assert.Equal(Path.GetFileName(script), Grid(form).CurrentRow.Cells[5].Value);
-                    string lastRun = Field<Label>(panel, "_externalTaskMatchDisclosure").Text;
+                    string lastRun = TestHost.Field<Label>(panel, "_externalTaskMatchDisclosure").Text;
                     Assert.Equal(DateTimeFormatter.FormatDateTimeOrEmpty(alarm.Task.LastRun), lastRun);
                     Assert.NotEqual(string.Empty, lastRun);
 
                     form.Close();
-                    Restart();
+                    TestHost.Restart();
                     form = OpenWindow();
-                    panel = Field<TaskPanel>(form, "taskPanel");
-                    Assert.Equal(lastRun, Field<Label>(panel, "_externalTaskMatchDisclosure").Text);
+                    panel = TestHost.Field<TaskPanel>(form, "taskPanel");
+                    Assert.Equal(lastRun, TestHost.Field<Label>(panel, "_externalTaskMatchDisclosure").Text);
                     Assert.Equal(script, TaskItem.Items[0].Task.Target);
                 });
 
-                Answer(() => Click(panel, "_removeExternalTaskButton"), DialogResult.No);
+                TestHost.Answer(() => Click(panel, "_removeExternalTaskButton"), DialogResult.No);
                 Assert.Equal(script, TestHost.Ui(() => TaskItem.Items[0].Task.Target));
-                Answer(() => Click(panel, "_removeExternalTaskButton"), DialogResult.Yes);
+                TestHost.Answer(() => Click(panel, "_removeExternalTaskButton"), DialogResult.Yes);
                 Assert.Equal(string.Empty, TestHost.Ui(() => TaskItem.Items[0].Task.Target));
             }
             finally
@@ -291,7 +233,7 @@ namespace Sleeper.Tests
                     Assert.True(armed > DateTime.Now && armed <= alarm.NextRunTime(DateTime.Now));
                     Assert.Contains(PowerScheduler.LogLines, line => line.EndsWith(StringTable.WakeTimerSetPrefix() + DateTimeFormatter.FormatDateTime(armed) + StringTable.GetString313()));
                 });
-                Assert.True(WaitFor(() => File.Exists(output), 10));
+                Assert.True(TestHost.WaitFor(() => File.Exists(output), 10));
                 Thread.Sleep(500);
                 Assert.Equal(new[] { "due 1" }, File.ReadAllLines(output));
             }
@@ -343,10 +285,10 @@ namespace Sleeper.Tests
                 TestHost.Ui(() =>
                 {
                     PowerScheduler.LogMessage("wake debug line");
-                    Field<CheckBox>(form, "debugCheckBox").Checked = true;
-                    Assert.True(Field<Panel>(form, "debugPanel").Visible);
+                    TestHost.Field<CheckBox>(form, "debugCheckBox").Checked = true;
+                    Assert.True(TestHost.Field<Panel>(form, "debugPanel").Visible);
                     Click(form, "debugButton");
-                    string[] lines = Field<TextBox>(form, "debugResults").Lines;
+                    string[] lines = TestHost.Field<TextBox>(form, "debugResults").Lines;
                     Assert.EndsWith("wake debug line", lines.Last(line => line.Length > 0));
                     Assert.True(lines.Length <= 102);
                 });
