@@ -164,9 +164,9 @@ namespace Sleeper.Tests
         [Fact]
         public void MonitorSettingsSkipMalformedEntries()
         {
-            DisplaySettings settings = new DisplaySettings("keepAliveEnabled=maybe;addresses=10.0.0.5/10.0.0.255,junk,1.2.3.4;hostNames=alpha,,beta;other=1");
+            DisplaySettings settings = new DisplaySettings("keepAliveEnabled=maybe;addresses=127.0.0.5/127.0.0.255,junk,1.2.3.4;hostNames=alpha,,beta;other=1");
             Assert.False(settings.KeepAliveEnabled);
-            Assert.Equal(new[] { "10.0.0.5/10.0.0.255" }, settings.Addresses.Select(p => p.ToString()));
+            Assert.Equal(new[] { "127.0.0.5/127.0.0.255" }, settings.Addresses.Select(p => p.ToString()));
             Assert.Equal(new[] { "alpha", "beta" }, settings.HostNames);
             DisplaySettings again = new DisplaySettings(settings.ToSettingsString());
             Assert.Equal(settings.ToSettingsString(), again.ToSettingsString());
