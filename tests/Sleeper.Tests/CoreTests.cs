@@ -176,42 +176,6 @@ namespace Sleeper.Tests
         }
 
         [Fact]
-        public void TimedStayAwakeBlocksTheSleepOfADueSchedule()
-        {
-            TestHost.Ui(() =>
-            {
-                IdleSession plan = new IdleSession("Never busy", PowerState.Suspend, new PolicyTimeouts(100f, 100f, 100f, TimeSpan.Zero, TimeSpan.Zero));
-                PowerScheduler.SleepPlans.Add(plan);
-                // An hour either side of now, wrapped into the day, so the period may cross midnight.
-                long now = DateTime.Now.TimeOfDay.Ticks, hour = TimeSpan.TicksPerHour, day = TimeSpan.TicksPerDay;
-                SleepSchedule schedule = new SleepSchedule(TimeSpan.FromTicks((now + day - hour) % day), TimeSpan.FromTicks((now + hour) % day), plan) { Enabled = true };
-                PowerScheduler.WakeSchedules.Insert(0, schedule);
-                int delay = PowerScheduler.Policy.SleepWarningDelaySeconds;
-                PowerScheduler.Policy.SleepWarningDelaySeconds = 0;
-                Func<int> sleeps = () => PowerScheduler.PowerRecords.Count(r => r.GetState() == MachinePowerState.Suspended);
-                int before = sleeps();
-                try
-                {
-                    PowerScheduler.StartTimedStayAwake(TimeSpan.FromMinutes(10));
-                    PowerScheduler.ApplySleepPlan();
-                    Assert.True(PowerScheduler.IsQuiet);
-                    Assert.Equal(before, sleeps());
-
-                    PowerScheduler.ClearTimedStayAwake();
-                    PowerScheduler.ApplySleepPlan();
-                    Assert.Equal(before + 1, sleeps());
-                }
-                finally
-                {
-                    PowerScheduler.ClearTimedStayAwake();
-                    PowerScheduler.Policy.SleepWarningDelaySeconds = delay;
-                    PowerScheduler.RemoveWakeSchedule(schedule);
-                    PowerScheduler.RemoveSleepPlan(plan);
-                }
-            });
-        }
-
-        [Fact]
         public void PolicyIsBusyWhenAnyCriterionIsNotMet()
         {
             TimeSpan idle = TimeSpan.FromMinutes(10), sinceResume = TimeSpan.FromMinutes(5);

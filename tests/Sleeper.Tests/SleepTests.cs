@@ -339,24 +339,6 @@ namespace Sleeper.Tests
         }
 
         /// <summary>
-        /// Busy when CPU, disk or network use is above the threshold, or the user was idle or the
-        /// machine awake for less than required; a value at the threshold is not busy.
-        /// </summary>
-        [Fact]
-        public void IsBusyFollowsEachOfTheFiveCriteria()
-        {
-            var plan = new IdleSession("Busy", PowerState.Suspend, new PolicyTimeouts(20f, 30f, 40f, TimeSpan.FromMinutes(10), TimeSpan.FromMinutes(5)));
-            Func<float, float, float, double, double, bool> busy = (cpu, disk, net, idle, resumed) =>
-                plan.IsBusy(new PolicyTimeouts(cpu, disk, net, TimeSpan.FromMinutes(idle), TimeSpan.FromMinutes(resumed)));
-            Assert.False(busy(20f, 30f, 40f, 10, 5));
-            Assert.True(busy(21f, 30f, 40f, 10, 5));
-            Assert.True(busy(20f, 31f, 40f, 10, 5));
-            Assert.True(busy(20f, 30f, 41f, 10, 5));
-            Assert.True(busy(20f, 30f, 40f, 9, 5));
-            Assert.True(busy(20f, 30f, 40f, 10, 4));
-        }
-
-        /// <summary>
         /// Refreshing the selection (as after a rename) attaches the policy panel again: it stays
         /// subscribed once, and the closed window is no longer called on policy changes.
         /// </summary>
