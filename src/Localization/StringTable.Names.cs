@@ -488,7 +488,7 @@ namespace Localization
         internal static string SuspendText() { return "Sleep"; }
         internal static string SystemInfoCaptureWindowGeometryKey() { return "systemInfoCaptureWindowGeometry"; }
         internal static string SystemState_Label() { return "System state"; }
-        internal static string TableColumnSpacer() { return "  "; }
+        internal static string TableColumnSpacer() { return "     "; }
         internal static string TargetEntry() { return "Target="; }
         internal static string TargetKey() { return "Target"; }
         internal static string TaskEntry() { return "Task="; }
