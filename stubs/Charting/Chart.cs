@@ -3,7 +3,8 @@
 // project builds against this small replacement instead. It holds the chart's areas, series, points, axes,
 // legends and annotations that TimeSeriesGraphControl and PerformanceGraphControl use, and draws them plainly with
 // GDI+: range bars per day row and line series, axis labels and grid lines, the legend, arrow annotations, the
-// drag-zoom selection and tooltips. HitTest answers from the drawn bars.
+// drag-zoom selection and tooltips. HitTest answers from the drawn bars. Settings the program makes that change
+// nothing in this drawing are kept only as plain properties.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,21 +24,25 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public enum IntervalAutoMode { FixedCount }
 
-    public enum GradientStyle { None, HorizontalCenter }
+    public enum GradientStyle { HorizontalCenter }
 
     public enum Docking { Top }
 
-    public enum BorderSkinStyle { None, Emboss }
+    public enum BorderSkinStyle { Emboss }
 
-    [Flags]
-    public enum ScrollBarButtonStyles { None = 0, ResetZoom = 4 }
+    public enum ScrollBarButtonStyles { ResetZoom }
 
     public class ViewEventArgs : EventArgs
     {
     }
 
+    /// <summary>
+    /// A rectangle in percentages of the chart area.
+    /// </summary>
     public class ElementPosition
     {
+        internal readonly float X, Y, Width, Height;
+
         public ElementPosition(float x, float y, float width, float height)
         {
             this.X = x;
@@ -45,11 +50,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
             this.Width = width;
             this.Height = height;
         }
-
-        public float X { get; }
-        public float Y { get; }
-        public float Width { get; }
-        public float Height { get; }
     }
 
     public class BorderSkin
@@ -96,11 +96,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         internal double ViewMaximum = double.NaN;
 
         internal bool IsZoomed { get { return !double.IsNaN(this.ViewMinimum); } }
-
-        internal void ZoomReset()
-        {
-            this.ViewMinimum = this.ViewMaximum = double.NaN;
-        }
     }
 
     public class AxisScrollBar
@@ -142,7 +137,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
     }
 
-    public class ChartArea : IDisposable
+    public class ChartArea
     {
         public Color BackColor { get; set; } = Color.White;
         public Axis AxisX { get; } = new Axis();
@@ -169,11 +164,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class DataPointCollection : Collection<DataPoint>
     {
-        private readonly Series series;
+        private readonly Chart chart;
 
-        internal DataPointCollection(Series series)
+        internal DataPointCollection(Chart chart)
         {
-            this.series = series;
+            this.chart = chart;
         }
 
         /// <summary>
@@ -183,6 +178,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public int AddXY(object xValue, params object[] yValue)
         {
             this.Add(new DataPoint() { XValue = ToDouble(xValue), YValues = yValue.Select(ToDouble).ToArray() });
+            this.chart.Invalidate();
             return this.Count - 1;
         }
 
@@ -191,32 +187,22 @@ namespace System.Windows.Forms.DataVisualization.Charting
             return (value is DateTime) ? ((DateTime)value).ToOADate() : Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
-        protected override void InsertItem(int index, DataPoint item)
-        {
-            base.InsertItem(index, item);
-            this.series.Chart?.Invalidate();
-        }
-
         protected override void ClearItems()
         {
             base.ClearItems();
-            this.series.Chart?.Invalidate();
+            this.chart.Invalidate();
         }
     }
 
     public class Series
     {
-        private readonly Dictionary<string, string> customProperties = new Dictionary<string, string>();
-
-        public Series(string name)
+        internal Series(Chart chart, string name)
         {
             this.Name = name;
-            this.Points = new DataPointCollection(this);
+            this.Points = new DataPointCollection(chart);
         }
 
-        internal Chart Chart;
-
-        public string Name { get; set; }
+        public string Name { get; }
         public SeriesChartType ChartType { get; set; } = SeriesChartType.Line;
         public int YValuesPerPoint { get; set; } = 1;
         public ChartValueType XValueType { get; set; }
@@ -227,21 +213,19 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public int BorderWidth { get; set; } = 1;
         public DataPointCollection Points { get; }
 
-        public void SetCustomProperty(string name, string propertyValue)
-        {
-            this.customProperties[name] = propertyValue;
-        }
+        /// <summary>
+        /// The share of a day row (0..1) a range bar fills; the chart control's PointWidth property.
+        /// </summary>
+        internal double PointWidth = 0.8;
 
         /// <summary>
-        /// The share of a day row (0..1) a range bar fills; the chart control's PointWidth property, 0.8 when unset.
+        /// Only PointWidth matters here; other properties are ignored.
         /// </summary>
-        internal double PointWidth
+        public void SetCustomProperty(string name, string propertyValue)
         {
-            get
+            if (name == "PointWidth")
             {
-                string text;
-                double width;
-                return (this.customProperties.TryGetValue("PointWidth", out text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out width)) ? width : 0.8;
+                this.PointWidth = double.Parse(propertyValue, CultureInfo.InvariantCulture);
             }
         }
     }
@@ -257,8 +241,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         public Series Add(string name)
         {
-            var series = new Series(name);
+            var series = new Series(this.chart, name);
             this.Add(series);
+            this.chart.Invalidate();
             return series;
         }
 
@@ -272,22 +257,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
         /// </summary>
         public Series this[string name]
         {
-            get
-            {
-                var series = this.FindByName(name);
-                if (series == null)
-                {
-                    throw new ArgumentException("Series '" + name + "' not found.", nameof(name));
-                }
-                return series;
-            }
-        }
-
-        protected override void InsertItem(int index, Series item)
-        {
-            item.Chart = this.chart;
-            base.InsertItem(index, item);
-            this.chart.Invalidate();
+            get { return this.FindByName(name) ?? throw new ArgumentException("Series '" + name + "' not found.", nameof(name)); }
         }
 
         protected override void ClearItems()
@@ -295,10 +265,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
             base.ClearItems();
             this.chart.Invalidate();
         }
-    }
-
-    public class ChartAreaCollection : Collection<ChartArea>
-    {
     }
 
     public class LegendItem
@@ -321,35 +287,26 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
     }
 
+    /// <summary>
+    /// Drawn at the top (the only docking used here) with its custom items, then the series shown in legends.
+    /// </summary>
     public class Legend
     {
         public string Name { get; set; } = string.Empty;
-        public Color BackColor { get; set; } = Color.Transparent;
+        public Color BackColor { get; set; }
         public Docking Docking { get; set; }
         public LegendItemsCollection CustomItems { get; } = new LegendItemsCollection();
     }
 
-    public class LegendCollection : Collection<Legend>
-    {
-    }
-
-    public abstract class Annotation
+    /// <summary>
+    /// An arrow pointing at the top of its anchor bar, Width and Height being percentages of the chart's size.
+    /// </summary>
+    public class ArrowAnnotation
     {
         public string Name { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
         public DataPoint AnchorDataPoint { get; set; }
-    }
-
-    /// <summary>
-    /// An arrow pointing at its anchor point, Width and Height being percentages of the chart's size.
-    /// </summary>
-    public class ArrowAnnotation : Annotation
-    {
-    }
-
-    public class AnnotationCollection : Collection<Annotation>
-    {
     }
 
     public class HitTestResult
@@ -377,19 +334,18 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         public Chart()
         {
-            this.ChartAreas = new ChartAreaCollection();
             this.Series = new SeriesCollection(this);
-            this.Legends = new LegendCollection();
-            this.Annotations = new AnnotationCollection();
-            this.BorderSkin = new BorderSkin();
             this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
         }
 
-        public ChartAreaCollection ChartAreas { get; }
+        /// <summary>
+        /// Only the first area and the first legend are drawn.
+        /// </summary>
+        public Collection<ChartArea> ChartAreas { get; } = new Collection<ChartArea>();
         public SeriesCollection Series { get; }
-        public LegendCollection Legends { get; }
-        public AnnotationCollection Annotations { get; }
-        public BorderSkin BorderSkin { get; }
+        public Collection<Legend> Legends { get; } = new Collection<Legend>();
+        public Collection<ArrowAnnotation> Annotations { get; } = new Collection<ArrowAnnotation>();
+        public BorderSkin BorderSkin { get; } = new BorderSkin();
         public Color BorderlineColor { get; set; }
 
         public event EventHandler<ViewEventArgs> AxisViewChanged;
@@ -403,23 +359,17 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         /// <summary>
-        /// The series and index of the bar (or line point) drawn at x, y; the last drawn wins. Elsewhere
-        /// Series is null and PointIndex -1.
+        /// The series and index of the bar drawn at x, y; the last drawn wins. Elsewhere Series is
+        /// null and PointIndex -1.
         /// </summary>
         public HitTestResult HitTest(int x, int y)
         {
             this.Arrange();
-            var location = new PointF(x, y);
-            foreach (var series in this.Series.Reverse())
+            foreach (var series in this.BarSeries.Reverse())
             {
                 for (int i = series.Points.Count - 1; i >= 0; i--)
                 {
-                    var bounds = this.PointBounds(series, series.Points[i]);
-                    if (series.ChartType == SeriesChartType.Line)
-                    {
-                        bounds.Inflate(4, 4);
-                    }
-                    if (bounds.Contains(location))
+                    if (this.BarBounds(series, series.Points[i]).Contains(x, y))
                     {
                         return new HitTestResult() { Series = series, PointIndex = i };
                     }
@@ -437,31 +387,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
             base.Dispose(disposing);
         }
 
-        private ChartArea Area { get { return (this.ChartAreas.Count > 0) ? this.ChartAreas[0] : null; } }
+        private ChartArea Area { get { return this.ChartAreas.FirstOrDefault(); } }
 
         private IEnumerable<Series> BarSeries { get { return this.Series.Where(series => series.ChartType == SeriesChartType.RangeBar); } }
 
         private Axis LeftAxis { get { return this.bars ? this.Area.AxisX : this.Area.AxisY; } }
 
         private Axis BottomAxis { get { return this.bars ? this.Area.AxisY : this.Area.AxisX; } }
-
-        private Color SeriesColor(Series series)
-        {
-            return series.Color.IsEmpty ? Color.SteelBlue : series.Color;
-        }
-
-        private IEnumerable<LegendItem> LegendEntries(Legend legend)
-        {
-            var entries = new List<LegendItem>(legend.CustomItems);
-            foreach (var series in this.Series)
-            {
-                if (series.IsVisibleInLegend && (string.IsNullOrEmpty(series.Legend) || (series.Legend == legend.Name)))
-                {
-                    entries.Add(new LegendItem() { Name = series.Name, Color = this.SeriesColor(series), IsLine = (series.ChartType == SeriesChartType.Line) });
-                }
-            }
-            return entries;
-        }
 
         /// <summary>
         /// Lays out the first legend and the first chart area in the control's current size.
@@ -496,23 +428,23 @@ namespace System.Windows.Forms.DataVisualization.Charting
             var right = bounds.Right - Math.Max(bounds.Width * (100f - inner.X - inner.Width) / 100f, 12f);
             var bottom = bounds.Bottom - Math.Max(bounds.Height * (100f - inner.Y - inner.Height) / 100f, bottomHeight);
             this.plot = new RectangleF(left, top, Math.Max(right - left, 1f), Math.Max(bottom - top, 1f));
-            this.resetButton = (area.AxisX.ScaleView.IsZoomed || area.AxisY.ScaleView.IsZoomed) && ((area.AxisX.ScrollBar.ButtonStyle & ScrollBarButtonStyles.ResetZoom) != 0) ? new Rectangle((int)this.plot.Left + 2, (int)this.plot.Top + 2, 14, 14) : Rectangle.Empty;
+            this.resetButton = (area.AxisX.ScaleView.IsZoomed || area.AxisY.ScaleView.IsZoomed) ? new Rectangle((int)this.plot.Left + 2, (int)this.plot.Top + 2, 14, 14) : Rectangle.Empty;
         }
 
         /// <summary>
-        /// The legend sits at the top (the only docking used here): its entries fill rows from the left,
-        /// each row centred.
+        /// The legend's entries fill rows from the top left, each row centred.
         /// </summary>
         private void ArrangeLegend(Legend legend, ref RectangleF bounds)
         {
             var font = this.Font;
             var rowHeight = font.Height + 6;
+            var seriesEntries = this.Series.Where(series => series.IsVisibleInLegend).Select(series => new LegendItem() { Name = series.Name, Color = series.Color, IsLine = (series.ChartType == SeriesChartType.Line) });
             var rows = new List<List<KeyValuePair<SizeF, LegendItem>>>();
             var rowWidth = 0f;
-            foreach (var item in this.LegendEntries(legend))
+            foreach (var item in legend.CustomItems.Concat(seriesEntries))
             {
                 var size = new SizeF(TextRenderer.MeasureText(item.Name ?? string.Empty, font).Width + 32, rowHeight);
-                if ((rows.Count == 0) || ((rowWidth + size.Width > bounds.Width) && (rows.Last().Count > 0)))
+                if ((rows.Count == 0) || (rowWidth + size.Width > bounds.Width))
                 {
                     rows.Add(new List<KeyValuePair<SizeF, LegendItem>>());
                     rowWidth = 0f;
@@ -537,30 +469,19 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         /// <summary>
-        /// Axis ranges: a set Minimum/Maximum, else the data's (bars get a spare row on each side, a
-        /// value axis runs from 0 at most to a round value); a zoomed view replaces them.
+        /// Axis ranges: the zoomed view, else a set Minimum/Maximum, else the data's.
         /// </summary>
         private void ArrangeRanges(ChartArea area)
         {
             var points = this.Series.SelectMany(series => series.Points).ToList();
-            var values = points.SelectMany(point => point.YValues).ToList();
-            var pad = this.bars ? 1 : 0;
+            var xValues = points.Select(point => point.XValue).DefaultIfEmpty().ToList();
+            var yValues = points.SelectMany(point => point.YValues).DefaultIfEmpty().ToList();
+            Func<double[], double> first = values => values.First(value => !double.IsNaN(value));
 
-            this.xMin = !double.IsNaN(area.AxisX.Minimum) ? area.AxisX.Minimum : ((points.Count > 0) ? points.Min(point => point.XValue) - pad : 0);
-            this.xMax = !double.IsNaN(area.AxisX.Maximum) ? area.AxisX.Maximum : ((points.Count > 0) ? points.Max(point => point.XValue) + pad : 1);
-            this.yMin = !double.IsNaN(area.AxisY.Minimum) ? area.AxisY.Minimum : ((values.Count > 0) ? Math.Min(0, values.Min()) : 0);
-            this.yMax = !double.IsNaN(area.AxisY.Maximum) ? area.AxisY.Maximum : ((values.Count > 0) ? NiceCeiling(values.Max()) : 1);
-
-            if (area.AxisX.ScaleView.IsZoomed)
-            {
-                this.xMin = area.AxisX.ScaleView.ViewMinimum;
-                this.xMax = area.AxisX.ScaleView.ViewMaximum;
-            }
-            if (area.AxisY.ScaleView.IsZoomed)
-            {
-                this.yMin = area.AxisY.ScaleView.ViewMinimum;
-                this.yMax = area.AxisY.ScaleView.ViewMaximum;
-            }
+            this.xMin = first(new[] { area.AxisX.ScaleView.ViewMinimum, area.AxisX.Minimum, xValues.Min() });
+            this.xMax = first(new[] { area.AxisX.ScaleView.ViewMaximum, area.AxisX.Maximum, xValues.Max() });
+            this.yMin = first(new[] { area.AxisY.ScaleView.ViewMinimum, area.AxisY.Minimum, yValues.Min() });
+            this.yMax = first(new[] { area.AxisY.ScaleView.ViewMaximum, area.AxisY.Maximum, yValues.Max() });
             if (this.xMax <= this.xMin)
             {
                 this.xMax = this.xMin + 1;
@@ -572,52 +493,26 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         /// <summary>
-        /// Rounds a positive value up to the next half step of its decade, e.g. 99 to 100 and 42 to 45.
-        /// </summary>
-        private static double NiceCeiling(double value)
-        {
-            if (value <= 0)
-            {
-                return value;
-            }
-            var decade = Math.Pow(10, Math.Floor(Math.Log10(value)));
-            return Math.Ceiling(value / decade * 2) / 2 * decade;
-        }
-
-        private bool IsDateAxis(Axis axis)
-        {
-            return (axis == this.Area.AxisX) ? this.Series.Any(series => series.XValueType == ChartValueType.DateTime) : this.Series.Any(series => series.YValueType == ChartValueType.DateTime);
-        }
-
-        /// <summary>
         /// The label values and texts of an axis: every LabelStyle.Interval units of its interval type, or
         /// an automatic step (whole hours, or 1-2-5 numbers) that leaves room for the labels.
         /// </summary>
         private List<KeyValuePair<double, string>> Labels(Axis axis, double min, double max, float length, bool vertical)
         {
             var style = axis.LabelStyle;
-            var isDate = this.IsDateAxis(axis);
-            var type = (style.IntervalType != DateTimeIntervalType.Auto) ? style.IntervalType : axis.IntervalType;
-            var unit = (type == DateTimeIntervalType.Days) ? 1.0 : (type == DateTimeIntervalType.Hours) ? (1.0 / 24) : 1.0;
+            var isDate = (axis == this.Area.AxisX) ? this.Series.Any(series => series.XValueType == ChartValueType.DateTime) : this.Series.Any(series => series.YValueType == ChartValueType.DateTime);
+            var hours = (axis.IntervalType == DateTimeIntervalType.Hours);
+            var unit = hours ? (1.0 / 24) : 1.0;
             Func<double, string> format = value => isDate ? DateTime.FromOADate(value).ToString(string.IsNullOrEmpty(style.Format) ? "g" : style.Format, CultureInfo.CurrentCulture) : value.ToString(style.Format, CultureInfo.CurrentCulture);
 
-            double step;
-            if (style.Interval > 0)
-            {
-                step = style.Interval * unit;
-            }
-            else
+            var step = style.Interval * unit;
+            if (step <= 0)
             {
                 var sample = TextRenderer.MeasureText(format(max), style.Font);
                 var room = vertical ? (sample.Height + 4) : (sample.Width + 16);
                 var fitting = Math.Max(1, (int)(length / Math.Max(room, 1)));
-                var steps = (type == DateTimeIntervalType.Hours) ? new double[] { 1, 2, 3, 4, 6, 12, 24 } : new double[] { 1, 2, 5 };
-                var scale = (type == DateTimeIntervalType.Hours) ? 1.0 : Math.Pow(10, Math.Floor(Math.Log10((max - min) / unit / fitting)));
-                step = 0;
-                for (int decade = 0; (step == 0) && (decade < 12); decade++, scale *= 10)
-                {
-                    step = steps.Select(candidate => candidate * scale * unit).FirstOrDefault(candidate => (max - min) / candidate <= fitting);
-                }
+                var steps = hours ? new double[] { 1, 2, 3, 4, 6, 12, 24 } : new double[] { 1, 2, 5, 10, 20, 50 };
+                var scale = hours ? 1.0 : Math.Pow(10, Math.Floor(Math.Log10((max - min) / unit / fitting)));
+                step = steps.Select(candidate => candidate * scale * unit).FirstOrDefault(candidate => (max - min) / candidate <= fitting);
                 step = (step > 0) ? step : (max - min);
             }
 
@@ -645,22 +540,16 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         /// <summary>
-        /// A range bar's rectangle: range bar series share each X row side by side within PointWidth of
-        /// it, the first series at the bottom. A line point gives an empty rectangle at its place.
+        /// A range bar's rectangle from its first to its second Y value: range bar series share each X
+        /// row side by side within PointWidth of it, the first series at the bottom.
         /// </summary>
-        private RectangleF PointBounds(Series series, DataPoint point)
+        private RectangleF BarBounds(Series series, DataPoint point)
         {
-            if (series.ChartType == SeriesChartType.Line)
-            {
-                return new RectangleF(this.XPixel(point.XValue), this.YPixel(point.YValues[0]), 0, 0);
-            }
-
             var barSeries = this.BarSeries.ToList();
-            var row = this.plot.Height / (this.xMax - this.xMin);
-            var slot = (float)(row * series.PointWidth / barSeries.Count);
+            var slot = (float)(this.plot.Height / (this.xMax - this.xMin) * series.PointWidth / barSeries.Count);
             var bottom = this.XPixel(point.XValue) + (slot * barSeries.Count / 2) - (slot * barSeries.IndexOf(series));
             var start = this.YPixel(point.YValues[0]);
-            var end = this.YPixel(point.YValues[(point.YValues.Length > 1) ? 1 : 0]);
+            var end = this.YPixel(point.YValues[1]);
             return new RectangleF(Math.Min(start, end), bottom - slot, Math.Abs(end - start), slot);
         }
 
@@ -686,12 +575,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 return;
             }
 
-            if (!area.BackColor.IsEmpty && (area.BackColor != Color.Transparent))
+            using (var brush = new SolidBrush(area.BackColor))
             {
-                using (var brush = new SolidBrush(area.BackColor))
-                {
-                    g.FillRectangle(brush, this.plot);
-                }
+                g.FillRectangle(brush, this.plot);
             }
 
             this.PaintAxis(g, this.LeftAxis, true);
@@ -734,38 +620,29 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 }
                 else
                 {
-                    FillBox(g, swatch, cell.Value.Color, cell.Value.BackGradientStyle);
+                    FillBox(g, swatch, cell.Value.Color);
                     g.DrawRectangle(Pens.Black, swatch.X, swatch.Y, swatch.Width, swatch.Height);
                 }
                 TextRenderer.DrawText(g, cell.Value.Name, this.Font, new Point((int)swatch.Right + 4, (int)cell.Key.Top + 3), this.ForeColor);
             }
         }
 
-        private static void FillBox(Graphics g, RectangleF box, Color color, GradientStyle gradient)
+        /// <summary>
+        /// Fills a bar or legend box lighter along its middle: the HorizontalCenter gradient, the only style used.
+        /// </summary>
+        private static void FillBox(Graphics g, RectangleF box, Color color)
         {
-            if ((gradient == GradientStyle.HorizontalCenter) && (box.Height >= 2))
+            using (var brush = new LinearGradientBrush(new RectangleF(box.X, box.Y - 1, Math.Max(box.Width, 1), box.Height + 2), color, color, LinearGradientMode.Vertical))
             {
-                using (var brush = new LinearGradientBrush(new RectangleF(box.X, box.Y - 1, Math.Max(box.Width, 1), box.Height + 2), color, color, LinearGradientMode.Vertical))
-                {
-                    brush.InterpolationColors = new ColorBlend() { Colors = new[] { color, ControlPaint.LightLight(color), color }, Positions = new[] { 0f, 0.5f, 1f } };
-                    g.FillRectangle(brush, box);
-                }
-            }
-            else
-            {
-                using (var brush = new SolidBrush(color))
-                {
-                    g.FillRectangle(brush, box);
-                }
+                brush.InterpolationColors = new ColorBlend() { Colors = new[] { color, ControlPaint.LightLight(color), color }, Positions = new[] { 0f, 0.5f, 1f } };
+                g.FillRectangle(brush, box);
             }
         }
 
         private void PaintAxis(Graphics g, Axis axis, bool vertical)
         {
             var isX = (axis == this.Area.AxisX);
-            var min = isX ? this.xMin : this.yMin;
-            var max = isX ? this.xMax : this.yMax;
-            var labels = this.Labels(axis, min, max, vertical ? this.plot.Height : this.plot.Width, vertical);
+            var labels = this.Labels(axis, isX ? this.xMin : this.yMin, isX ? this.xMax : this.yMax, vertical ? this.plot.Height : this.plot.Width, vertical);
 
             using (var pen = new Pen(axis.MajorGrid.LineColor))
             {
@@ -787,17 +664,18 @@ namespace System.Windows.Forms.DataVisualization.Charting
             }
         }
 
+        /// <summary>
+        /// A line through the series' points in its colour, or a bordered bar per point in the point's colour.
+        /// </summary>
         private void PaintSeries(Graphics g, Series series)
         {
-            var seriesColor = this.SeriesColor(series);
             if (series.ChartType == SeriesChartType.Line)
             {
-                var line = series.Points.Select(point => this.PointBounds(series, point).Location).ToArray();
-                if (line.Length > 1)
+                if (series.Points.Count > 1)
                 {
-                    using (var pen = new Pen(seriesColor, series.BorderWidth))
+                    using (var pen = new Pen(series.Color, series.BorderWidth))
                     {
-                        g.DrawLines(pen, line);
+                        g.DrawLines(pen, series.Points.Select(point => new PointF(this.XPixel(point.XValue), this.YPixel(point.YValues[0]))).ToArray());
                     }
                 }
                 return;
@@ -805,14 +683,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
             foreach (var point in series.Points)
             {
-                var bounds = this.PointBounds(series, point);
-                FillBox(g, bounds, point.Color.IsEmpty ? seriesColor : point.Color, point.BackGradientStyle);
-                if (!point.BorderColor.IsEmpty)
+                var bounds = this.BarBounds(series, point);
+                FillBox(g, bounds, point.Color);
+                using (var pen = new Pen(point.BorderColor))
                 {
-                    using (var pen = new Pen(point.BorderColor))
-                    {
-                        g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
-                    }
+                    g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
                 }
             }
         }
@@ -834,23 +709,22 @@ namespace System.Windows.Forms.DataVisualization.Charting
             }
             if (this.dragStart.HasValue)
             {
-                var selection = this.Selection(area);
                 using (var brush = new SolidBrush(Color.FromArgb(64, Color.SteelBlue)))
                 {
-                    g.FillRectangle(brush, selection);
+                    g.FillRectangle(brush, this.Selection());
                 }
             }
         }
 
-        private void PaintAnnotation(Graphics g, Annotation annotation)
+        private void PaintAnnotation(Graphics g, ArrowAnnotation annotation)
         {
-            var series = this.Series.FirstOrDefault(candidate => candidate.Points.Contains(annotation.AnchorDataPoint));
+            var series = this.BarSeries.FirstOrDefault(candidate => candidate.Points.Contains(annotation.AnchorDataPoint));
             if (series == null)
             {
                 return;
             }
 
-            var bounds = this.PointBounds(series, annotation.AnchorDataPoint);
+            var bounds = this.BarBounds(series, annotation.AnchorDataPoint);
             var tip = new PointF(bounds.Left + bounds.Width / 2, bounds.Top);
             var tail = new PointF(tip.X + (float)(this.Width * annotation.Width / 100), tip.Y - (float)(this.Height * annotation.Height / 100));
             using (var pen = new Pen(Color.Black, 2) { CustomEndCap = new AdjustableArrowCap(4, 4) })
@@ -860,18 +734,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
 
         /// <summary>
-        /// The dragged rectangle, spanning the whole plot along an axis whose cursor selects nothing.
+        /// The dragged rectangle within the plot.
         /// </summary>
-        private RectangleF Selection(ChartArea area)
+        private RectangleF Selection()
         {
-            var horizontal = this.bars ? area.CursorY.IsUserSelectionEnabled : area.CursorX.IsUserSelectionEnabled;
-            var vertical = this.bars ? area.CursorX.IsUserSelectionEnabled : area.CursorY.IsUserSelectionEnabled;
             var start = this.dragStart.Value;
-            var left = horizontal ? Math.Max(Math.Min(start.X, this.dragNow.X), this.plot.Left) : this.plot.Left;
-            var right = horizontal ? Math.Min(Math.Max(start.X, this.dragNow.X), this.plot.Right) : this.plot.Right;
-            var top = vertical ? Math.Max(Math.Min(start.Y, this.dragNow.Y), this.plot.Top) : this.plot.Top;
-            var bottom = vertical ? Math.Min(Math.Max(start.Y, this.dragNow.Y), this.plot.Bottom) : this.plot.Bottom;
-            return RectangleF.FromLTRB(left, top, Math.Max(left, right), Math.Max(top, bottom));
+            var dragged = RectangleF.FromLTRB(Math.Min(start.X, this.dragNow.X), Math.Min(start.Y, this.dragNow.Y), Math.Max(start.X, this.dragNow.X), Math.Max(start.Y, this.dragNow.Y));
+            return RectangleF.Intersect(dragged, this.plot);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -886,8 +755,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
             this.Arrange();
             if (this.resetButton.Contains(e.Location))
             {
-                area.AxisX.ScaleView.ZoomReset();
-                area.AxisY.ScaleView.ZoomReset();
+                foreach (var view in new[] { area.AxisX.ScaleView, area.AxisY.ScaleView })
+                {
+                    view.ViewMinimum = view.ViewMaximum = double.NaN;
+                }
                 this.AxisViewChanged?.Invoke(this, new ViewEventArgs());
                 this.Invalidate();
             }
@@ -928,7 +799,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
             var area = this.Area;
             this.dragNow = e.Location;
-            var selection = this.Selection(area);
+            var selection = this.Selection();
             var start = this.dragStart.Value;
             this.dragStart = null;
 
