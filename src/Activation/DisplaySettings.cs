@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Localization;
 
@@ -38,7 +37,7 @@ namespace Activation
                     }
                     else if (key == AddressesName)
                     {
-                        foreach (string item in value.Split(new[] { ListSeparator }, StringSplitOptions.RemoveEmptyEntries))
+                        foreach (string item in SettingsParser.SplitItems(value, ListSeparator, true))
                         {
                             if (AddressPair.TryParse(item, out var pair))
                             {
@@ -48,7 +47,7 @@ namespace Activation
                     }
                     else if (key == HostNamesName)
                     {
-                        HostNames.AddRange(value.Split(new[] { ListSeparator }, StringSplitOptions.RemoveEmptyEntries));
+                        HostNames.AddRange(SettingsParser.SplitItems(value, ListSeparator, true));
                     }
                 }
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Sleeper;
 
@@ -182,12 +183,17 @@ namespace Activation
                 Scan();
                 if (cpuSampler != null)
                 {
-                    cpuSampler.TakeSample();
-                    diskSampler.TakeSample();
-                    networkSampler.TakeSample();
+                    TakeSamples();
                     hasSamples = true;
                 }
             }
+        }
+
+        private void TakeSamples()
+        {
+            cpuSampler.TakeSample();
+            diskSampler.TakeSample();
+            networkSampler.TakeSample();
         }
 
         /// <summary>
@@ -198,26 +204,17 @@ namespace Activation
         private void Scan()
         {
             Process[] found = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Executable));
-            Process keep = null;
             instances.Clear();
-            foreach (Process p in found)
-            {
-                instances.Add(p.Id.ToString(CultureInfo.InvariantCulture));
-                if (process != null && process.Id == p.Id)
-                    keep = p;
-            }
-            if (keep == null && found.Length > 0)
-                keep = found[0];
+            instances.AddRange(found.Select(p => p.Id.ToString(CultureInfo.InvariantCulture)));
+            bool tracked = process != null && found.Any(p => p.Id == process.Id);
+            Process keep = tracked || found.Length == 0 ? null : found[0];
             foreach (Process p in found)
             {
                 if (p != keep)
                     p.Dispose();
             }
-            if (keep != null && process != null && process.Id == keep.Id)
-            {
-                keep.Dispose();
+            if (tracked)
                 return;
-            }
             Forget();
             if (keep != null)
             {
@@ -227,9 +224,7 @@ namespace Activation
                 cpuSampler = new ProcessRateSampler(keep, CalculationMethod, historySize, CpuCounterName, ProcessIo.ReadProcessorSeconds, 100.0);
                 diskSampler = new ProcessRateSampler(keep, CalculationMethod, historySize, DiskCounterName, id => ProcessIo.ReadIoBytes(id, false), 1.0);
                 networkSampler = new ProcessRateSampler(keep, CalculationMethod, historySize, NetworkCounterName, id => ProcessIo.ReadIoBytes(id, true), 1.0);
-                cpuSampler.TakeSample();
-                diskSampler.TakeSample();
-                networkSampler.TakeSample();
+                TakeSamples();
             }
         }
 

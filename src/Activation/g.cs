@@ -71,7 +71,7 @@ namespace Activation
             {
                 return false;
             }
-            byte[] digestInfo = BuildDigestInfo(hash, algorithm);
+            byte[] digestInfo = BuildDigestInfo(hash);
             if (modulusLength < digestInfo.Length + 11)
             {
                 return false;
@@ -103,7 +103,7 @@ namespace Activation
         /// <summary>
         /// DER of SEQUENCE { algorithm, OCTET STRING hash }, its lengths taken from the hash given.
         /// </summary>
-        private static byte[] BuildDigestInfo(byte[] hash, h algorithm)
+        private static byte[] BuildDigestInfo(byte[] hash)
         {
             byte[] algorithmId = Md5AlgorithmId;
             byte[] result = new byte[4 + algorithmId.Length + hash.Length];

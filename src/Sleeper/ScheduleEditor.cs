@@ -39,7 +39,7 @@ namespace Sleeper
             // Wake at end is offered only where the grid shows its column.
             checkBoxWakeAtEnd.Visible = PowerScheduler.CanRun;
             binder = new ScheduleBinder(checkedListBoxDays, checkedListBoxMonthDays, checkBoxAllDays, comboBoxTypes, updateGuard);
-            binder.WakeScheduleChanged += binder_WakeScheduleChanged;
+            binder.WakeScheduleChanged += control_ValueChanged;
         }
 
         /// <summary>
@@ -61,11 +61,6 @@ namespace Sleeper
         internal void ApplyActiveState()
         {
             toolTip.Active = PowerScheduler.Policy.EnableTooltips;
-        }
-
-        private void binder_WakeScheduleChanged(object sender, EventArgs e)
-        {
-            NotifyScheduleChanged();
         }
 
         private void control_ValueChanged(object sender, EventArgs e)
@@ -181,8 +176,6 @@ namespace Sleeper
             timePickerStart.CustomFormat = "HH:mm";
             timePickerStart.Format = DateTimePickerFormat.Custom;
             timePickerStart.Location = new Point(100, 20);
-            timePickerStart.MaxValue = TimeSpan.Parse("23:59:00");
-            timePickerStart.MinValue = TimeSpan.Parse("00:00:00");
             timePickerStart.Name = "timePickerStart";
             timePickerStart.ShowUpDown = true;
             timePickerStart.Size = new Size(60, 20);
@@ -204,8 +197,6 @@ namespace Sleeper
             timePickerEnd.CustomFormat = "HH:mm";
             timePickerEnd.Format = DateTimePickerFormat.Custom;
             timePickerEnd.Location = new Point(100, 44);
-            timePickerEnd.MaxValue = TimeSpan.Parse("23:59:00");
-            timePickerEnd.MinValue = TimeSpan.Parse("00:00:00");
             timePickerEnd.Name = "timePickerEnd";
             timePickerEnd.ShowUpDown = true;
             timePickerEnd.Size = new Size(60, 20);

@@ -126,22 +126,21 @@ namespace Sleeper
 
         private void buttonUp_Click(object sender, EventArgs e)
         {
-            PolicyNames program = programsGrid.GetCurrentItem();
-            if (program != null && PowerScheduler.MoveTaskUp(program))
-            {
-                programsGrid.ReloadItems();
-                programsGrid.SelectItem(program);
-            }
-            else
-            {
-                PowerScheduler.PlayBeep(false);
-            }
+            MoveCurrentProgram(PowerScheduler.MoveTaskUp);
         }
 
         private void buttonDown_Click(object sender, EventArgs e)
         {
+            MoveCurrentProgram(PowerScheduler.MoveTaskDown);
+        }
+
+        /// <summary>
+        /// Moves the selected program and keeps it selected; beeps when it cannot move.
+        /// </summary>
+        private void MoveCurrentProgram(Func<PolicyNames, bool> move)
+        {
             PolicyNames program = programsGrid.GetCurrentItem();
-            if (program != null && PowerScheduler.MoveTaskDown(program))
+            if (program != null && move(program))
             {
                 programsGrid.ReloadItems();
                 programsGrid.SelectItem(program);

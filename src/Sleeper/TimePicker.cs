@@ -8,7 +8,7 @@ namespace Sleeper
     /// </summary>
     internal class TimePicker : DateTimePicker
     {
-        internal TimeSpan MinValue { get; set; } = TimeSpan.Zero;
+        internal TimeSpan MinValue { get; set; }
 
         internal TimeSpan MaxValue { get; set; } = new TimeSpan(23, 59, 0);
 
