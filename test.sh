@@ -3,5 +3,5 @@
 set -e
 cd "$(dirname "$0")"
 dotnet build tests/Sleeper.Tests/Sleeper.Tests.csproj -nologo -v q -clp:ErrorsOnly
-mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+MONO_DEBUG=no-gdb-backtrace timeout 900 mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
   tests/Sleeper.Tests/bin/Debug/net48/Sleeper.Tests.dll -noappdomain "$@"
