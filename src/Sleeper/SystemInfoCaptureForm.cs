@@ -165,7 +165,7 @@ namespace Sleeper
 
         internal void ApplyDisplayOptions()
         {
-            this.toolTip.Active = PowerScheduler.Policy.ShowHelpStayAwakePrograms;
+            this.toolTip.Active = PowerScheduler.Policy.EnableTooltips;
             this.viewManager.RefreshView();
             this.sleepPolUi.ToggleToolTips();
             this.perfGraphControl1.RefreshOptions();

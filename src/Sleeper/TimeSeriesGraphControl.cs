@@ -68,7 +68,7 @@ namespace Sleeper
 
         internal void RefreshTooltipState()
         {
-            this.toolTip.Active = PowerScheduler.Policy.ShowHelpStayAwakePrograms;
+            this.toolTip.Active = PowerScheduler.Policy.EnableTooltips;
             this.RedrawChart();
         }
 
@@ -196,7 +196,7 @@ namespace Sleeper
 
                 items[index].BackGradientStyle = GradientStyle.HorizontalCenter;
                 
-                if (PowerScheduler.Policy.ShowHelpStayAwakePrograms)
+                if (PowerScheduler.Policy.EnableTooltips)
                 {
                     items[index].ToolTip = toolTipText;
                 }
@@ -261,7 +261,7 @@ namespace Sleeper
             chartArea.AxisY.Maximum = startDay.Date.AddDays(1).ToOADate();
             chartArea.AxisX.IsLabelAutoFit = false;
 
-            var tooltipsEnabled = PowerScheduler.Policy.ShowHelpStayAwakePrograms;
+            var tooltipsEnabled = PowerScheduler.Policy.EnableTooltips;
 
             chartArea.AxisY.LabelStyle.Format = StringTable.GetString337();
             chartArea.AxisY.ToolTip = (tooltipsEnabled) ? StringTable.GetString339() : string.Empty;
@@ -319,7 +319,7 @@ namespace Sleeper
                     point.Color = this.barColors[(int)barType];
                     point.BorderColor = Color.Black;
                     point.BackGradientStyle = GradientStyle.HorizontalCenter;
-                    var tooltip = (PowerScheduler.Policy.ShowHelpStayAwakePrograms) ? string.Format(StringTable.BarToolTipFormat(), text, this.TimeOnStartDay(start).ToString(StringTable.GetString332()), this.TimeOnStartDay(end).ToString(StringTable.GetString332())) : string.Empty;
+                    var tooltip = (PowerScheduler.Policy.EnableTooltips) ? string.Format(StringTable.BarToolTipFormat(), text, this.TimeOnStartDay(start).ToString(StringTable.GetString332()), this.TimeOnStartDay(end).ToString(StringTable.GetString332())) : string.Empty;
                     // Tooltips are capped at 500 characters, because a combined-policies
                     // description can list many names.
                     point.ToolTip = CsvFormatter.Truncate(tooltip, 500);
