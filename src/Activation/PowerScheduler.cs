@@ -180,7 +180,7 @@ namespace Activation
         {
             get
             {
-                return Policy.CancelSleepCountdownIfBusy;
+                return Policy.HistoryLogStayAwakeProgramDetails;
             }
         }
 
@@ -281,7 +281,7 @@ namespace Activation
             {
                 program.RestoreState();
             }
-            if (Policy.CancelSleepCountdownIfBusy)
+            if (Policy.HistoryLogStayAwakeProgramDetails)
             {
                 LogStayAwakeChange(true);
             }
@@ -938,7 +938,7 @@ namespace Activation
                     if (!active.Contains(key))
                     {
                         SetActivityState(activityName, true);
-                        if (Policy.CancelSleepCountdownIfBusy)
+                        if (Policy.HistoryLogStayAwakeProgramDetails)
                         {
                             LogMessage(StringTable.ProgramPrefix() + key + StringTable.ProgramStartedPrefix() + process + StringTable.MessageSuffix());
                         }
@@ -948,7 +948,7 @@ namespace Activation
                 else if (active.Contains(key))
                 {
                     SetActivityState(activityName, false);
-                    if (Policy.CancelSleepCountdownIfBusy)
+                    if (Policy.HistoryLogStayAwakeProgramDetails)
                     {
                         LogMessage(StringTable.ProgramPrefix() + key + StringTable.ProgramStoppedSuffix());
                     }
@@ -968,7 +968,7 @@ namespace Activation
                 if (active.Contains(key))
                 {
                     SetActivityState(activityName, false);
-                    if (Policy.CancelSleepCountdownIfBusy)
+                    if (Policy.HistoryLogStayAwakeProgramDetails)
                     {
                         LogMessage(StringTable.ProgramPrefix() + key + StringTable.ProgramStoppedSuffix());
                     }
