@@ -609,9 +609,8 @@ namespace Sleeper
 
         private bool resizing;
         /// <summary>
-        /// A click in the check column toggles the stored flag instead of reading the new cell
-        /// value, so each change event must arrive exactly once per click. The resizing flag
-        /// suppresses the toggle.
+        /// A click in the check column stores the cell's new value. The resizing flag suppresses
+        /// the change.
         /// </summary>
         protected override void OnCellValueChanged(System.Windows.Forms.DataGridViewCellEventArgs e)
         {
@@ -622,7 +621,7 @@ namespace Sleeper
                 if (e.ColumnIndex == selectedColumnIndex)
                 {
                     RowItem row = rows[e.RowIndex];
-                    row.isChecked = !row.isChecked;
+                    row.isChecked = (bool)this[e.ColumnIndex, e.RowIndex].EditedFormattedValue;
                     RaiseSelectedChangedEvent();
                 }
         }

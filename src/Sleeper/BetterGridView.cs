@@ -273,6 +273,17 @@ namespace Sleeper
       CommitEdit(DataGridViewDataErrorContexts.Commit);
     }
 
+    /// <summary>
+    /// Mono toggles a clicked check box without raising CurrentCellDirtyStateChanged, so the click
+    /// ends the edit here.
+    /// </summary>
+    protected override void OnCellContentClick(DataGridViewCellEventArgs e)
+    {
+      base.OnCellContentClick(e);
+      if (CurrentCell is DataGridViewCheckBoxCell && IsCurrentCellInEditMode)
+        EndEdit();
+    }
+
     internal int AddCheckBoxColumn(string header)
     {
       return AddCheckBoxColumnWithEditing(header, false);
@@ -364,7 +375,7 @@ namespace Sleeper
     }
 
     /// <summary>
-    /// Sizes every other visible column to fit its content plus 2 pixels, except columns marked by
+    /// Sizes every other visible column to fit its header and cells plus 2 pixels, except columns marked by
     /// SetColumnAutoSize with false, then gives the chosen column whatever client width remains.
     /// Passing -1 means the last column. The 3-pixel slack and the scrollbar width keep the
     /// stretched column from causing horizontal scrolling.
@@ -387,7 +398,7 @@ namespace Sleeper
                 {
                   var tag = Columns[i].Tag as ColumnState;
                   if (tag == null || tag.AutoSizeAllowed)
-                    Columns[i].Width = Columns[i].GetPreferredWidth(DataGridViewAutoSizeColumnMode.AllCells, true) + 2;
+                    Columns[i].Width = Math.Max(Columns[i].MinimumWidth, Rows.Cast<DataGridViewRow>().Select(row => row.Cells[i].PreferredSize.Width).Concat(new[] { Columns[i].HeaderCell.PreferredSize.Width }).Max() + 2);
                   totalWidth += Columns[i].Width;
                 }
             var vScroll = Controls.OfType<VScrollBar>().FirstOrDefault();

@@ -129,14 +129,16 @@ namespace Sleeper.Tests
             }
         }
 
-        /// <summary>Ticks the dialog's rows whose runs match.</summary>
-        private static void Tick(RemoveCaptureRunsDialog dialog, Func<CaptureRun, bool> match)
+        /// <summary>Clicks the tick box of each run's row in turn, as Mono raises a click on it.</summary>
+        private static void Click(RemoveCaptureRunsDialog dialog, params CaptureRun[] runs)
         {
             PerformanceCaptureRunsGridView grid = TestHost.Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView");
-            foreach (object row in TestHost.Field<IList>(grid, "rows"))
+            List<object> rows = TestHost.Field<IList>(grid, "rows").Cast<object>().ToList();
+            foreach (CaptureRun run in runs)
             {
-                FieldInfo run = row.GetType().GetField("run", BindingFlags.NonPublic | BindingFlags.Instance);
-                row.GetType().GetField("isChecked", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, match((CaptureRun)run.GetValue(row)));
+                int row = rows.FindIndex(item => TestHost.Field<CaptureRun>(item, "run") == run);
+                grid.CurrentCell = grid[0, row];
+                TestHost.Call(grid, "OnCellContentClick", new DataGridViewCellEventArgs(0, row));
             }
         }
 
@@ -168,6 +170,7 @@ namespace Sleeper.Tests
             List<DateTime> listed = TestHost.Ui(() => TestHost.Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView").Rows.Cast<DataGridViewRow>().Select(r => (DateTime)r.Cells[1].Value).ToList());
             Assert.Equal(listed.OrderByDescending(t => t), listed);
             Assert.Equal(Monitor.Target.Runs.Count, listed.Count);
+            Assert.Empty(TestHost.Ui(() => TestHost.CutColumns(TestHost.Field<PerformanceCaptureRunsGridView>(dialog, "dataGridView"), 4)));
             Assert.Equal(StringTable.NoneSelectedText(), TestHost.Ui(() => TestHost.Field<AllItemsCheckBox>(dialog, "outerAllItemsCheckBox").Text));
             TestHost.Ui(() => TestHost.Field<Button>(dialog, "deleteButton").PerformClick());
             Assert.True(click.Wait(TimeSpan.FromSeconds(10)));
@@ -176,7 +179,8 @@ namespace Sleeper.Tests
             // Declining the confirmation keeps the dialog open; confirming removes the ticked run and its file.
             click = TestHost.UiAsync(() => TestHost.Field<Button>(graph, "removeRunsButton").PerformClick());
             dialog = (RemoveCaptureRunsDialog)TestHost.WaitForForm(f => f is RemoveCaptureRunsDialog);
-            TestHost.Ui(() => Tick(dialog, run => run == middle));
+            // Ticking another run twice leaves it unticked.
+            TestHost.Ui(() => Click(dialog, made[0], made[0], middle));
             var delete = TestHost.UiAsync(() => TestHost.Field<Button>(dialog, "deleteButton").PerformClick());
             Assert.Contains(CsvFormatter.FormatCount(StringTable.RunUnit(), 1), Answer(DialogResult.No));
             Assert.True(delete.Wait(TimeSpan.FromSeconds(10)));

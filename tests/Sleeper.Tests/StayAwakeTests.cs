@@ -114,6 +114,7 @@ namespace Sleeper.Tests
                     Assert.Equal(string.Empty, Cell(grid, 1, "colCPUThresholdPercent").Value);
                     Assert.Equal(StringTable.ColVal_Calc_Simple(), Cell(grid, 1, "colCalcMethod").Value);
                     Assert.False(PowerScheduler.StayAwakePrograms[1].IsRunning());
+                    Assert.Empty(TestHost.CutColumns(grid, TestHost.Field<int>(grid, "colExecutable")));
                 });
             }
             finally

@@ -232,6 +232,17 @@ namespace Sleeper.Tests
             return text;
         }
 
+        /// <summary>
+        /// The headers of the grid's visible columns, but the given ones that take the remaining width, whose header
+        /// or a shown text is wider than the column.
+        /// </summary>
+        internal static List<string> CutColumns(DataGridView grid, params int[] remaining)
+        {
+            return grid.Columns.Cast<DataGridViewColumn>().Where(column => column.Visible && !remaining.Contains(column.Index)
+                && new[] { column.HeaderText }.Concat(grid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells[column.Index] is DataGridViewCheckBoxCell ? "" : Convert.ToString(row.Cells[column.Index].FormattedValue)))
+                    .Any(text => TextRenderer.MeasureText(text, grid.Font).Width > column.Width)).Select(column => column.HeaderText).ToList();
+        }
+
         /// <summary>The value of the owner's private instance field.</summary>
         internal static T Field<T>(object owner, string name)
         {
