@@ -409,19 +409,19 @@ namespace Localization
         internal static string SizeKey() { return "size"; }
         internal static string SleepCountdownDurationKey() { return "sleepCountdownDuration"; }
         internal static string SleepDetailsAction() { return "Action"; }
-        internal static string SleepDetailsActionSample() { return "Hibernate"; }
+        internal static string SleepDetailsActionSample() { return "Hibernating"; }
         internal static string SleepDetailsActionTooltip() { return "What the computer did."; }
-        internal static string SleepDetailsAwake() { return "Awake"; }
-        internal static string SleepDetailsAwakeTooltip() { return "How long the computer was awake afterwards."; }
-        internal static string SleepDetailsDateSample() { return "2024-12-31 23:59"; }
+        internal static string SleepDetailsAwake() { return "Woke by"; }
+        internal static string SleepDetailsAwakeTooltip() { return "Why the computer woke."; }
+        internal static string SleepDetailsDateSample() { return "2024-12-31 23:59:59.0"; }
         internal static string SleepDetailsEnd() { return "End"; }
         internal static string SleepDetailsEndTooltip() { return "When the computer woke."; }
         internal static string SleepDetailsReason() { return "Reason"; }
-        internal static string SleepDetailsReasonSource() { return "Source"; }
-        internal static string SleepDetailsReasonSourceTooltip() { return "What caused the change."; }
+        internal static string SleepDetailsReasonSource() { return "Duration"; }
+        internal static string SleepDetailsReasonSourceTooltip() { return "How long the computer slept, or stayed awake under No sleep."; }
         internal static string SleepDetailsReasonTooltip() { return "Why the computer slept or woke."; }
-        internal static string SleepDetailsSleepLabel() { return "Slept"; }
-        internal static string SleepDetailsSleepTooltip() { return "How long the computer slept."; }
+        internal static string SleepDetailsSleepLabel() { return "Awake before"; }
+        internal static string SleepDetailsSleepTooltip() { return "How long the computer was awake before this."; }
         internal static string SleepDetailsStart() { return "Start"; }
         internal static string SleepDetailsStartTooltip() { return "When the computer went to sleep."; }
         internal static string SleepJournalWindowGeometryKey() { return "sleepJournalWindowGeometry"; }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Sleeper
@@ -8,5 +9,13 @@ namespace Sleeper
     /// </summary>
     internal class BetterNumericUpDown : NumericUpDown
     {
+        /// <summary>
+        /// Mono docks the text box under the spin buttons, which then hide right-aligned text; in front, the
+        /// text box is docked beside them.
+        /// </summary>
+        internal BetterNumericUpDown()
+        {
+            Controls.OfType<TextBox>().FirstOrDefault()?.BringToFront();
+        }
     }
 }

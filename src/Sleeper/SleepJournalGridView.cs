@@ -438,21 +438,21 @@ namespace Sleeper
 
 				if (entry.StartRecord.GetState() == MachinePowerState.Suspended)
 				{
-					cell.Style.BackColor = rightSide ? Color.LightGreen : Color.Tan; 
+					e.CellStyle.BackColor = rightSide ? Color.LightGreen : Color.Tan; 
 				}
 				else if (entry.StartRecord.GetState() == MachinePowerState.Hibernating)
 				{
-					cell.Style.BackColor = rightSide ? Color.LightGreen : Color.LightPink;
+					e.CellStyle.BackColor = rightSide ? Color.LightGreen : Color.LightPink;
 				}
 				else
 				{
-					cell.Style.BackColor = Color.LightGray;
+					e.CellStyle.BackColor = Color.LightGray;
 				}
 				e.FormattingApplied = true;
 			}
 			else
 			{
-				cell.Style.BackColor = this.BackgroundColor;
+				e.CellStyle.BackColor = this.BackgroundColor;
 			}
 		}
 

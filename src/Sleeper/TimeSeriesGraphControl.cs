@@ -1262,7 +1262,7 @@ namespace Sleeper
         private CheckBox zoomCheckBox;
         private Label startDayLabel;
         private Label daysLabel;
-        private NumericUpDown daysControl;
+        private BetterNumericUpDown daysControl;
         private CheckBox untilTodayCheckBox;
         private Button refreshButton;
         private Timer blinkTimer;
@@ -1304,7 +1304,7 @@ namespace Sleeper
             this.zoomCheckBox = new System.Windows.Forms.CheckBox();
             this.startDayLabel = new System.Windows.Forms.Label();
             this.daysLabel = new System.Windows.Forms.Label();
-            this.daysControl = new System.Windows.Forms.NumericUpDown();
+            this.daysControl = new BetterNumericUpDown();
             this.untilTodayCheckBox = new System.Windows.Forms.CheckBox();
             this.refreshButton = new System.Windows.Forms.Button();
             this.blinkTimer = new System.Windows.Forms.Timer(this.components);

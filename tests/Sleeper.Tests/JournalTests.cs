@@ -122,6 +122,7 @@ namespace Sleeper.Tests
             var rows = WithJournal(journal => Enumerable.Range(0, Grid(journal).RowCount).Select(row => Row(journal, row)).ToList());
 
             Assert.Equal(3, rows.Count);
+            Assert.Empty(WithJournal(journal => TestHost.CutColumns(Grid(journal), ReasonColumn, EndReasonColumn)));
             Assert.Equal(new[] { "15:00:00", StringTable.GetSuspendAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(46)), "Lid", "08:30:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(54.5)), "Keyboard" }, rows[0]);
             Assert.Equal(new[] { "10:00:00", StringTable.GetHibernateAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(23)), "Battery, low", "08:00:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(31)), "RTC" }, rows[1]);
             Assert.Equal(new[] { "04:00:00", StringTable.GetSuspendAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(12)), "Sleep plan: Idle", "01:00:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(13)), "Power button" }, rows[2]);
@@ -192,31 +193,46 @@ namespace Sleeper.Tests
             Assert.Equal(SortOrder.None, result.glyph);
         }
 
+        /// <summary>The cell's back colour as the grid paints it.</summary>
+        private static Color Colour(SleepJournalGridView grid, int row, int col)
+        {
+            var cell = grid.Rows[row].Cells[col];
+            var e = new DataGridViewCellFormattingEventArgs(col, row, cell.Value, typeof(string), new DataGridViewCellStyle(cell.InheritedStyle));
+            TestHost.Call(grid, "OnCellFormatting", e);
+            return e.CellStyle.BackColor;
+        }
+
         [Fact]
         public void ColourAndDetailsBoxesChangeTheViewAndAreSaved()
         {
             var result = WithJournal(journal =>
             {
                 var grid = Grid(journal);
-                Func<int, int, Color> colour = (row, col) => grid.Rows[row].Cells[col].FormattedValue != null ? grid.Rows[row].Cells[col].Style.BackColor : Color.Empty;
                 var colourBox = TestHost.Field<CheckBox>(journal, "ChkHibernate");
                 var detailsBox = TestHost.Field<CheckBox>(journal, "ChkDetails");
                 colourBox.Checked = false;
-                var plain = colour(0, StartColumn);
+                var plain = Colour(grid, 0, StartColumn);
                 colourBox.Checked = true;
-                var coloured = new[] { colour(0, StartColumn), colour(1, StartColumn), colour(1, EndColumn) };
+                var coloured = new[] { Colour(grid, 0, StartColumn), Colour(grid, 1, StartColumn), Colour(grid, 1, EndColumn) };
                 var colourSaved = PowerScheduler.Policy.ColorfulSleepJournal;
                 detailsBox.Checked = !detailsBox.Checked;
                 var details = new[] { detailsBox.Checked, TestHost.Field<Panel>(journal, "PanDetails").Visible, PowerScheduler.Policy.ShowHelpSleepJournal };
                 detailsBox.Checked = !detailsBox.Checked;
-                colourBox.Checked = false;
-                return new { plain, coloured, colourSaved, details, colourOff = PowerScheduler.Policy.ColorfulSleepJournal };
+                return new { plain, coloured, colourSaved, details };
+            });
+            TestHost.Ui(() => TestHost.Restart());
+            var reopened = WithJournal(journal =>
+            {
+                var colour = Colour(Grid(journal), 0, StartColumn);
+                TestHost.Field<CheckBox>(journal, "ChkHibernate").Checked = false;
+                return new { colour, colourOff = PowerScheduler.Policy.ColorfulSleepJournal };
             });
 
             Assert.Equal(SystemColors.Control, result.plain);
             Assert.Equal(new[] { Color.Tan, Color.LightPink, Color.LightGreen }, result.coloured);
             Assert.True(result.colourSaved);
-            Assert.False(result.colourOff);
+            Assert.Equal(Color.Tan, reopened.colour);
+            Assert.False(reopened.colourOff);
             Assert.Equal(result.details[0], result.details[1]);
             Assert.Equal(result.details[0], result.details[2]);
         }
@@ -267,6 +283,7 @@ namespace Sleeper.Tests
             var headers = TestHost.Ui(() => { var journal = OpenJournal(); var texts = Grid(journal).Columns.Cast<DataGridViewColumn>().Select(col => CsvFormatter.Escape(col.HeaderText)).ToArray(); journal.Close(); return texts; });
             Assert.Equal(4, lines.Length);
             Assert.Equal(string.Join(",", headers), lines[0]);
+            Assert.Equal("Awake before,Action,Start,Reason,Duration,End,Woke by", lines[0]);
             Assert.Equal("15:00:00," + StringTable.GetSuspendAction() + "," + DateTimeFormatter.FormatDateTime(Day0.AddHours(46)) + ",Lid,08:30:00," + DateTimeFormatter.FormatDateTime(Day0.AddHours(54.5)) + ",Keyboard", lines[1]);
             Assert.Contains(",\"Battery, low\",", lines[2]);
             Assert.EndsWith(",Power button", lines[3]);
@@ -375,6 +392,8 @@ namespace Sleeper.Tests
                     Graph.Days = 4;
                     var series = Chart.Series.Select(s => s.Name).ToList();
                     var legend = Chart.Legends[0].CustomItems.Select(item => item.Name).ToList();
+                    var daysBox = TestHost.Field<NumericUpDown>(Graph, "daysControl").Controls.Cast<Control>().OrderBy(control => control.Left).ToList();
+                    Assert.True(daysBox[0] is TextBox && daysBox[0].Right <= daysBox[1].Left, "the spin buttons cover the Days number");
                     var before = Chart.Series.FindByName(StringTable.PowerStateSeriesName()).Points.Count;
                     PowerScheduler.PowerRecords.AddRange(History.Skip(3).Take(4).Select(line => new PowerRecord(line)));
                     TestHost.Call(Graph, "RefreshButton_Click", TestHost.Field<Button>(Graph, "refreshButton"), EventArgs.Empty);
