@@ -113,9 +113,9 @@ namespace Sleeper
             timerDialogCountdown.Tick += new EventHandler(onTimerTick);
             
             labelMessage.Font = new Font(StringTable.dqj(), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            labelMessage.Location = new Point(70, 13);
+            labelMessage.Location = new Point(6, 4);
             labelMessage.Name = StringTable.ffs();
-            labelMessage.Size = new Size(100, 21);
+            labelMessage.Size = new Size(228, 38);
             labelMessage.TabIndex = 1;
             labelMessage.TextAlign = ContentAlignment.MiddleCenter;
             
@@ -130,14 +130,15 @@ namespace Sleeper
             labelCountdown.BackColor = SystemColors.HighlightText;
             labelCountdown.BorderStyle = BorderStyle.FixedSingle;
             labelCountdown.Font = new Font(StringTable.dqj(), 15.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            labelCountdown.Location = new Point(85, 48);
+            labelCountdown.Location = new Point(76, 48);
             labelCountdown.Name = StringTable.fft();
-            labelCountdown.Size = new Size(71, 34);
+            labelCountdown.Size = new Size(90, 34);
             labelCountdown.TabIndex = 3;
             labelCountdown.TextAlign = ContentAlignment.MiddleCenter;
             
             AutoScaleDimensions = new SizeF(6f, 13f);
             AutoScaleMode = AutoScaleMode.Font;
+            AutoSize = true;
             CancelButton = _buttonCancel;
             ClientSize = new Size(240, 135);
             ControlBox = false;
