@@ -367,7 +367,7 @@ namespace Localization
         internal static string ScheduleHelpText() { return "Sleep schedules choose which sleep policy applies at which times. The first schedule that is due applies."; }
         internal static string ScheduleLogSuffix() { return " sleep schedules."; }
         internal static string SchedulesGridName() { return "schedulesGrid"; }
-        internal static string SchedulesNoun() { return "No schedules"; }
+        internal static string SchedulesNoun() { return "Schedules"; }
         internal static string SearchStatusFormat() { return "Found in row {0}, column {1}"; }
         internal static string SearchStatusSeparator() { return ", "; }
         internal static string SearchStatusSuffix() { return "."; }
@@ -516,7 +516,7 @@ namespace Localization
         internal static string UnknownLegendToolTip() { return "The state is not known."; }
         internal static string UnknownProductText() { return "unknown"; }
         internal static string UnknownText() { return "Unknown"; }
-        internal static string UntilTodayCheckBoxText() { return "Until today"; }
+        internal static string UntilTodayCheckBoxText() { return "Today"; }
         internal static string UntilTodayCheckBoxToolTip() { return "End the graph at today."; }
         internal static string UpButtonName() { return "buttonUp"; }
         internal static string UpButtonText() { return "Up"; }
@@ -595,7 +595,7 @@ namespace Localization
         internal static string eai() { return SleepPlanReasonPrefix() + IdlePlanName(); }
         internal static string ebl() { return ": "; }
         internal static string eck() { return "Cancel"; }
-        internal static string efj() { return "No wake schedules"; }
+        internal static string efj() { return "Schedules"; }
         internal static string equ() { return "Enabled"; }
         internal static string eru() { return "Wake"; }
         internal static string erv() { return "Wake the computer at the end time."; }

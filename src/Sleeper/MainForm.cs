@@ -41,7 +41,9 @@ namespace Sleeper
 
         /// <summary>
         /// Called by each child window in its Load, after its stored placement was applied. A placement that lies
-        /// on no screen is replaced by one centred on the main window's screen.
+        /// on no screen is replaced by one centred on the main window's screen. A size below the window's minimum is
+        /// raised to it, as Windows does and Mono does not; Mono also leaves the minimum as designed (at a 6 x 13
+        /// font) where Windows scales it with the controls.
         /// </summary>
         internal static void PositionChild(Form form)
         {
@@ -52,6 +54,11 @@ namespace Sleeper
                 Size size = (bounds.Width <= 0 || bounds.Height <= 0) ? form.MinimumSize : bounds.Size;
                 form.Bounds = new Rectangle(area.X + (area.Width - size.Width) / 2, area.Y + (area.Height - size.Height) / 2, size.Width, size.Height);
             }
+            SizeF font = form.CurrentAutoScaleDimensions;
+            form.MinimumSize = new Size((int)(form.MinimumSize.Width * font.Width / 6), (int)(form.MinimumSize.Height * font.Height / 13));
+            form.Size = new Size(Math.Max(form.Width, form.MinimumSize.Width), Math.Max(form.Height, form.MinimumSize.Height));
+            // Load may run while the window's constructor still suspends its layout.
+            form.BeginInvoke((MethodInvoker)form.PerformLayout);
         }
 
         /// <summary>

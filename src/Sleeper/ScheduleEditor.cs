@@ -12,7 +12,7 @@ namespace Sleeper
     /// Edits one sleep schedule: enabled, period start and end, frequency and wake at end. Every
     /// user edit is reported through ScheduleChanged; loads made by LoadRecord are not.
     /// </summary>
-    public class ScheduleEditor : UserControl
+    public class ScheduleEditor : BetterUserControl
     {
         private ReentryGuard updateGuard = new ReentryGuard();
         private ScheduleBinder binder;

@@ -7,7 +7,7 @@ using Activation;
 using Models;
 namespace Sleeper
 {
-    public class SleepPolicyPanel : UserControl
+    public class SleepPolicyPanel : BetterUserControl
     {
         private IdleSession selectedPolicy;
         private IContainer components;

@@ -369,7 +369,7 @@ namespace Sleeper
             Controls.Add(toolbarPanel);
             MaximizeBox = false;
             MinimizeBox = false;
-            MinimumSize = new Size(500, 300);
+            MinimumSize = new Size(640, 300);
             Name = "StayAwakeProgramsForm";
             Text = "Stay-Awake Programs";
             FormClosed += StayAwakeProgramsForm_FormClosed;

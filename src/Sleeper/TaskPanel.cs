@@ -11,7 +11,7 @@ namespace Sleeper
     /// A panel that holds the controls and their logic for checking external processes and
     /// taking actions based on their results.
     /// </summary>
-    public class TaskPanel : UserControl
+    public class TaskPanel : BetterUserControl
     {
         /// <summary>
         /// A boolean value indicating whether the settings are currently being populated into the panel.

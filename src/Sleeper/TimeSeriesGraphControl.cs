@@ -1423,7 +1423,7 @@ namespace Sleeper
             this.untilTodayCheckBox.AutoSize = true;
             this.untilTodayCheckBox.Checked = true;
             this.untilTodayCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.untilTodayCheckBox.Location = new System.Drawing.Point(127, 8);
+            this.untilTodayCheckBox.Location = new System.Drawing.Point(126, 8);
             this.untilTodayCheckBox.Name = StringTable.GetString368();
             this.untilTodayCheckBox.Size = new System.Drawing.Size(46, 17);
             this.untilTodayCheckBox.TabIndex = 2;

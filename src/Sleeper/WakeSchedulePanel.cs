@@ -11,7 +11,7 @@ namespace Sleeper
   /// Panel that edits one schedule and reports every user edit through ScheduleChanged; edits made
   /// by ShowSchedule itself are not reported.
   /// </summary>
-  public class WakeSchedulePanel : UserControl
+  public class WakeSchedulePanel : BetterUserControl
   {
     private ReentryGuard updateGuard = new ReentryGuard();
     private ScheduleBinder binder;
@@ -324,7 +324,7 @@ namespace Sleeper
       this.comboBoxTypes.TabIndex = 2;
       this.comboBoxTypes.SelectedIndexChanged += new EventHandler(this.comboBoxTypes_SelectedIndexChanged);
       this.labelDaysWeeksMonths.AutoSize = true;
-      this.labelDaysWeeksMonths.Location = new Point(34, 27);
+      this.labelDaysWeeksMonths.Location = new Point(32, 27);
       this.labelDaysWeeksMonths.Name = "labelDaysWeeksMonths";
       this.labelDaysWeeksMonths.Size = new Size(66, 13);
       this.labelDaysWeeksMonths.TabIndex = 0;

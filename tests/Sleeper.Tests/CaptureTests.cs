@@ -210,6 +210,7 @@ namespace Sleeper.Tests
             TestHost.Ui(() => form.Close());
             form = Open();
             Assert.Equal(!was, TestHost.Ui(() => TestHost.Field<CheckBox>(form, "cbPwrAction").Checked && TestHost.Field<Panel>(form, "statusTxt").Visible));
+            Assert.Empty(TestHost.Ui(() => TestHost.Misplaced(form)));
             TestHost.Ui(() => TestHost.Field<CheckBox>(form, "cbPwrAction").Checked = was);
             Assert.Equal(was, TestHost.Ui(() => TestHost.Field<Panel>(form, "statusTxt").Visible));
         }

@@ -122,7 +122,7 @@ namespace Sleeper.Tests
             var rows = WithJournal(journal => Enumerable.Range(0, Grid(journal).RowCount).Select(row => Row(journal, row)).ToList());
 
             Assert.Equal(3, rows.Count);
-            Assert.Empty(WithJournal(journal => TestHost.CutColumns(Grid(journal), ReasonColumn, EndReasonColumn)));
+            Assert.Empty(WithJournal(journal => TestHost.CutColumns(Grid(journal), ReasonColumn, EndReasonColumn).Concat(TestHost.Misplaced(journal)).Concat(TestHost.Misplaced(TestHost.Form))));
             Assert.Equal(new[] { "15:00:00", StringTable.GetSuspendAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(46)), "Lid", "08:30:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(54.5)), "Keyboard" }, rows[0]);
             Assert.Equal(new[] { "10:00:00", StringTable.GetHibernateAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(23)), "Battery, low", "08:00:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(31)), "RTC" }, rows[1]);
             Assert.Equal(new[] { "04:00:00", StringTable.GetSuspendAction(), DateTimeFormatter.FormatDateTime(Day0.AddHours(12)), "Sleep plan: Idle", "01:00:00", DateTimeFormatter.FormatDateTime(Day0.AddHours(13)), "Power button" }, rows[2]);

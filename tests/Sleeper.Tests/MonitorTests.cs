@@ -59,6 +59,7 @@ namespace Sleeper.Tests
         {
             TestHost.Start();
             MonitorsForm form = Open();
+            Assert.Empty(TestHost.Ui(() => TestHost.Misplaced(form)));
             Task add = TestHost.UiAsync(() => TestHost.Field<Button>(form, "addAddressButton").PerformClick());
             AddMonitorIPDialog dialog = WaitForForm<AddMonitorIPDialog>();
             TextBox address = TestHost.Field<TextBox>(dialog, "addressTextBox");

@@ -139,6 +139,14 @@ namespace Sleeper.Tests
                 });
                 var countdown = (SleepWarningDialog)TestHost.WaitForForm(f => f is SleepWarningDialog);
                 Assert.Same(plans[1], TestHost.Ui(() => countdown.session));
+                // The message, the clock and the button show whole.
+                TestHost.Ui(() =>
+                {
+                    Assert.Empty(TestHost.Misplaced(countdown));
+                    Label message = TestHost.Field<Label>(countdown, "labelMessage"), clock = TestHost.Field<Label>(countdown, "labelCountdown");
+                    Assert.InRange(TextRenderer.MeasureText(message.Text, message.Font, new Size(message.ClientSize.Width, 0), TextFormatFlags.WordBreak).Height, 1, message.ClientSize.Height);
+                    Assert.InRange(TextRenderer.MeasureText(clock.Text, clock.Font).Width, 1, clock.ClientSize.Width);
+                });
                 TestHost.Ui(() => TestHost.Field<Button>(countdown, "_buttonCancel").PerformClick());
                 Assert.True(applied.Wait(TimeSpan.FromSeconds(10)));
                 TestHost.Ui(() => form.Close());
@@ -320,20 +328,28 @@ namespace Sleeper.Tests
         [Fact]
         public void TheHelpCheckBoxShowsTheHelpAndIsSaved()
         {
-            TestHost.Ui(() =>
+            bool shown = false;
+            SleepSchedulesForm form = TestHost.Ui(() =>
             {
-                SleepSchedulesForm form = Open();
-                var help = TestHost.Field<CheckBox>(form, "showHelpCheckBox");
-                bool shown = help.Checked;
-                Assert.Equal(shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
+                SleepSchedulesForm opened = Open();
+                var help = TestHost.Field<CheckBox>(opened, "showHelpCheckBox");
+                shown = help.Checked;
+                Assert.Equal(shown, TestHost.Field<Panel>(opened, "helpPanel").Visible);
                 help.Checked = !shown;
-                Assert.Equal(!shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
+                Assert.Equal(!shown, TestHost.Field<Panel>(opened, "helpPanel").Visible);
                 Assert.Equal(!shown, PowerScheduler.Policy.ShowHelpSleepSettings);
                 Restart();
                 Assert.Equal(!shown, PowerScheduler.Policy.ShowHelpSleepSettings);
-                form = Open();
+                return Open();
+            });
+            // Laid out after the restart: every control inside, and the help or the grid right under the tool bar.
+            TestHost.Ui(() =>
+            {
                 Assert.Equal(!shown, TestHost.Field<CheckBox>(form, "showHelpCheckBox").Checked);
                 Assert.Equal(!shown, TestHost.Field<Panel>(form, "helpPanel").Visible);
+                Assert.Empty(TestHost.Misplaced(form));
+                Panel toolbar = TestHost.Field<Panel>(form, "toolbarPanel");
+                Assert.Equal(toolbar.Bottom, form.Controls.Cast<Control>().Where(control => control.Visible && control != toolbar).Min(control => control.Top));
                 form.Close();
             });
         }

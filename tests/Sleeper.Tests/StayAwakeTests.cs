@@ -162,6 +162,7 @@ namespace Sleeper.Tests
                 });
                 OpenGrid();
                 Assert.Equal(new Point(123, 145), TestHost.Ui(() => StayAwakeProgramsForm.Instance.Location));
+                Assert.Empty(TestHost.Ui(() => TestHost.Misplaced(StayAwakeProgramsForm.Instance)));
             }
             finally
             {

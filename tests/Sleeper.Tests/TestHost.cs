@@ -243,6 +243,26 @@ namespace Sleeper.Tests
                     .Any(text => TextRenderer.MeasureText(text, grid.Font).Width > column.Width)).Select(column => column.HeaderText).ToList();
         }
 
+        /// <summary>
+        /// The visible controls under the root that stick out of their parent at the left, right or bottom (a check
+        /// box may sit on a group's top border), or that cover a visible sibling.
+        /// </summary>
+        internal static List<string> Misplaced(Control root)
+        {
+            var controls = root.Controls.Cast<Control>().Where(control => control.Visible).ToList();
+            var misplaced = new List<string>();
+            foreach (Control control in controls)
+            {
+                if (control.Left < 0 || control.Right > root.ClientSize.Width || control.Bottom > root.ClientSize.Height)
+                {
+                    misplaced.Add(control.Name + " outside " + root.Name);
+                }
+                misplaced.AddRange(controls.Skip(controls.IndexOf(control) + 1).Where(other => other.Bounds.IntersectsWith(control.Bounds)).Select(other => control.Name + " over " + other.Name));
+                misplaced.AddRange(Misplaced(control));
+            }
+            return misplaced;
+        }
+
         /// <summary>The value of the owner's private instance field.</summary>
         internal static T Field<T>(object owner, string name)
         {

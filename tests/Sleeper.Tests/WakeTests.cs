@@ -197,6 +197,7 @@ namespace Sleeper.Tests
                     Assert.Equal(lastRun, TestHost.Field<Label>(panel, "_externalTaskMatchDisclosure").Text);
                     Assert.Equal(script, TaskItem.Items[0].Task.Target);
                 });
+                Assert.Empty(TestHost.Ui(() => TestHost.Misplaced(form)));
 
                 TestHost.Answer(() => Click(panel, "_removeExternalTaskButton"), DialogResult.No);
                 Assert.Equal(script, TestHost.Ui(() => TaskItem.Items[0].Task.Target));
