@@ -55,7 +55,7 @@ namespace Localization
         internal static string ColHead_AdminPolicy() { return "Group"; }
         internal static string ColHead_ApplyingTooltip() { return "Shows whether this program is keeping the computer awake now."; }
         internal static string ColHead_CPU() { return "CPU"; }
-        internal static string ColHead_Captions() { return "Captions"; }
+        internal static string ColHead_Captions() { return "Capture"; }
         internal static string ColHead_Disk() { return "Disk"; }
         internal static string ColHead_Enabled() { return "Enabled"; }
         internal static string ColHead_Network() { return "Network"; }
@@ -500,10 +500,10 @@ namespace Localization
         internal static string TitleLabelText() { return "Sleep schedules"; }
         internal static string TitlePrefix() { return "Sleeper - "; }
         internal static string ToggleOffButtonName() { return "toggleOff"; }
-        internal static string ToggleOffToolTip() { return "Stop capturing."; }
+        internal static string ToggleOffToolTip() { return "Start capturing."; }
         internal static string ToggleOnButtonName() { return "toggleOn"; }
-        internal static string ToggleOnText() { return "Start"; }
-        internal static string ToggleOnToolTip() { return "Start capturing."; }
+        internal static string ToggleOnText() { return "Stop"; }
+        internal static string ToggleOnToolTip() { return "Stop capturing."; }
         internal static string ToolbarPanelName() { return "toolbarPanel"; }
         internal static string TopPanelName() { return "topPanel"; }
         internal static string TurnOffMonitorLabelName() { return "labelTurnOffMonitor"; }

@@ -47,6 +47,9 @@ namespace Sleeper.Tests
             SystemInfoCaptureForm form = Open();
             Button start = TestHost.Field<Button>(form, "toggleOff");
             Button stop = TestHost.Field<Button>(form, "toggleOn");
+            // Each button says what it does, in its text and its tip.
+            ToolTip tips = TestHost.Field<ToolTip>(form, "toolTip");
+            Assert.Equal(new[] { "Capture", "Start capturing.", "Stop", "Stop capturing." }, TestHost.Ui(() => new[] { start.Text, tips.GetToolTip(start), stop.Text, tips.GetToolTip(stop) }));
             TestHost.Ui(() => start.PerformClick());
             TestHost.Ui(() => { });
             Assert.True(TestHost.Ui(() => stop.BackColor == Color.Coral && start.BackColor != Color.LightSkyBlue));
