@@ -2415,6 +2415,7 @@ namespace Activation
         internal static void ScheduleWakeTimer(DateTime from)
         {
             DateTime wakeTime = ComputeNextWakeTime(from);
+            NextWakeTime = wakeTime;
             if (DateTimeFormatter.IsValid(wakeTime))
             {
                 // Nothing is done when the timer is already set to this time, which avoids a log

@@ -82,6 +82,16 @@ namespace Sleeper.Tests
                     Click(form, "startAllButton");
                     Assert.Same(second, TaskItem.Items[1]);
 
+                    // Active ten minutes from now, the alarm is the next wake on the main window's status line; switched
+                    // off, it is not.
+                    DateTime soon = DateTime.Today.AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute + 10);
+                    var begins = TestHost.Field<DateTimePicker>(panel, "datePickerBeginsAt");
+                    begins.Value = begins.Value.Date + soon.TimeOfDay;
+                    Func<string> status = () => TestHost.Field<ToolStripStatusLabel>(TestHost.Form, "statusLabel").Text;
+                    TestHost.Field<CheckBox>(panel, "checkBoxActive").Checked = true;
+                    Assert.EndsWith(DateTimeFormatter.FormatDateTime(soon), status());
+                    TestHost.Field<CheckBox>(panel, "checkBoxActive").Checked = false;
+                    Assert.DoesNotContain(DateTimeFormatter.FormatDateTime(soon), status());
                     TestHost.Field<CheckBox>(panel, "checkBoxActive").Checked = true;
                     TestHost.Field<CheckBox>(TestHost.Field<TaskPanel>(form, "taskPanel"), "_externalTaskCheckBox").Checked = true;
                     Assert.True(second.Enabled);
