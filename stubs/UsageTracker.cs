@@ -1,8 +1,8 @@
 // Stand-in for the system performance counters (Processor "% Processor Time", PhysicalDisk "% Disk Time",
 // Network Interface "Bytes Total/sec" against "Current Bandwidth"), most of which Mono lacks. It samples /proc
 // every two seconds: CPU busy share from /proc/stat, the busiest disk's I/O time share from /proc/diskstats,
-// and network bytes per second against the link speed (/sys/class/net/*/speed) from /proc/net/dev. Each value is
-// in percent; what cannot be read counts as 0.
+// and network bytes per second against the link speed (/sys/class/net/*/speed, 1000 Mb/s where it is unknown) from
+// /proc/net/dev, loopback left out. Each value is in percent; what cannot be read counts as 0.
 using System;
 using System.Globalization;
 using System.IO;
@@ -115,9 +115,14 @@ namespace Activation
                         string name = parts[0].Trim();
                         long speed;
                         string speedPath = "/sys/class/net/" + name + "/speed";
-                        if (name == "lo" || !File.Exists(speedPath) || !long.TryParse(ReadFirstLine(speedPath), NumberStyles.Integer, CultureInfo.InvariantCulture, out speed) || speed <= 0)
+                        if (name == "lo")
                         {
                             continue;
+                        }
+                        // A link speed that can't be read, or -1 as on virtual interfaces, counts as 1000 Mb/s.
+                        if (!long.TryParse(ReadFirstLine(speedPath), NumberStyles.Integer, CultureInfo.InvariantCulture, out speed) || speed <= 0)
+                        {
+                            speed = 1000;
                         }
                         string[] f = parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         bytes += long.Parse(f[0]) + long.Parse(f[8]);
