@@ -231,6 +231,7 @@ namespace Sleeper.Tests
             Process one = StartCopy("/bin/sleep", name, "30"), two = StartCopy("/bin/sleep", name, "30");
             try
             {
+                Assert.True(TestHost.WaitFor(() => Process.GetProcessesByName(name).Length == 2, 10));
                 TestHost.Ui(() => RestartWith(Program(Path.Combine(TestHost.Home, name), StayAwakeCalculationMethod.Simple)));
                 var grid = OpenGrid();
                 TestHost.Ui(() =>
@@ -255,6 +256,8 @@ namespace Sleeper.Tests
             try
             {
                 program.Initialize();
+                // The copy is found under its own name only once it runs.
+                Assert.True(TestHost.WaitFor(() => Process.GetProcessesByName(name).Length > 0, 10));
                 Assert.False(program.TryFindRunning(out _));
                 Assert.True(program.IsRunning());
                 Assert.True(TestHost.WaitFor(() => program.HasPerformanceData(), 10));
