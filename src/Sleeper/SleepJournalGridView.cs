@@ -428,13 +428,11 @@ namespace Sleeper
 			}
 
 			// Color the cells
-			var cell = this.Rows[e.RowIndex].Cells[e.ColumnIndex];
-
 			// The columns for the end of the period are green. The start side uses a colour for
 			// each state, and NoSleepOn rows are grey throughout.
 			if (PowerScheduler.Policy.ColorfulSleepJournal)
 			{
-				var rightSide = cell.ColumnIndex == _endColIndex || cell.ColumnIndex == _durnextColIndex;
+				var rightSide = e.ColumnIndex == _endColIndex || e.ColumnIndex == _durnextColIndex;
 
 				if (entry.StartRecord.GetState() == MachinePowerState.Suspended)
 				{
